@@ -1,0 +1,14 @@
+namespace Trashman
+{
+    static class Program
+    {
+        static void Main(string[] args)
+        {
+            // Disposing the game after Run returns releases its graphics resources.
+            using (Trashman game = new Trashman())
+            {
+                game.Run();
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Trashman.UI
+{
+    public delegate void PopUpConfirmEventHandler();
+
+    public delegate void ProfileOutEventHandler();
+}
