@@ -5,7 +5,7 @@ namespace Trashman
         static void Main(string[] args)
         {
             // Disposing the game after Run returns releases its graphics resources.
-            using (Trashman game = new Trashman())
+            using (TrashmanGame game = new TrashmanGame())
             {
                 game.Run();
             }

@@ -27,7 +27,7 @@ namespace Trashman {
 	/// <summary>
 	/// This is the main type for your game
 	/// </summary>
-	public partial class Trashman : Microsoft.Xna.Framework.Game {
+	public partial class TrashmanGame : Microsoft.Xna.Framework.Game {
 		GraphicsDeviceManager graphics;
 		static SpriteBatch mouse;
 		static Texture2D pointer, arrow;
@@ -39,8 +39,8 @@ namespace Trashman {
 		public static extern bool ClipCursor(ref Rectangle rcClip);
 
 		public static MouseCursorMode MouseMode {
-			get { return Trashman.mouseMode; }
-			set { Trashman.mouseMode = value; }
+			get { return TrashmanGame.mouseMode; }
+			set { TrashmanGame.mouseMode = value; }
 		}
 
 		public static Microsoft.Xna.Framework.Storage.StorageContainer Container = null;
@@ -49,7 +49,7 @@ namespace Trashman {
         double timeLastReport = 0;
 
 
-		public Trashman() {
+		public TrashmanGame() {
 			try {
 				System.Windows.Forms.Application.CurrentCulture = CultureInfo.GetCultureInfo("en-us");
 

@@ -10,7 +10,7 @@ using Trashman.AssetLoader.Prototype;
 using Trashman.UI;
 using Trashman.Level;
 using Trashman.Profile;
-using DORTAREL.FRB;
+using X10.FRB;
 using Trashman.Cinematic;
 using FlatRedBall;
 using FlatRedBall.Audio;
@@ -25,9 +25,9 @@ using SpriteRig = FlatRedBall.ManagedSpriteGroups.SpriteRig;
 using ActionFunction = System.Action<float>;
 namespace Trashman.Character
 {
-    using DORTAREL.Trashman.AssetLoader.Content.SPR.RIG.ENM;
-    using DORTAREL.Trashman.AssetLoader.Content.EMX.ONC;
-    using DORTAREL.Trashman.AssetLoader.Content.EMX.TMD;
+    using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;
+    using X10.Trashman.AssetLoader.Content.EMX.ONC;
+    using X10.Trashman.AssetLoader.Content.EMX.TMD;
 
     public class Goliath : Boss
     {

@@ -19,8 +19,8 @@ using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Audio;
 using FlatRedBall.Math.Geometry;
-using DORTAREL.FRB;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.RIG.ENM;
+using X10.FRB;
+using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;
 #endregion
 
 namespace Trashman.Character
@@ -96,16 +96,16 @@ namespace Trashman.Character
 
         public override SpriteRig LoadPrototype()
         {
-            _prototype = new DORTAREL.Trashman.AssetLoader.Content.SPR.RIG.ENM.SpriteENM_leviathan().ParseSpriteRig("PlayScreen");
+            _prototype = new X10.Trashman.AssetLoader.Content.SPR.RIG.ENM.SpriteENM_leviathan().ParseSpriteRig("PlayScreen");
 
             TimedEmitParticlePool.Instance.LoadParticle(
-                "acid_charge", new DORTAREL.Trashman.AssetLoader.Content.EMX.TMD.Emitteracid_charge(), 1);
+                "acid_charge", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emitteracid_charge(), 1);
             TimedEmitParticlePool.Instance.LoadParticle(
-                "boss_sentinel_wall", new DORTAREL.Trashman.AssetLoader.Content.EMX.TMD.Emitterboss_sentinel_wall(), 1);
+                "boss_sentinel_wall", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emitterboss_sentinel_wall(), 1);
             TimedEmitParticlePool.Instance.LoadParticle(
-                "acid_gas", new DORTAREL.Trashman.AssetLoader.Content.EMX.TMD.Emitteracid_gas(), 1);
+                "acid_gas", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emitteracid_gas(), 1);
             TimedEmitParticlePool.Instance.LoadParticle(
-                "sucking", new DORTAREL.Trashman.AssetLoader.Content.EMX.TMD.Emittersucking(), 1);
+                "sucking", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emittersucking(), 1);
             _prototype.Name = "Leviathan";
             return _prototype;
         }

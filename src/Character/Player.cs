@@ -19,16 +19,16 @@ using Trashman.UI;
 using Trashman.Tiles;
 using Microsoft.Xna.Framework.Graphics;
 using XmlSerializedValuePair;
-using DORTAREL.Trashman.AssetLoader.Content.EMX.ONC;
-using DORTAREL.Trashman.AssetLoader.Content.EMX.STL;
+using X10.Trashman.AssetLoader.Content.EMX.ONC;
+using X10.Trashman.AssetLoader.Content.EMX.STL;
 using FlatRedBall.Graphics.Particle;
 using Trashman.AssetLoader.Prototype;
 using Trashman.ParticleEffects;
-using DORTAREL.Trashman.AssetLoader.Content.EMX.TMD;
+using X10.Trashman.AssetLoader.Content.EMX.TMD;
 using FlatRedBall.Graphics.PostProcessing;
 using Trashman.Profile;
 using Microsoft.Xna.Framework.Input;
-using DORTAREL.FRB;
+using X10.FRB;
 
 namespace Trashman.Character
 {

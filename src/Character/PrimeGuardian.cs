@@ -19,7 +19,7 @@ using Trashman.ParticleEffects;
 using Trashman.Profile;
 using Trashman.UI;
 using Trashman.Weapons;
-using DORTAREL.FRB;
+using X10.FRB;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Point = FlatRedBall.Math.Geometry.Point;
 

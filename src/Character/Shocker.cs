@@ -12,7 +12,7 @@ using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Input;
 
-using DORTAREL.FRB;
+using X10.FRB;
 
 using Trashman;
 using Trashman.Common;
@@ -77,7 +77,7 @@ namespace Trashman.Character
             // Keeps up to 5 electric field emitters pooled, so only that many shielded Shockers
             // can show a field at once.
             TimedEmitParticlePool.Instance.LoadParticle("electric_field",
-                new DORTAREL.Trashman.AssetLoader.Content.EMX.TMD.EmitterElectric_field(), 5);
+                new X10.Trashman.AssetLoader.Content.EMX.TMD.EmitterElectric_field(), 5);
 
             return null;
         }

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall;
 using FlatRedBall.ManagedSpriteGroups;
-using DORTAREL.FRB;
+using X10.FRB;
 using Trashman.Common;
 using Trashman.Items;
 using Trashman.Weapons;
@@ -32,7 +32,7 @@ namespace Trashman.Character
 
         public override SpriteRig LoadPrototype()
         {
-            _prototype = (new DORTAREL.Trashman.AssetLoader.Content.SPR.RIG.ENM.SpriteENM_turret()).ParseSpriteRig("PlayScreen");
+            _prototype = (new X10.Trashman.AssetLoader.Content.SPR.RIG.ENM.SpriteENM_turret()).ParseSpriteRig("PlayScreen");
             _prototype.Name = "Turret";
             _body = new Texture2D[2];
             _body[0] = FlatRedBallServices.Load<Texture2D>(@"Content/SPR/RIG/ENM/turret_02", "PlayScreen");

@@ -53,10 +53,10 @@ namespace Trashman.Character
 		{
 			// The prototype and gun texture are static, so they are shared by every instance. Init
 			// clones the rig.
-			_prototype = new DORTAREL.Trashman.AssetLoader.Content.SPR.RIG.ENM.SpriteENM_zytron_smg().ParseSpriteRig("PlayScreen");
+			_prototype = new X10.Trashman.AssetLoader.Content.SPR.RIG.ENM.SpriteENM_zytron_smg().ParseSpriteRig("PlayScreen");
 			_smgTexture = FlatRedBallServices.Load<Texture2D>("Content/SPR/FRM/WPN/lasergun_lv1", "PlayScreen");
 
-			TimedEmitParticlePool.Instance.LoadParticle("zytron_drain", new DORTAREL.Trashman.AssetLoader.Content.EMX.TMD.Emitterzytron_drain(), 3);
+			TimedEmitParticlePool.Instance.LoadParticle("zytron_drain", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emitterzytron_drain(), 3);
 			
 			
 			_prototype.Name = "ZytronGunner";

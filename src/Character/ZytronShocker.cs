@@ -24,16 +24,16 @@ namespace Trashman.Character
 
 		public override FlatRedBall.ManagedSpriteGroups.SpriteRig LoadPrototype()
 		{
-            Trashman.AssetLoader.Prototype.SpriteRigLoader loader = new DORTAREL.Trashman.AssetLoader.Content.SPR.RIG.ENM.SpriteENM_zytron_smg();
+            Trashman.AssetLoader.Prototype.SpriteRigLoader loader = new X10.Trashman.AssetLoader.Content.SPR.RIG.ENM.SpriteENM_zytron_smg();
             _prototype = loader.ParseSpriteRig("PlayScreen");
 
             _texture = FlatRedBall.FlatRedBallServices.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(@"Content/SPR/RIG/ENM/zytron_g", "PlayScreen");
 
             // load effects
-            Trashman.ParticleEffects.OnceEmitParticlePool.Instance.LoadParticle("zytron_shock_blast", new DORTAREL.Trashman.AssetLoader.Content.EMX.ONC.Emitterzytron_shock_blast());
+            Trashman.ParticleEffects.OnceEmitParticlePool.Instance.LoadParticle("zytron_shock_blast", new X10.Trashman.AssetLoader.Content.EMX.ONC.Emitterzytron_shock_blast());
             // The trailing 4 sets the pool size for the timed emitters.
-            Trashman.ParticleEffects.TimedEmitParticlePool.Instance.LoadParticle("zytron_shock_shot", new DORTAREL.Trashman.AssetLoader.Content.EMX.TMD.Emitterzytron_shock_shot(), 4);
-            Trashman.ParticleEffects.TimedEmitParticlePool.Instance.LoadParticle("zytron_shock_charge", new DORTAREL.Trashman.AssetLoader.Content.EMX.TMD.Emitterzytron_shock_charge(), 4);
+            Trashman.ParticleEffects.TimedEmitParticlePool.Instance.LoadParticle("zytron_shock_shot", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emitterzytron_shock_shot(), 4);
+            Trashman.ParticleEffects.TimedEmitParticlePool.Instance.LoadParticle("zytron_shock_charge", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emitterzytron_shock_charge(), 4);
 
             _prototype.Name = "ZytronShocker";
             return _prototype;

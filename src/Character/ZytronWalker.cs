@@ -3,7 +3,7 @@ using FlatRedBall;
 using FlatRedBall.Math;
 using Trashman.AssetLoader.Prototype;
 using FlatRedBall.ManagedSpriteGroups;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.RIG.ENM;
+using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;
 using Trashman.Components.State;
 using Trashman.Common;
 using Trashman.Items;
@@ -11,7 +11,7 @@ using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Graphics;
-using DORTAREL.FRB;
+using X10.FRB;
 using Trashman.UI;
 
 

@@ -21,17 +21,17 @@ using Trashman.ParticleEffects;
 using Trashman.AssetLoader.Prototype;
 using Trashman.Profile;
 
-using DORTAREL.FRB;
+using X10.FRB;
 
-using DORTAREL.Trashman.AssetLoader.Content.SPR.FRM.ITM.E1;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.FRM.ITM.E2;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.FRM.ITM.E3;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.FRM.ITM.M1;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.FRM.ITM.M2;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.FRM.ITM.M3;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.FRM.ITM.S1;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.FRM.ITM.S2;
-using DORTAREL.Trashman.AssetLoader.Content.SPR.FRM.ITM.S3;
+using X10.Trashman.AssetLoader.Content.SPR.FRM.ITM.E1;
+using X10.Trashman.AssetLoader.Content.SPR.FRM.ITM.E2;
+using X10.Trashman.AssetLoader.Content.SPR.FRM.ITM.E3;
+using X10.Trashman.AssetLoader.Content.SPR.FRM.ITM.M1;
+using X10.Trashman.AssetLoader.Content.SPR.FRM.ITM.M2;
+using X10.Trashman.AssetLoader.Content.SPR.FRM.ITM.M3;
+using X10.Trashman.AssetLoader.Content.SPR.FRM.ITM.S1;
+using X10.Trashman.AssetLoader.Content.SPR.FRM.ITM.S2;
+using X10.Trashman.AssetLoader.Content.SPR.FRM.ITM.S3;
 #endregion
 
 namespace Trashman.Items

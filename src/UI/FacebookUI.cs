@@ -8,9 +8,9 @@ using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics;
 using FlatRedBall.SpriteAnimation;
 using System.Diagnostics;
-using DORTAREL.Trashman.AssetLoader.Content.GUI.CTL;
+using X10.Trashman.AssetLoader.Content.GUI.CTL;
 
-using DORTAREL.FRB;
+using X10.FRB;
 
 namespace Trashman.UI
 {

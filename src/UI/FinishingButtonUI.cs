@@ -4,8 +4,8 @@ using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.ManagedSpriteGroups;
 using FlatRedBall.Math;
-using DORTAREL.Trashman.AssetLoader.Content.GUI.CTL;
-using DORTAREL.FRB;
+using X10.Trashman.AssetLoader.Content.GUI.CTL;
+using X10.FRB;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Trashman.UI

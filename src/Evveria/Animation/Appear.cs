@@ -1,8 +1,8 @@
-using Evveria.Character;
-using Evveria.ParticleEffects;
+using Trashman.Character;
+using Trashman.ParticleEffects;
 using FlatRedBall.Graphics.Particle;
 
-namespace Evveria.Animation
+namespace Trashman.Animation
 {
 	/// <summary>
 	/// Action when appear

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework;
 using FlatRedBall;
 using System.Collections.Generic;
 
-namespace Evveria.Event
+namespace Trashman.Event
 {
     /// <summary>
     /// Rectangle zone checked against the player each dispatcher tick, raising touch on entry, hold

@@ -11,12 +11,12 @@ using FlatRedBall.Collision;
 using FlatRedBall.Instructions;
 using FlatRedBall.Instructions.Reflection;
 using FlatRedBall.Audio;
-using Evveria.ParticleEffects;
+using Trashman.ParticleEffects;
 using FlatRedBall.Math;
 using Microsoft.Xna.Framework.Input;
 
 
-namespace Evveria.Level
+namespace Trashman.Level
 {
     /// <summary>
     /// Marker of four stacked rings, a spinning pyramid and a scatter emitter. Create must run

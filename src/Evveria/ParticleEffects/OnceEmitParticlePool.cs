@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Evveria.AssetLoader.Prototype;
-using Evveria.Common;
+using Trashman.AssetLoader.Prototype;
+using Trashman.Common;
 
-namespace Evveria.ParticleEffects
+namespace Trashman.ParticleEffects
 {
     public class OnceEmitParticlePool
     {

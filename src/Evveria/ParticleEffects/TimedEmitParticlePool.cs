@@ -4,10 +4,10 @@ using FlatRedBall;
 using FlatRedBall.Math;
 using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework;
-using Evveria.AssetLoader.Prototype;
+using Trashman.AssetLoader.Prototype;
 using System.Collections.Generic;
 
-namespace Evveria.ParticleEffects
+namespace Trashman.ParticleEffects
 {
 	/// <summary>
 	/// Singleton pool of timed particle effects, one queue per effect name. Effects taken out by

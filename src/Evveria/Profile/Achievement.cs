@@ -4,12 +4,12 @@ using System.Text;
 using FlatRedBall;
 using System.Xml.Serialization;
 using System.IO;
-using Evveria.Xml;
+using Trashman.Xml;
 using FlatRedBall.Graphics.Animation;
 using System.Security.Cryptography;
-using Evveria.UI;
+using Trashman.UI;
 
-namespace Evveria.Profile
+namespace Trashman.Profile
 {
     public static class Achievement
     {

@@ -4,12 +4,12 @@ using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using X10.Evveria.AssetLoader.Content.EMX.TMD;
-using Evveria.Character;
-using Evveria.Collision;
-using Evveria.Level;
-using Evveria.ParticleEffects;
+using Trashman.Character;
+using Trashman.Collision;
+using Trashman.Level;
+using Trashman.ParticleEffects;
 
-namespace Evveria.Weapons {
+namespace Trashman.Weapons {
 	public class ArchBolt : Bullet {
 		private float _lifeTime;
 		//Hit enemy

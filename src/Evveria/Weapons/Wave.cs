@@ -4,12 +4,12 @@ using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using X10.Evveria.AssetLoader.Content.EMX.TMD;
-using Evveria.AssetLoader.Prototype;
-using Evveria.Character;
-using Evveria.Collision;
-using Evveria.Level;
+using Trashman.AssetLoader.Prototype;
+using Trashman.Character;
+using Trashman.Collision;
+using Trashman.Level;
 
-namespace Evveria.Weapons {
+namespace Trashman.Weapons {
 
 	public class Wave : Bullet {
 
