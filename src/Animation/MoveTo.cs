@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 
 using FlatRedBall;
-using FlatRedBall.Instructions;
 
 using Trashman.Character;
 namespace Trashman.Animation

@@ -1,4 +1,3 @@
-using FlatRedBall.Debugging;
 using Trashman.Character;
 using Trashman.Common;
 using System.Collections.Generic;

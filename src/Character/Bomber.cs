@@ -3,9 +3,7 @@ namespace Trashman.Character
     using System;
     using System.Collections.Generic;
     using FlatRedBall;
-    using FlatRedBall.Content.SpriteRig;
     using FlatRedBall.Graphics.Particle;
-    using FlatRedBall.Instructions;
     using FlatRedBall.ManagedSpriteGroups;
     using FlatRedBall.Math;
     using FlatRedBall.Math.Geometry;

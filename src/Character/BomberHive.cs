@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 using FlatRedBall;
 using FlatRedBall.Math.Geometry;
+using Point = FlatRedBall.Math.Geometry.Point;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Model;
 

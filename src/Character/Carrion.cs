@@ -3,6 +3,7 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Graphics;
+using FlatRedBall.Graphics.PostProcessing;
 using Microsoft.Xna.Framework;
 using X10.FRB;
 using FlatRedBall.Graphics.Particle;
@@ -23,8 +24,6 @@ using Microsoft.Xna.Framework.Graphics;
 using X10.Trashman.AssetLoader.Content.FRAG;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.ManagedSpriteGroups;
-using FlatRedBall.Content.SpriteRig;
-using FlatRedBall.Math.Splines;
 using FlatRedBall.Graphics.Model;
 using FlatRedBall.Audio;
 using Trashman.Cinematic;

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall;
 using FlatRedBall.Math.Geometry;
+using Point = FlatRedBall.Math.Geometry.Point;
 
 namespace Trashman.Character
 {

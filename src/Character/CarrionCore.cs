@@ -10,6 +10,7 @@ using Trashman.ParticleEffects;
 using FlatRedBall.Audio;
 using FlatRedBall;
 using FlatRedBall.Math.Geometry;
+using Point = FlatRedBall.Math.Geometry.Point;
 using X10.FRB;
 
 using Microsoft.Xna.Framework;

@@ -7,6 +7,7 @@ namespace Trashman.Character
     using FlatRedBall.ManagedSpriteGroups;
     using FlatRedBall.Math;
     using FlatRedBall.Math.Geometry;
+    using Point = FlatRedBall.Math.Geometry.Point;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using Trashman.Character.Stage;

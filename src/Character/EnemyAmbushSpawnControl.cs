@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
-using FlatRedBall.Instructions;
 using X10.FRB;
 
 using Trashman.Common;

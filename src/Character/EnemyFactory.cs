@@ -13,13 +13,10 @@ namespace Trashman.Character
     using Trashman.Xml;
     using Microsoft.Xna.Framework;
     using FlatRedBall;
-    using FlatRedBall.Glue;
     using FlatRedBall.Input;
     using FlatRedBall.Graphics;
     using FlatRedBall.IO;
-    using FlatRedBall.Instructions;
     using FlatRedBall.ManagedSpriteGroups;
-    using FlatRedBall.AI.Pathfinding;
     using Math = System.Math;
     using X10.FRB;
 

@@ -17,7 +17,6 @@ using FlatRedBall.Audio;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math;
-using FlatRedBall.Math.Collision;
 
 using Trashman;
 using Trashman.Screens;

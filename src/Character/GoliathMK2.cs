@@ -6,7 +6,7 @@ using FlatRedBall.Graphics.Particle;
 using FlatRedBall.ManagedSpriteGroups;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Content.SpriteRig;
+using Point = FlatRedBall.Math.Geometry.Point;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Trashman;

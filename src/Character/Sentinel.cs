@@ -2076,7 +2076,7 @@ namespace Trashman.Character
                             OnceEmitParticlePool.Instance.Emit(ref tempPosition, Direction.None, "Boss_sentinel_cloak");
                             _spriteRig.SetPose("landing_decloak");
                             _playerTouchDamage = false;
-                            Sprite backgroundPlatform = null;
+                            PositionedObject backgroundPlatform = null;
                             // Searches from the end for a platform or box at Y 224 or lower. If
                             // none is found, backgroundPlatform stays null.
                             for (int i = BackgroundPlatform.Platform.Count - 1; i >= 0; i--)

@@ -9,6 +9,7 @@ using Trashman.Common;
 using Trashman.Items;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;
+using Point = FlatRedBall.Math.Geometry.Point;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Graphics;
 using X10.FRB;

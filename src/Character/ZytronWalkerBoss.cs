@@ -5,6 +5,7 @@ using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;
 using Trashman.Common;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;
+using Point = FlatRedBall.Math.Geometry.Point;
 using Trashman.States;
 using FlatRedBall;
 using Trashman.Cinematic;

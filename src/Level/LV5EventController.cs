@@ -6,9 +6,7 @@ namespace Trashman.Level
 	using X10.FRB;
 	using FlatRedBall;
 	using FlatRedBall.Math;
-	using FlatRedBall.Gui;
 	using FlatRedBall.Audio;
-	using FlatRedBall.Content;
 	using FlatRedBall.IO;
 	using FlatRedBall.ManagedSpriteGroups;
 	using Microsoft.Xna.Framework;
@@ -20,9 +18,6 @@ namespace Trashman.Level
 	using FlatRedBall.Graphics.Model;
 	using FlatRedBall.Graphics.Animation;
 	using FlatRedBall.Graphics.Particle;
-	using FlatRedBall.Graphics.PolygonPrimitives;
-	using EditorObjects.IoHelpers;
-	using FlatRedBall.TileCollisions;
 
 	using Key = Microsoft.Xna.Framework.Input.Keys;
 

@@ -6,7 +6,6 @@ using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Audio;
-using FlatRedBall.AI.Pathfinding;
 using Microsoft.Xna.Framework.Media;
 
 namespace Trashman.UI

@@ -6,7 +6,6 @@ namespace Trashman.UI
 {
   using Trashman.Character;
   using FlatRedBall;
-  using FlatRedBall.Content.SpriteRig;
   using FlatRedBall.Graphics;
   using FlatRedBall.ManagedSpriteGroups;
   using X10.FRB;

@@ -1,6 +1,5 @@
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Instructions;
 using FlatRedBall.Input;
 using FlatRedBall.Audio;
 using Microsoft.Xna.Framework;

@@ -1,12 +1,10 @@
 using Microsoft.Xna.Framework;
 
 using FlatRedBall;
-using FlatRedBall.Physics;
 using FlatRedBall.Audio;
 using FlatRedBall.Input;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics;
-using FlatRedBall.SpriteAnimation;
 using System.Diagnostics;
 using X10.Trashman.AssetLoader.Content.GUI.CTL;
 

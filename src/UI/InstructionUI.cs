@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 
 using FlatRedBall;
-using FlatRedBall.Gui;
 using FlatRedBall.Input;
-using FlatRedBall.Instructions;
 using FlatRedBall.IO;
 using FlatRedBall.ManagedSpriteGroups;
 using FlatRedBall.Graphics;
-using FlatRedBall.Math.Splines;
 using FlatRedBall.Graphics.Animation;
 
 using Microsoft.Xna.Framework;

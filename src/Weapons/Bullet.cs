@@ -2,7 +2,6 @@ using System;
 using X10.FRB;
 using FlatRedBall;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,6 +1,7 @@
 using FlatRedBall;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
+using Point = FlatRedBall.Math.Geometry.Point;
 using X10.FRB;
 using Microsoft.Xna.Framework;
 using Trashman.Character;

@@ -11,7 +11,6 @@ using Trashman.Character;
 using Trashman.Collision;
 using Trashman.AssetLoader.Prototype;
 using X10.Trashman.AssetLoader.Content.EMX.TMD;
-using FlatRedBall.Instructions;
 using X10.Trashman.AssetLoader.Content.EMX.ONC;
 using Trashman.ParticleEffects;
 using Trashman.Level;

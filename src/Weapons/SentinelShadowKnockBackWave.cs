@@ -4,6 +4,7 @@ using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
+using Point = FlatRedBall.Math.Geometry.Point;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using X10.FRB;

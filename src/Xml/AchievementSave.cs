@@ -7,9 +7,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Math.Splines;
-using FlatRedBall.Utilities;
-using FlatRedBall.Gui;
 
 using FlatRedBall.Math;
 using StateInterpolationPlugin;

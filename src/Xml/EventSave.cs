@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using FlatRedBall.Glue.StateInterpolation;
 using Microsoft.Xna.Framework;
 using Trashman.Common;
 using Trashman.Items;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
+using Point = FlatRedBall.Math.Geometry.Point;
 using Microsoft.Xna.Framework;
 using X10.Evveria.AssetLoader.Content.EMX.TMD;
 using Trashman.Character;
