@@ -156,8 +156,8 @@ namespace FlatRedBall
 			if (!_loaded.TryGetValue(contentManagerName, out loaded))
 				_loaded[contentManagerName] = loaded = new Dictionary<string, object>();
 			object asset;
-			if (!loaded.TryGetValue(assetName, out asset))
-				loaded[assetName] = asset = Read<T>(assetName, contentManagerName);
+			if (!loaded.TryGetValue(assetName, out asset) && (asset = Read<T>(assetName, contentManagerName)) != null)
+				loaded[assetName] = asset;
 			return (T)asset;
 		}
 

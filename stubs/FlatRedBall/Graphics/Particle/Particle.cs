@@ -1,6 +1,5 @@
 // Stand-in for the FlatRedBall engine (written from the game's calls; renders nothing).
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Math;
 
 namespace FlatRedBall.Graphics.Particle
@@ -24,17 +23,16 @@ namespace FlatRedBall.Graphics.Particle
 	}
 
 	/// <summary>
-	/// Makes particle sprites at its position. A loaded emitter without data is blank: it emits
-	/// one untextured particle every tenth of a second that lives one second.
+	/// Makes particle sprites at its position. Its data is not loaded, so it is blank: it emits one
+	/// untextured particle every tenth of a second that lives one second.
 	/// </summary>
 	public class Emitter : PositionedObject
 	{
 		public EmissionSettings EmissionSettings = new EmissionSettings();
 		public Layer LayerToEmitOn;
 		public bool ParentVelocityChangesEmissionVelocity, BoundedEmission;
-		internal Texture2D _texture;
-		internal float _secondFrequency = 0.1f, _secondsLasting = 1, _sinceEmission;
-		internal int _numberPerEmission = 1;
+		const float SecondFrequency = 0.1f, SecondsLasting = 1;
+		float _sinceEmission;
 
 		/// <summary>Emits whenever the emission period has passed since the last emission.</summary>
 		public void TimedEmit()
@@ -45,9 +43,9 @@ namespace FlatRedBall.Graphics.Particle
 		public void TimedEmit(SpriteList particles)
 		{
 			_sinceEmission += TimeManager.SecondDifference;
-			if (_sinceEmission < _secondFrequency)
+			if (_sinceEmission < SecondFrequency)
 				return;
-			_sinceEmission %= _secondFrequency;
+			_sinceEmission %= SecondFrequency;
 			Emit(particles);
 		}
 
@@ -61,32 +59,28 @@ namespace FlatRedBall.Graphics.Particle
 			UpdateDependencies();
 			EmissionSettings s = EmissionSettings;
 			System.Random random = FlatRedBallServices.Random;
-			for (int i = 0; i < _numberPerEmission; i++)
-			{
-				Sprite particle = new Sprite();
-				particle.Texture = _texture;
-				particle.Position = Position;
-				particle.Velocity = new Vector3(s.XVelocity + s.XVelocityRange * (float)random.NextDouble(), s.YVelocity + s.YVelocityRange * (float)random.NextDouble(), s.ZVelocity);
-				if (s.VelocityRangeType == RangeType.Wedge || s.VelocityRangeType == RangeType.Cone)
-					particle.Velocity = Vector3.Transform(particle.Velocity, Matrix.CreateRotationZ(s.WedgeAngle + s.WedgeSpread * ((float)random.NextDouble() - 0.5f)));
-				if (ParentVelocityChangesEmissionVelocity && Parent != null)
-					particle.Velocity += Parent.Top.Velocity;
-				particle.Acceleration = new Vector3(s.XAcceleration + s.XAccelerationRange * (float)random.NextDouble(), s.YAcceleration + s.YAccelerationRange * (float)random.NextDouble(), 0);
-				particle.ScaleX = s.ScaleX + s.ScaleXRange * (float)random.NextDouble();
-				particle.ScaleY = s.ScaleY + s.ScaleYRange * (float)random.NextDouble();
-				particle.ScaleXVelocity = s.ScaleXVelocity;
-				particle.ScaleYVelocity = s.ScaleYVelocity;
-				particle.RotationZ = RotationZ + s.RotationZ;
-				particle.Red = s.Red;
-				particle.Green = s.Green;
-				particle.Blue = s.Blue;
-				particle._secondsToLive = _secondsLasting;
-				SpriteManager.AddParticleSprite(particle);
-				if (LayerToEmitOn != null)
-					SpriteManager.AddToLayer(particle, LayerToEmitOn);
-				if (particles != null)
-					particles.Add(particle);
-			}
+			Sprite particle = new Sprite();
+			particle.Position = Position;
+			particle.Velocity = new Vector3(s.XVelocity + s.XVelocityRange * (float)random.NextDouble(), s.YVelocity + s.YVelocityRange * (float)random.NextDouble(), s.ZVelocity);
+			if (s.VelocityRangeType == RangeType.Wedge || s.VelocityRangeType == RangeType.Cone)
+				particle.Velocity = Vector3.Transform(particle.Velocity, Matrix.CreateRotationZ(s.WedgeAngle + s.WedgeSpread * ((float)random.NextDouble() - 0.5f)));
+			if (ParentVelocityChangesEmissionVelocity && Parent != null)
+				particle.Velocity += Parent.Top.Velocity;
+			particle.Acceleration = new Vector3(s.XAcceleration + s.XAccelerationRange * (float)random.NextDouble(), s.YAcceleration + s.YAccelerationRange * (float)random.NextDouble(), 0);
+			particle.ScaleX = s.ScaleX + s.ScaleXRange * (float)random.NextDouble();
+			particle.ScaleY = s.ScaleY + s.ScaleYRange * (float)random.NextDouble();
+			particle.ScaleXVelocity = s.ScaleXVelocity;
+			particle.ScaleYVelocity = s.ScaleYVelocity;
+			particle.RotationZ = RotationZ + s.RotationZ;
+			particle.Red = s.Red;
+			particle.Green = s.Green;
+			particle.Blue = s.Blue;
+			particle._secondsToLive = SecondsLasting;
+			SpriteManager.AddParticleSprite(particle);
+			if (LayerToEmitOn != null)
+				SpriteManager.AddToLayer(particle, LayerToEmitOn);
+			if (particles != null)
+				particles.Add(particle);
 		}
 
 		internal Emitter Clone()
