@@ -247,10 +247,10 @@ namespace Trashman {
 			// a blank separator line.
 			DirectoryInfo[] subDirs = dir.GetDirectories("ARES");
 			if (subDirs.Length == 0) {
-				Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\ARES");
+				Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"/ARES");
 			}
 
-			StreamWriter newLog = new StreamWriter(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\ARES\error.log", true);
+			StreamWriter newLog = new StreamWriter(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"/ARES/error.log", true);
 			newLog.WriteLine(message);
 			newLog.WriteLine(System.DateTime.Now.ToString());
 			newLog.WriteLine();
@@ -355,7 +355,7 @@ namespace Trashman {
 					// When the folder exists but the file does not, the current defaults are
 					// written out unvalidated. The clamping below only runs on a file that was
 					// read.
-					StreamWriter SW = new StreamWriter(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\ARES\config.ini");
+					StreamWriter SW = new StreamWriter(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"/ARES/config.ini");
 					SW.WriteLine("width " + GameSetting.Width);
 					SW.WriteLine("height " + GameSetting.Height);
 					SW.WriteLine("fullscreen " + GameSetting.FullScreen);
@@ -365,8 +365,8 @@ namespace Trashman {
 					SW.Close();
 				}
 			} else {
-				Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\ARES");
-				StreamWriter SW = new StreamWriter(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\ARES\config.ini");
+				Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"/ARES");
+				StreamWriter SW = new StreamWriter(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"/ARES/config.ini");
 				SW.WriteLine("width " + GameSetting.Width);
 				SW.WriteLine("height " + GameSetting.Height);
 				SW.WriteLine("fullscreen " + GameSetting.FullScreen);

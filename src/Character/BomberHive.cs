@@ -536,7 +536,7 @@ namespace Trashman.Character
             _rackDiffuseTexture = _rack.GetATexture();
             _baseDiffuseTexture = _base.GetATexture();
 
-            _basicEffect = new BasicEffect(FlatRedBallServices.GraphicsDevice, null);
+            _basicEffect = new BasicEffect(FlatRedBallServices.GraphicsDevice);
 
         }
 
@@ -600,8 +600,6 @@ namespace Trashman.Character
 
                Matrix.CreateTranslation(model.Parent.Position + model.RelativePosition);
 
-            FlatRedBallServices.GraphicsDevice.VertexDeclaration =
-                   new VertexDeclaration(FlatRedBallServices.GraphicsDevice, VertexPositionNormalTexture.VertexElements);
 
             FlatRedBallServices.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
             FlatRedBallServices.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Microsoft.Xna.Framework;
 
 using FlatRedBall;
 using FlatRedBall.Math;

@@ -18,7 +18,6 @@ using Trashman.Items;
 using Trashman.UI;
 using Trashman.Tiles;
 using Microsoft.Xna.Framework.Graphics;
-using XmlSerializedValuePair;
 using X10.Trashman.AssetLoader.Content.EMX.ONC;
 using X10.Trashman.AssetLoader.Content.EMX.STL;
 using FlatRedBall.Graphics.Particle;

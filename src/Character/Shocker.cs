@@ -507,7 +507,7 @@ namespace Trashman.Character
         {
             _diffuseTexture = _body.GetATexture();
 
-            _basicEffect = new BasicEffect(FlatRedBallServices.GraphicsDevice, null);
+            _basicEffect = new BasicEffect(FlatRedBallServices.GraphicsDevice);
         }
 
         public void Draw(Camera camera)
@@ -560,7 +560,6 @@ namespace Trashman.Character
                 * Matrix.CreateRotationZ(model.Parent.RotationZ + model.RelativeRotationZ)
                 * Matrix.CreateTranslation(model.Parent.Position + model.RelativePosition);
 
-            FlatRedBallServices.GraphicsDevice.VertexDeclaration = new VertexDeclaration(FlatRedBallServices.GraphicsDevice, VertexPositionNormalTexture.VertexElements);
             FlatRedBallServices.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
             FlatRedBallServices.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
 

@@ -585,10 +585,10 @@ namespace Trashman.Screens
 
           var directories = new DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal)).GetDirectories("ARES");
           if (directories.Length == 0)
-            directories = new[] { System.IO.Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\ARES") };
+            directories = new[] { System.IO.Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/ARES") };
           var files = directories[0].GetFiles("error.log");
 
-          StreamWriter file = new StreamWriter(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\ARES\\error.log", true);
+          StreamWriter file = new StreamWriter(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/ARES/error.log", true);
           file.WriteLine(msg);
           file.WriteLine(System.DateTime.Now.ToString());
           file.WriteLine();

@@ -12,7 +12,6 @@ using FlatRedBall.Utilities;
 using FlatRedBall.Gui;
 
 using FlatRedBall.Math;
-using StateInterpolationPlugin;
 using FlatRedBall.Math.Geometry;
 
 #endregion

@@ -13,7 +13,6 @@ using FlatRedBall.Utilities;
 using FlatRedBall.Gui;
 
 using FlatRedBall.Math;
-using StateInterpolationPlugin;
 using FlatRedBall.Math.Geometry;
 
 #endregion

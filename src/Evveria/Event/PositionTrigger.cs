@@ -39,7 +39,7 @@ namespace Trashman.Event
             this.ScaleX = size.X;
             this.ScaleY = size.Y;
             this.Position = position;
-            this.Color = new Microsoft.Xna.Framework.Graphics.Color(255, 0, 0);     //red
+            this.Color = new Microsoft.Xna.Framework.Color(255, 0, 0);     //red
 
             // Registers with the dispatcher before _activate is set; Notify does nothing until it
             // is true.

@@ -25,7 +25,7 @@ namespace Trashman.Profile
 
             // The ARES folder must already exist, because GetFiles throws outside the try if it is
             // missing. Key and IV are set here, so LoadData must run before any SaveData.
-            string[] files = Directory.GetFiles(Environment.GetFolderPath( Environment.SpecialFolder.Personal) + @"\ARES\", "current.ach");
+            string[] files = Directory.GetFiles(Environment.GetFolderPath( Environment.SpecialFolder.Personal) + @"/ARES/", "current.ach");
             if (files.Length > 0)
             {
                 FileStream fileStream = null;
@@ -37,7 +37,7 @@ namespace Trashman.Profile
                     fileStream = new FileStream(files[0], FileMode.Open, FileAccess.Read);
                     CryptoStream stream = new CryptoStream(fileStream, decryptor, CryptoStreamMode.Read);
 
-                    XmlSerializer serializer = FlatRedBall.IO.Xml.Helper.GetXmlSerializer(typeof(AchievementSave));
+                    XmlSerializer serializer = Helper.GetXmlSerializer(typeof(AchievementSave));
 
                     tempStream = new MemoryStream();
                     int readValue = stream.ReadByte();
@@ -108,8 +108,8 @@ namespace Trashman.Profile
             }
 
             // Create truncates any existing file, so the whole list is written every time.
-            FileStream fs = new FileStream(Environment.GetFolderPath( Environment.SpecialFolder.Personal) + @"\ARES\current.ach", FileMode.Create, FileAccess.ReadWrite);
-            XmlSerializer xzs = FlatRedBall.IO.Xml.Helper.GetXmlSerializer(typeof(AchievementSave));
+            FileStream fs = new FileStream(Environment.GetFolderPath( Environment.SpecialFolder.Personal) + @"/ARES/current.ach", FileMode.Create, FileAccess.ReadWrite);
+            XmlSerializer xzs = Helper.GetXmlSerializer(typeof(AchievementSave));
 
             ICryptoTransform encryptor = DES.CreateEncryptor();
             CryptoStream stream = new CryptoStream(fs, encryptor, CryptoStreamMode.Write);
