@@ -9,7 +9,6 @@ using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics.Animation;
 
 using FlatRedBall.Math;
-using StateInterpolationPlugin;
 using FlatRedBall.Math.Geometry;
 
 #endregion
