@@ -48,10 +48,11 @@ namespace FlatRedBall
 			CameraCullMode = camera.CameraCullMode;
 		}
 
-		/// <summary>The world X under a screen X (0 to width) at depth z.</summary>
-		internal float WorldXAt(float screenX, float width, float z)
+		/// <summary>The world point under a screen point (pixels from the top left) at depth z.</summary>
+		internal Vector2 WorldAt(Vector2 screen, Vector2 screenSize, float z)
 		{
-			return X + (screenX / width * 2 - 1) * (Z - z) * (float)System.Math.Tan(FieldOfView / 2) * AspectRatio;
+			float halfHeight = (Z - z) * (float)System.Math.Tan(FieldOfView / 2);
+			return new Vector2(X + (screen.X / screenSize.X * 2 - 1) * halfHeight * AspectRatio, Y + (1 - screen.Y / screenSize.Y * 2) * halfHeight);
 		}
 	}
 }

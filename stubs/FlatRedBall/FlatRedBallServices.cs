@@ -97,6 +97,7 @@ namespace FlatRedBall
 		public static readonly Random Random = new Random();
 		public static readonly GraphicsOptions GraphicsOptions = new GraphicsOptions();
 
+		public static Game Game { get { return _game; } }
 		public static GraphicsDevice GraphicsDevice { get { return _graphicsDevice; } }
 
 		public static void InitializeFlatRedBall(Game game, GraphicsDeviceManager graphics)

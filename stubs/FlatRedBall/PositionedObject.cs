@@ -40,6 +40,7 @@ namespace FlatRedBall
 		public float RelativeY { get { return RelativePosition.Y; } set { RelativePosition.Y = value; } }
 		public float RelativeZ { get { return RelativePosition.Z; } set { RelativePosition.Z = value; } }
 		public float RelativeXVelocity { get { return RelativeVelocity.X; } set { RelativeVelocity.X = value; } }
+		public float RelativeYVelocity { get { return RelativeVelocity.Y; } set { RelativeVelocity.Y = value; } }
 
 		/// <summary>Rotations are kept within [0, 2pi).</summary>
 		public float RotationX { get { return _rotX; } set { _rotX = Wrap(value); } }
@@ -98,7 +99,7 @@ namespace FlatRedBall
 		}
 
 		/// <summary>Places an attached object from its parent's position and rotation.</summary>
-		public void UpdateDependencies()
+		internal void UpdateDependencies()
 		{
 			if (_parent == null)
 				return;
