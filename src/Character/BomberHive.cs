@@ -545,44 +545,29 @@ namespace Trashman.Character
         {
             // Every render state changed below is saved first and restored at the end, so other
             // drawable batches see the device as they left it.
-            CullMode oldCullMode = FlatRedBallServices.GraphicsDevice.RenderState.CullMode;
+            RasterizerState oldRasterizerState = FlatRedBallServices.GraphicsDevice.RasterizerState;
+            BlendState oldBlendState = FlatRedBallServices.GraphicsDevice.BlendState;
+            DepthStencilState oldDepthStencilState = FlatRedBallServices.GraphicsDevice.DepthStencilState;
 
-            bool oldAlphaEnable = FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendEnable;
-            BlendFunction oldAlphaOPeration = FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendOperation;
-            Blend oldAlphaSource = FlatRedBallServices.GraphicsDevice.RenderState.AlphaSourceBlend;
-            Blend oldDestination = FlatRedBallServices.GraphicsDevice.RenderState.DestinationBlend;
 
-            bool depthEnable = FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferEnable;
-            bool postDepth = FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferWriteEnable;
-            CompareFunction depthFun = FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferFunction;
 
             // Counter-clockwise faces are culled, and depth is both tested and written. The alpha
             // blend lets the blink transparency show.
-            FlatRedBallServices.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+            FlatRedBallServices.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
+            FlatRedBallServices.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
+            FlatRedBallServices.GraphicsDevice.DepthStencilState = new DepthStencilState { DepthBufferFunction = CompareFunction.Less };
 
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendEnable = true ;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendOperation = BlendFunction.Add;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaSourceBlend = Blend.SourceAlpha;
-            FlatRedBallServices.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferEnable = true;
 
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferFunction = CompareFunction.Less;
 
             DrawPositionedModel(_base, camera, _basicEffect, _baseDiffuseTexture);
             DrawPositionedModel(_rack, camera, _basicEffect, _rackDiffuseTexture);
 
            
-            FlatRedBallServices.GraphicsDevice.RenderState.CullMode = oldCullMode;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendEnable = oldAlphaEnable;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendOperation = oldAlphaOPeration ;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaSourceBlend = oldAlphaSource;
-            FlatRedBallServices.GraphicsDevice.RenderState.DestinationBlend = oldDestination;
+            FlatRedBallServices.GraphicsDevice.RasterizerState = oldRasterizerState;
+            FlatRedBallServices.GraphicsDevice.BlendState = oldBlendState;
+            FlatRedBallServices.GraphicsDevice.DepthStencilState = oldDepthStencilState;
 
 
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferEnable = depthEnable;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferWriteEnable = postDepth;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferFunction = depthFun;
         }
 
         private void DrawPositionedModel(PositionedModel model, Camera camera, BasicEffect bEffect, Texture2D texture)
@@ -602,8 +587,7 @@ namespace Trashman.Character
                Matrix.CreateTranslation(model.Parent.Position + model.RelativePosition);
 
 
-            FlatRedBallServices.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            FlatRedBallServices.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            FlatRedBallServices.GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
 
             for (int i = 0; i < model.XnaModel.Meshes.Count; i++)
             {

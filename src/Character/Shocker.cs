@@ -514,36 +514,21 @@ namespace Trashman.Character
         {
             // Render state is saved and restored around the model draw, so later sprite batches
             // keep their own cull, blend and depth settings.
-            CullMode tempCullMode = FlatRedBallServices.GraphicsDevice.RenderState.CullMode;
-            bool tempBlending = FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendEnable;
-            BlendFunction temAlphaBlendOperation = FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendOperation;
-            Blend tempAlphaSourceBlend = FlatRedBallServices.GraphicsDevice.RenderState.AlphaSourceBlend;
-            Blend tempAlphaDestBlend = FlatRedBallServices.GraphicsDevice.RenderState.DestinationBlend;
-            bool tempDepthBufferEnable = FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferEnable;
-            bool tempDepthBufferWriteEnable = FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferWriteEnable;
-            CompareFunction tempDepthBufferFunction = FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferFunction;
+            RasterizerState oldRasterizerState = FlatRedBallServices.GraphicsDevice.RasterizerState;
+            BlendState oldBlendState = FlatRedBallServices.GraphicsDevice.BlendState;
+            DepthStencilState oldDepthStencilState = FlatRedBallServices.GraphicsDevice.DepthStencilState;
 
             // Alpha blending with a depth test and depth writes lets the 0.8 alpha blink show
             // while the model still hides its own back faces.
-            FlatRedBallServices.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendOperation = BlendFunction.Add;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaSourceBlend = Blend.SourceAlpha;
-            FlatRedBallServices.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferFunction = CompareFunction.Less;
+            FlatRedBallServices.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
+            FlatRedBallServices.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
+            FlatRedBallServices.GraphicsDevice.DepthStencilState = new DepthStencilState { DepthBufferFunction = CompareFunction.Less };
 
             DrawPositionedModel(_body, camera, _basicEffect, _diffuseTexture);
 
-            FlatRedBallServices.GraphicsDevice.RenderState.CullMode = tempCullMode;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendEnable = tempBlending;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaBlendOperation = temAlphaBlendOperation;
-            FlatRedBallServices.GraphicsDevice.RenderState.AlphaSourceBlend = tempAlphaSourceBlend;
-            FlatRedBallServices.GraphicsDevice.RenderState.DestinationBlend = tempAlphaDestBlend;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferEnable = tempDepthBufferEnable;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferWriteEnable = tempDepthBufferWriteEnable;
-            FlatRedBallServices.GraphicsDevice.RenderState.DepthBufferFunction = tempDepthBufferFunction;
+            FlatRedBallServices.GraphicsDevice.RasterizerState = oldRasterizerState;
+            FlatRedBallServices.GraphicsDevice.BlendState = oldBlendState;
+            FlatRedBallServices.GraphicsDevice.DepthStencilState = oldDepthStencilState;
         }
 
         void DrawPositionedModel(PositionedModel model, FlatRedBall.Camera camera, BasicEffect bEffect, Texture2D texture)
@@ -560,8 +545,7 @@ namespace Trashman.Character
                 * Matrix.CreateRotationZ(model.Parent.RotationZ + model.RelativeRotationZ)
                 * Matrix.CreateTranslation(model.Parent.Position + model.RelativePosition);
 
-            FlatRedBallServices.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            FlatRedBallServices.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            FlatRedBallServices.GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
 
             foreach (ModelMesh mesh in model.XnaModel.Meshes)
             {
