@@ -84,7 +84,9 @@ namespace FlatRedBall
 
 	/// <summary>
 	/// Starts the engine, runs its per-frame work and loads content. A file that is there is
-	/// read; missing content comes back as a blank placeholder.
+	/// read; missing content comes back as a blank placeholder: a small white texture, a model with
+	/// no mesh, an empty scene, a rig or emitter list whose parts come into being when asked for,
+	/// one animation chain of one blank frame.
 	/// </summary>
 	public static class FlatRedBallServices
 	{
@@ -100,10 +102,19 @@ namespace FlatRedBall
 		public static Game Game { get { return _game; } }
 		public static GraphicsDevice GraphicsDevice { get { return _graphicsDevice; } }
 
+		/// <summary>Starts the engine for the game with empty managers and no content loaded.</summary>
 		public static void InitializeFlatRedBall(Game game, GraphicsDeviceManager graphics)
 		{
 			_game = game;
 			_graphicsDevice = graphics.GraphicsDevice;
+			_loaded.Clear();
+			_contentManagers.Clear();
+			TimeManager.TimeFactor = 1;
+			SpriteManager.Clear();
+			TextManager.Texts.Clear();
+			ShapeManager.Shapes.Clear();
+			ModelManager.Models.Clear();
+			AudioManager.PositionedSounds.Clear();
 			if (_graphicsDevice != null)
 				SpriteManager.Camera.AspectRatio = _graphicsDevice.Viewport.AspectRatio;
 		}
@@ -224,7 +235,14 @@ namespace FlatRedBall
 				return emitters;
 			}
 			if (typeof(T) == typeof(AnimationChainList))
-				return new AnimationChainList();
+			{
+				AnimationChain chain = new AnimationChain();
+				chain.Name = assetName;
+				chain.Add(new AnimationFrame(BlankTexture(assetName), 0.1f));
+				AnimationChainList chains = new AnimationChainList();
+				chains.Add(chain);
+				return chains;
+			}
 			return null;
 		}
 

@@ -137,8 +137,21 @@ namespace FlatRedBall
 
 	public class SpriteList : PositionedObjectList<Sprite>
 	{
-		/// <summary>Makes the blank sprite for a name that is not found; by default it only joins this list.</summary>
+		/// <summary>
+		/// Set on the lists of content that was not loaded: it makes the blank sprite for a name, or
+		/// an index, that is not there.
+		/// </summary>
 		internal System.Func<string, Sprite> _grow;
+
+		public new Sprite this[int index]
+		{
+			get
+			{
+				while (_grow != null && index >= Count)
+					_grow(null);
+				return base[index];
+			}
+		}
 
 		public bool Visible { set { foreach (Sprite sprite in this) sprite.Visible = value; } }
 		public float Alpha { set { foreach (Sprite sprite in this) sprite.Alpha = value; } }

@@ -190,6 +190,18 @@ namespace FlatRedBall
 			Layers.Insert(0, layer);
 		}
 
+		internal static void Clear()
+		{
+			Sprites.Clear();
+			Particles.Clear();
+			Emitters.Clear();
+			Layers.Clear();
+			DrawableBatches.Clear();
+			_cameras.Clear();
+			_topLayer.Sprites.Clear();
+			_topLayer.Texts.Clear();
+		}
+
 		/// <summary>Orders the sprites by texture, then keeps that order.</summary>
 		public static void SortTexturesSecondary()
 		{
