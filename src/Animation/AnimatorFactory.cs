@@ -3,7 +3,6 @@ namespace Trashman.Animation
     using System;
     using System.Collections.Generic;
     using Trashman.Collision;
-    using Trashman.Effect;
     using Trashman.Character;
     using Trashman.Common;
 

@@ -10,7 +10,6 @@ namespace Trashman.Character
     using FlatRedBall.Math;
     using FlatRedBall.Math.Geometry;
     using Microsoft.Xna.Framework;
-    using X10;
     using X10.FRB;
     using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;
     using Trashman.AssetLoader.Prototype;

@@ -9,7 +9,6 @@ using FlatRedBall.Graphics.Particle;
 using System.Collections.Generic;
 using Trashman.Common;
 using Trashman.Collision;
-using Trashman.Character.Collision;
 using Trashman.AssetLoader.Prototype;
 using Trashman.Level;
 using FlatRedBall.Math.Geometry;
@@ -17,10 +16,8 @@ using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;
 using Trashman.UI;
 using X10.Trashman.AssetLoader.Content.EMX.ONC;
 using Trashman.ParticleEffects;
-using X10.Trashman.AssetLoader.Content.EMX.CTN;
 using X10.Trashman.AssetLoader.Content.EMX.TMD;
 using Microsoft.Xna.Framework.Graphics;
-using X10.Trashman.AssetLoader.Content.FRAG;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.ManagedSpriteGroups;
 using FlatRedBall.Content.SpriteRig;
@@ -30,7 +27,6 @@ using FlatRedBall.Audio;
 using Trashman.Cinematic;
 using Trashman.Weapons;
 using Trashman.Items;
-using Trashman.Audio;
 using Trashman.Profile;
 using Point = FlatRedBall.Math.Geometry.Point;
 
@@ -326,7 +322,7 @@ namespace Trashman.Character {
 							// The wait sequence starts only when the player is airborne and not
 							// stuck, so it never begins with the player pinned on the ground.
 							// Until then the boss stays in Attack, still immune to damage.
-							if ( !_playerStuckFlag && GameSetting.CurrentPlayer.HoverState == HoverState.InAir ) {
+							if ( !_playerStuckFlag && GameSetting.CurrentPlayer.HoverState != HoverState.None ) {
 								EnableBodyDamage = false;
 								InputControlBinder.Enabled = false;
 								

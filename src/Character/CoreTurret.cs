@@ -9,7 +9,6 @@ namespace Trashman.Character
     using FlatRedBall.Math.Geometry;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
-    using Trashman.Character.Stage;
     using Trashman.Collision;
     using Trashman.Common;
     using Trashman.ParticleEffects;

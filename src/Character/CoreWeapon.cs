@@ -6,7 +6,6 @@ using FlatRedBall.Math;
 using FlatRedBall.Graphics;
 
 using X10.FRB;
-using X10.Interface;
 using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;
 using X10.Trashman.AssetLoader.Content.EMX.TMD;
 
@@ -14,7 +13,6 @@ using Trashman.ParticleEffects;
 using Trashman.Collision;
 using Trashman.Weapons;
 using Trashman.Common;
-using Trashman.Calc;
 using Trashman.AssetLoader.Prototype;
 
 namespace Trashman.Character

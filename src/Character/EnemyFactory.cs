@@ -5,10 +5,8 @@ namespace Trashman.Character
     using Trashman.Animation;
     using Trashman.Collision;
     using Trashman.Common;
-    using Trashman.Effect;
     using Trashman.Input;
     using Trashman.Level;
-    using Trashman.Sound;
     using Trashman.UI;
     using Trashman.Xml;
     using Microsoft.Xna.Framework;

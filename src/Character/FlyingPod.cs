@@ -3,7 +3,6 @@ using FlatRedBall;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.ManagedSpriteGroups;
 using Microsoft.Xna.Framework;
-using Trashman.AssetLoader;
 using Trashman.Common;
 using Trashman.Items;
 using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;

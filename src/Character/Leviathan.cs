@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Trashman.AssetLoader.Prototype;
 using Trashman.Animation;
 using Trashman.Common;
-using Trashman.Audio;
 using Trashman.Collision;
 using Trashman.Profile;
 using Trashman.ParticleEffects;

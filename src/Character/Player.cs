@@ -16,11 +16,9 @@ using Trashman.Common;
 using Trashman.Weapons;
 using Trashman.Items;
 using Trashman.UI;
-using Trashman.Tiles;
 using Microsoft.Xna.Framework.Graphics;
 using XmlSerializedValuePair;
 using X10.Trashman.AssetLoader.Content.EMX.ONC;
-using X10.Trashman.AssetLoader.Content.EMX.STL;
 using FlatRedBall.Graphics.Particle;
 using Trashman.AssetLoader.Prototype;
 using Trashman.ParticleEffects;
@@ -530,7 +528,7 @@ namespace Trashman.Character
             // returns to standing or falling, depending on the hover state.
             if (_fsm.CurrentState.Equals(State_Valkyl.GetInstance()))
             {
-                if (_hoverState == HoverState.NONE)
+                if (_hoverState == HoverState.None)
                     _fsm.ChangeState(State_Stand.GetInstance());
                 else
                     _fsm.ChangeState(State_Fall.GetInstance());
@@ -725,9 +723,9 @@ namespace Trashman.Character
             // The vertical part of MoveDirection comes only from the change in Y since last frame.
             // Equal Y leaves just the facing direction.
             if (_spriteRig.Root.Y < _lastYPos)
-                _moveDirection = (_faceDirection == Direction.Left) ? Direction.LeftDown : Direction.RightDown;
+                _moveDirection = (_faceDirection == Direction.Left) ? Direction.DownLeft : Direction.DownRight;
             else if (_spriteRig.Root.Y > _lastYPos)
-                _moveDirection = (_faceDirection == Direction.Left) ? Direction.LeftUp : Direction.RightUp;
+                _moveDirection = (_faceDirection == Direction.Left) ? Direction.UpLeft : Direction.UpRight;
             else
                 _moveDirection = _faceDirection;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using AssetLoader;
+using Content = X10.Trashman.AssetLoader.Content;
 using FlatRedBall;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics;

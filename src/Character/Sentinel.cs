@@ -16,7 +16,6 @@ using FlatRedBall.Math.Geometry;
 using Trashman.UI;
 using Trashman.Profile;
 using FlatRedBall.Graphics.Animation;
-using Trashman.FSM;
 using Trashman.Cinematic;
 using X10.FRB;
 using FlatRedBall.Graphics;

@@ -7,7 +7,6 @@ using FlatRedBall.Math.Geometry;
 using FlatRedBall.ManagedSpriteGroups;
 
 using X10.FRB;
-using X10.Trashman.Behavior.FSM;
 
 using Trashman.AssetLoader.Prototype;
 using Trashman.ParticleEffects;

@@ -19,7 +19,6 @@ using FlatRedBall.Math.Geometry;
 
 using Trashman.Common;
 using Trashman.Collision;
-using Trashman.Audio;
 using Trashman.Items;
 using Trashman.Level;
 using Trashman.Cinematic;
@@ -27,7 +26,6 @@ using Trashman.Weapons;
 using Trashman.ParticleEffects;
 using Trashman.UI;
 using Trashman.Profile;
-using Trashman.Inputs;
 
 using Point = FlatRedBall.Math.Geometry.Point;
 

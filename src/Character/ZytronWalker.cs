@@ -4,7 +4,6 @@ using FlatRedBall.Math;
 using Trashman.AssetLoader.Prototype;
 using FlatRedBall.ManagedSpriteGroups;
 using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;
-using Trashman.Components.State;
 using Trashman.Common;
 using Trashman.Items;
 using Microsoft.Xna.Framework;

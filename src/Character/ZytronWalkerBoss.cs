@@ -5,20 +5,16 @@ using X10.Trashman.AssetLoader.Content.SPR.RIG.ENM;
 using Trashman.Common;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;
-using Trashman.States;
 using FlatRedBall;
 using Trashman.Cinematic;
-using Trashman.Components.State;
 using Trashman.Items;
 using Trashman.UI;
 using Microsoft.Xna.Framework.Graphics;
-using X10.Trashman.Effect;
 using FlatRedBall.Graphics.Particle;
 using Trashman.Collision;
 using FlatRedBall.Graphics;
 using X10.FRB;
 using Trashman.ParticleEffects;
-using Trashman.Audio;
 using Trashman.Profile;
 
 namespace Trashman.Character

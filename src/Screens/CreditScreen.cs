@@ -4,7 +4,6 @@ using FlatRedBall;
 using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.Graphics;
-using Trashman.Managers;
 
 namespace Trashman.Screens
 {

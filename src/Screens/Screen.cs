@@ -9,7 +9,6 @@ namespace Trashman.Screens
   using Trashman.Level;
   using Trashman.Profile;
   using Trashman.UI;
-  using Trashman.Weapon.Bullet;
   using FlatRedBall;
   using FlatRedBall.Audio;
   using FlatRedBall.Content.Math.Geometry;

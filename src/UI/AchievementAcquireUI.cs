@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Storage;
 using System.IO.IsolatedStorage;
-using AssetLoader;
 using FlatRedBall;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics;

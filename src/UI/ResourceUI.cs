@@ -10,11 +10,9 @@ namespace Trashman.UI
     using Microsoft.Xna.Framework.Graphics;
 
     using X10.FRB;
-    using X10.FRB.PositionedObjectExtension;
     using X10.Trashman.AssetLoader.Content.GUI.HUD;
 
     using Trashman.Items;
-    using Trashman.UI.Prototype;
 
 
     /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics.Particle;
-using X10;
 using X10.FRB;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;

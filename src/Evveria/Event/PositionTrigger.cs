@@ -98,13 +98,11 @@ namespace Trashman.Event
                             onLeave(this, _onLeaveArgs);
                         }
 
-                        // Only OnceExist removes itself, and only after the player leaves; Always
-                        // and Once keep running here.
+                        // Only OnceExist removes itself, and only after the player leaves;
+                        // AlwaysExist keeps running here.
                         switch (_type)
                         {
-                            case TriggerType.Always:
-                                break;
-                            case TriggerType.Once:
+                            case TriggerType.AlwaysExist:
                                 break;
                             case TriggerType.OnceExist:
                                 _activate = false;
