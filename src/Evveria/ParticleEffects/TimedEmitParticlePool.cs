@@ -197,6 +197,19 @@ namespace Trashman.ParticleEffects
 			}
 		}
 
+		/// <summary>
+		/// Without a lifetime the effect runs until Destroy is called on it.
+		/// </summary>
+		public TimedEmitParticle Summon(string name, ref Vector3 position)
+		{
+			return Summon(name, ref position, -1f);
+		}
+
+		public TimedEmitParticle Summon(string name, PositionedObject parent)
+		{
+			return Summon(name, parent, -1f);
+		}
+
 		public TimedEmitParticle Summon(string name, ref Vector3 position, float lifeTime)
 		{
 			return Summon(name, ref position, null, ref position, 0, 0, lifeTime);

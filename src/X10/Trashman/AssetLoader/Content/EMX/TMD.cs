@@ -1,0 +1,69 @@
+// Generated loaders: each class names the asset of this content folder that it loads.
+using Trashman.AssetLoader.Prototype;
+
+namespace X10.Trashman.AssetLoader.Content.EMX.TMD
+{
+    public class Emitteracid_charge : EmitterListLoader { public Emitteracid_charge() : base("Content/EMX/TMD/acid_charge.emix") { } }
+    public class Emitteracid_gas : EmitterListLoader { public Emitteracid_gas() : base("Content/EMX/TMD/acid_gas.emix") { } }
+    public class Emitteracid_gas_med : EmitterListLoader { public Emitteracid_gas_med() : base("Content/EMX/TMD/acid_gas_med.emix") { } }
+    public class Emitterblue_wink : EmitterListLoader { public Emitterblue_wink() : base("Content/EMX/TMD/blue_wink.emix") { } }
+    public class Emitterboss_carrion_enginecrash : EmitterListLoader { public Emitterboss_carrion_enginecrash() : base("Content/EMX/TMD/boss_carrion_enginecrash.emix") { } }
+    public class EmitterBoss_carrion_rubbish : EmitterListLoader { public EmitterBoss_carrion_rubbish() : base("Content/EMX/TMD/Boss_carrion_rubbish.emix") { } }
+    public class EmitterBoss_carrion_rubbish_Hint : EmitterListLoader { public EmitterBoss_carrion_rubbish_Hint() : base("Content/EMX/TMD/Boss_carrion_rubbish_Hint.emix") { } }
+    public class Emitterboss_sentinel_charge : EmitterListLoader { public Emitterboss_sentinel_charge() : base("Content/EMX/TMD/boss_sentinel_charge.emix") { } }
+    public class Emitterboss_sentinel_charge_shot : EmitterListLoader { public Emitterboss_sentinel_charge_shot() : base("Content/EMX/TMD/boss_sentinel_charge_shot.emix") { } }
+    public class Emitterboss_sentinel_shock : EmitterListLoader { public Emitterboss_sentinel_shock() : base("Content/EMX/TMD/boss_sentinel_shock.emix") { } }
+    public class Emitterboss_sentinel_shot : EmitterListLoader { public Emitterboss_sentinel_shot() : base("Content/EMX/TMD/boss_sentinel_shot.emix") { } }
+    public class Emitterboss_sentinel_wall : EmitterListLoader { public Emitterboss_sentinel_wall() : base("Content/EMX/TMD/boss_sentinel_wall.emix") { } }
+    public class Emitterbreak : EmitterListLoader { public Emitterbreak() : base("Content/EMX/TMD/break.emix") { } }
+    public class Emitterbreak_l : EmitterListLoader { public Emitterbreak_l() : base("Content/EMX/TMD/break_l.emix") { } }
+    public class Emittercarrion_valkyl_01_cutscene : EmitterListLoader { public Emittercarrion_valkyl_01_cutscene() : base("Content/EMX/TMD/carrion_valkyl_01_cutscene.emix") { } }
+    public class Emittercharge_red : EmitterListLoader { public Emittercharge_red() : base("Content/EMX/TMD/charge_red.emix") { } }
+    public class Emittercore_lift : EmitterListLoader { public Emittercore_lift() : base("Content/EMX/TMD/core_lift.emix") { } }
+    public class Emittercore_shot : EmitterListLoader { public Emittercore_shot() : base("Content/EMX/TMD/core_shot.emix") { } }
+    public class Emittercore_turret_charge : EmitterListLoader { public Emittercore_turret_charge() : base("Content/EMX/TMD/core_turret_charge.emix") { } }
+    public class Emittercore_wave : EmitterListLoader { public Emittercore_wave() : base("Content/EMX/TMD/core_wave.emix") { } }
+    public class Emittercube_intro : EmitterListLoader { public Emittercube_intro() : base("Content/EMX/TMD/cube_intro.emix") { } }
+    public class EmitterElectric_field : EmitterListLoader { public EmitterElectric_field() : base("Content/EMX/TMD/Electric_field.emix") { } }
+    public class Emitteremp_charge : EmitterListLoader { public Emitteremp_charge() : base("Content/EMX/TMD/emp_charge.emix") { } }
+    public class Emitterending_ares : EmitterListLoader { public Emitterending_ares() : base("Content/EMX/TMD/ending_ares.emix") { } }
+    public class Emitterending_evacuate : EmitterListLoader { public Emitterending_evacuate() : base("Content/EMX/TMD/ending_evacuate.emix") { } }
+    public class Emitterending_fire : EmitterListLoader { public Emitterending_fire() : base("Content/EMX/TMD/ending_fire.emix") { } }
+    public class Emitterending_lockon : EmitterListLoader { public Emitterending_lockon() : base("Content/EMX/TMD/ending_lockon.emix") { } }
+    public class Emitterflame : EmitterListLoader { public Emitterflame() : base("Content/EMX/TMD/flame.emix") { } }
+    public class Emitterhe_charge : EmitterListLoader { public Emitterhe_charge() : base("Content/EMX/TMD/he_charge.emix") { } }
+    public class Emitterlaser_beam : EmitterListLoader { public Emitterlaser_beam() : base("Content/EMX/TMD/laser_beam.emix") { } }
+    public class Emitterlaser_beam_green : EmitterListLoader { public Emitterlaser_beam_green() : base("Content/EMX/TMD/laser_beam_green.emix") { } }
+    public class Emitterlaser_beam_impact : EmitterListLoader { public Emitterlaser_beam_impact() : base("Content/EMX/TMD/laser_beam_impact.emix") { } }
+    public class Emitterlaser_beam_long : EmitterListLoader { public Emitterlaser_beam_long() : base("Content/EMX/TMD/laser_beam_long.emix") { } }
+    public class Emitterlaser_charge : EmitterListLoader { public Emitterlaser_charge() : base("Content/EMX/TMD/laser_charge.emix") { } }
+    public class Emitterlaser_shot : EmitterListLoader { public Emitterlaser_shot() : base("Content/EMX/TMD/laser_shot.emix") { } }
+    public class Emitterlaser_targeting : EmitterListLoader { public Emitterlaser_targeting() : base("Content/EMX/TMD/laser_targeting.emix") { } }
+    public class Emitterlaser_targeting_long : EmitterListLoader { public Emitterlaser_targeting_long() : base("Content/EMX/TMD/laser_targeting_long.emix") { } }
+    public class Emitterlightning_chaos : EmitterListLoader { public Emitterlightning_chaos() : base("Content/EMX/TMD/lightning_chaos.emix") { } }
+    public class Emitterlightning_spark : EmitterListLoader { public Emitterlightning_spark() : base("Content/EMX/TMD/lightning_spark.emix") { } }
+    public class Emitterlightning_strom : EmitterListLoader { public Emitterlightning_strom() : base("Content/EMX/TMD/lightning_strom.emix") { } }
+    public class Emitterminos_charge_1 : EmitterListLoader { public Emitterminos_charge_1() : base("Content/EMX/TMD/minos_charge_1.emix") { } }
+    public class Emitterminos_charge_2 : EmitterListLoader { public Emitterminos_charge_2() : base("Content/EMX/TMD/minos_charge_2.emix") { } }
+    public class Emitterminos_lightning_spark : EmitterListLoader { public Emitterminos_lightning_spark() : base("Content/EMX/TMD/minos_lightning_spark.emix") { } }
+    public class Emitterminos_orbital : EmitterListLoader { public Emitterminos_orbital() : base("Content/EMX/TMD/minos_orbital.emix") { } }
+    public class Emitterorbital : EmitterListLoader { public Emitterorbital() : base("Content/EMX/TMD/orbital.emix") { } }
+    public class Emitterphoton_blast1 : EmitterListLoader { public Emitterphoton_blast1() : base("Content/EMX/TMD/photon_blast1.emix") { } }
+    public class Emitterphoton_blast2 : EmitterListLoader { public Emitterphoton_blast2() : base("Content/EMX/TMD/photon_blast2.emix") { } }
+    public class Emitterphoton_blast3 : EmitterListLoader { public Emitterphoton_blast3() : base("Content/EMX/TMD/photon_blast3.emix") { } }
+    public class Emitterprime_barrier : EmitterListLoader { public Emitterprime_barrier() : base("Content/EMX/TMD/prime_barrier.emix") { } }
+    public class Emitterprime_eball : EmitterListLoader { public Emitterprime_eball() : base("Content/EMX/TMD/prime_eball.emix") { } }
+    public class Emitterprime_efield : EmitterListLoader { public Emitterprime_efield() : base("Content/EMX/TMD/prime_efield.emix") { } }
+    public class Emitterprime_efield_small : EmitterListLoader { public Emitterprime_efield_small() : base("Content/EMX/TMD/prime_efield_small.emix") { } }
+    public class Emitterprime_lance : EmitterListLoader { public Emitterprime_lance() : base("Content/EMX/TMD/prime_lance.emix") { } }
+    public class Emitterprime_shot : EmitterListLoader { public Emitterprime_shot() : base("Content/EMX/TMD/prime_shot.emix") { } }
+    public class Emitterprime_targeting : EmitterListLoader { public Emitterprime_targeting() : base("Content/EMX/TMD/prime_targeting.emix") { } }
+    public class Emitterray : EmitterListLoader { public Emitterray() : base("Content/EMX/TMD/ray.emix") { } }
+    public class Emitterscatter : EmitterListLoader { public Emitterscatter() : base("Content/EMX/TMD/scatter.emix") { } }
+    public class Emittersucking : EmitterListLoader { public Emittersucking() : base("Content/EMX/TMD/sucking.emix") { } }
+    public class Emittersucking_up : EmitterListLoader { public Emittersucking_up() : base("Content/EMX/TMD/sucking_up.emix") { } }
+    public class Emitterturret_crash : EmitterListLoader { public Emitterturret_crash() : base("Content/EMX/TMD/turret_crash.emix") { } }
+    public class Emitterzytron_drain : EmitterListLoader { public Emitterzytron_drain() : base("Content/EMX/TMD/zytron_drain.emix") { } }
+    public class Emitterzytron_shock_charge : EmitterListLoader { public Emitterzytron_shock_charge() : base("Content/EMX/TMD/zytron_shock_charge.emix") { } }
+    public class Emitterzytron_shock_shot : EmitterListLoader { public Emitterzytron_shock_shot() : base("Content/EMX/TMD/zytron_shock_shot.emix") { } }
+}
