@@ -17,7 +17,6 @@ using Trashman.Weapons;
 using Trashman.Items;
 using Trashman.UI;
 using Microsoft.Xna.Framework.Graphics;
-using XmlSerializedValuePair;
 using X10.Trashman.AssetLoader.Content.EMX.ONC;
 using FlatRedBall.Graphics.Particle;
 using Trashman.AssetLoader.Prototype;
