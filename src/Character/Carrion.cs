@@ -3,6 +3,7 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Graphics;
+using FlatRedBall.Graphics.PostProcessing;
 using Microsoft.Xna.Framework;
 using X10.FRB;
 using FlatRedBall.Graphics.Particle;
@@ -20,8 +21,6 @@ using X10.Trashman.AssetLoader.Content.EMX.TMD;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.ManagedSpriteGroups;
-using FlatRedBall.Content.SpriteRig;
-using FlatRedBall.Math.Splines;
 using FlatRedBall.Graphics.Model;
 using FlatRedBall.Audio;
 using Trashman.Cinematic;
