@@ -440,7 +440,7 @@ namespace Trashman.Character
                         bomber.Destroy();
                     }
                 }
-                ProcessManager.RemoveProcess(this);
+                X10.FRB.ProcessManager.RemoveProcess(this);
                 BulletCollisionProcesser.GetInstance().RemoveEnemy(this);
             }
         }

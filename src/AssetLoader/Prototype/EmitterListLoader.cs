@@ -5,6 +5,7 @@ namespace Trashman.AssetLoader.Prototype
 {
     /// <summary>
     /// Base of the generated loaders of emitter list files (.emix); each subclass names its file.
+    /// Every call gives a list of its own, which its user may move and rename.
     /// </summary>
     public class EmitterListLoader
     {
@@ -17,7 +18,7 @@ namespace Trashman.AssetLoader.Prototype
 
         public EmitterList GetEmitterList(string contentManagerName)
         {
-            return FlatRedBallServices.Load<EmitterList>(_fileName, contentManagerName);
+            return FlatRedBallServices.Load<EmitterList>(_fileName, contentManagerName).Clone();
         }
     }
 }

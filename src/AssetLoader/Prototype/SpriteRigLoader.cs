@@ -5,6 +5,7 @@ namespace Trashman.AssetLoader.Prototype
 {
     /// <summary>
     /// Base of the generated loaders of sprite rig files (.srgx); each subclass names its file.
+    /// Every call gives a rig of its own, which its user may rename and pool.
     /// </summary>
     public class SpriteRigLoader
     {
@@ -17,7 +18,7 @@ namespace Trashman.AssetLoader.Prototype
 
         public SpriteRig ParseSpriteRig(string contentManagerName)
         {
-            return FlatRedBallServices.Load<SpriteRig>(_fileName, contentManagerName);
+            return FlatRedBallServices.Load<SpriteRig>(_fileName, contentManagerName).Clone();
         }
     }
 }

@@ -4,7 +4,11 @@ using Trashman.AssetLoader.Prototype;
 namespace X10.Trashman.AssetLoader.Content.SPR.RIG.ENM
 {
     public class SpriteENM_bomber : SpriteRigLoader { public SpriteENM_bomber() : base("Content/SPR/RIG/ENM/ENM_bomber.srgx") { } }
-    public class SpriteENM_boss_lv1_goliath : SpriteRigLoader { public SpriteENM_boss_lv1_goliath() : base("Content/SPR/RIG/ENM/ENM_boss_lv1_goliath.srgx") { } }
+    public class SpriteENM_boss_lv1_goliath : SpriteRigLoader
+    {
+        public static readonly SpriteENM_boss_lv1_goliath Instance = new SpriteENM_boss_lv1_goliath();
+        public SpriteENM_boss_lv1_goliath() : base("Content/SPR/RIG/ENM/ENM_boss_lv1_goliath.srgx") { }
+    }
     public class SpriteENM_boss_lv2_carrion_worm : SpriteRigLoader { public SpriteENM_boss_lv2_carrion_worm() : base("Content/SPR/RIG/ENM/ENM_boss_lv2_carrion_worm.srgx") { } }
     public class SpriteENM_boss_lv3_sentinel : SpriteRigLoader { public SpriteENM_boss_lv3_sentinel() : base("Content/SPR/RIG/ENM/ENM_boss_lv3_sentinel.srgx") { } }
     public class SpriteENM_boss_lv4_chariot : SpriteRigLoader { public SpriteENM_boss_lv4_chariot() : base("Content/SPR/RIG/ENM/ENM_boss_lv4_chariot.srgx") { } }
