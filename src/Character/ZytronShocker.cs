@@ -65,7 +65,7 @@ namespace Trashman.Character
 
             // Part indices follow insertion order; the attach calls below rely on 0 = Body, 1 =
             // FootF, 2 = FootB.
-            _partList.Add(new Trashman.PartDefinition("Body", 6, 12, 10, Trashman.PartType.WeakPoint));
+            _partList.Add(new Trashman.PartDefinition("Body", 6, 12, 10, PartType.WeakPoint));
             // The polygon is closed by repeating the first point as the last.
             _partList[0].Part.Points = new FlatRedBall.Math.Geometry.Point[]{
                 new FlatRedBall.Math.Geometry.Point(-5.9f, 12f),
@@ -74,8 +74,8 @@ namespace Trashman.Character
                 new FlatRedBall.Math.Geometry.Point(-6f, -11.8f),
                 new FlatRedBall.Math.Geometry.Point(-5.9f, 12f),
             };
-            _partList.Add(new Trashman.PartDefinition("FootF", 5.2f, 1.7f, 15, Trashman.PartType.WeakPoint));
-            _partList.Add(new Trashman.PartDefinition("FootB", 5.2f, 1.7f, 15, Trashman.PartType.WeakPoint));
+            _partList.Add(new Trashman.PartDefinition("FootF", 5.2f, 1.7f, 15, PartType.WeakPoint));
+            _partList.Add(new Trashman.PartDefinition("FootB", 5.2f, 1.7f, 15, PartType.WeakPoint));
 
             _spriteRig.Root.SetCollision(new FlatRedBall.Math.Geometry.AxisAlignedRectangle(5.95f, 11.9f));
             _spriteRig.Root.CollisionAxisAlignedRectangle.RelativePosition = new Microsoft.Xna.Framework.Vector3(0.05f, -0.1f, 0);
