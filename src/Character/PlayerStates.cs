@@ -10,6 +10,7 @@ using Trashman.Items;
 using Trashman.ParticleEffects;
 using Trashman.UI;
 using Trashman.Weapons;
+using X10.Trashman.AssetLoader.Content.EMX.ONC;
 
 namespace Trashman.Character
 {
@@ -583,6 +584,8 @@ namespace Trashman.Character
             player.RootSprite.Acceleration = Vector3.Zero;
             player.Cycle = false;
             player.SpriteRig.SetPose(Name, 0);
+            // Loading is skipped when the effect is already there.
+            OnceEmitParticlePool.Instance.LoadParticle("ares_valkyl", new Emitterares_valkyl());
             OnceEmitParticlePool.Instance.Emit(ref player.RootSprite.Position, Direction.None, "ares_valkyl");
             AudioManager.PlaySound("cannon");
         }

@@ -12,7 +12,8 @@ namespace Trashman.Collision
     /// <summary>
     /// Resolves every bullet hit once a frame: player bullets against enemy parts, enemy bullets
     /// and level shapes, and enemy bullets against the player and level shapes. It also keeps the
-    /// level's polygon objects by name.
+    /// level's polygon objects by name. It joins the process loop when first asked for, and leaves
+    /// it with everything it holds through DeleteInstance.
     /// </summary>
     public class BulletCollisionProcesser : IProcessable
     {
@@ -57,7 +58,10 @@ namespace Trashman.Collision
         public static BulletCollisionProcesser GetInstance()
         {
             if (_instance == null)
+            {
                 _instance = new BulletCollisionProcesser();
+                ProcessManager.AddProcess(_instance);
+            }
             return _instance;
         }
 
@@ -66,6 +70,8 @@ namespace Trashman.Collision
         /// </summary>
         public static void DeleteInstance()
         {
+            if (_instance != null)
+                ProcessManager.RemoveProcess(_instance);
             _instance = null;
         }
 
@@ -232,8 +238,8 @@ namespace Trashman.Collision
         }
 
         /// <summary>
-        /// Tests the bullet against the level's walls and platforms, and against breakable polygon
-        /// objects that are not among them.
+        /// Tests the bullet against the level's walls and platforms, and against the breakable
+        /// polygon objects that are not among them.
         /// </summary>
         private void HitLevel(Bullet bullet, List<Bullet> owner)
         {
@@ -252,7 +258,7 @@ namespace Trashman.Collision
             CollisionData.LastCollisionAxisAlignedRectangles.Clear();
             foreach (PolygonObject polygonObject in _polygonObjects)
             {
-                if (polygonObject is IBreakable && !polygonObject.Destroyed &&
+                if ((polygonObject is IBreakable || polygonObject is GrenadeDestroyableObject) && !polygonObject.Destroyed &&
                     !_levelBuffer.Contains(polygonObject) && Collide(s, polygonObject))
                     _levelBuffer.Add(polygonObject);
             }

@@ -15,12 +15,10 @@ namespace Trashman.Items
         {
         }
 
-        public override void ReceivedDamage(int damage)
+        protected override void Break()
         {
-            bool standing = HP > 0;
-            base.ReceivedDamage(damage);
-            if (standing && HP <= 0)
-                DropReward();
+            base.Break();
+            DropReward();
         }
 
         protected virtual void DropReward()

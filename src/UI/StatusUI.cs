@@ -12,8 +12,8 @@ namespace Trashman.UI
 
     /// <summary>
     /// The player's HUD in the top left corner: HP and SP bars, the weapon in hand, the grenade
-    /// chosen with its count, and the repair kits. It brings the resource panel, the boss bar and
-    /// the combo counter with it into the process loop.
+    /// chosen with its count, and the repair kits. It brings the boss bar and the combo counter
+    /// with it into the process loop.
     /// </summary>
     public class StatusUI : IProcessable
     {
@@ -74,7 +74,6 @@ namespace Trashman.UI
         public static void DeleteInstance()
         {
             _instance = null;
-            ResourceUI.DeleteInstance();
             BossStatusUI.DeleteInstance();
             ComboCounter.DeleteInstance();
         }
@@ -162,7 +161,6 @@ namespace Trashman.UI
             UpdateNumber();
             Update();
 
-            ProcessManager.AddProcess(ResourceUI.GetInstance());
             ProcessManager.AddProcess(BossStatusUI.GetInstance());
             ProcessManager.AddProcess(ComboCounter.GetInstance());
         }
@@ -186,7 +184,6 @@ namespace Trashman.UI
                 SpriteManager.RemoveSprite(s);
             }
             _root = null;
-            ProcessManager.RemoveProcess(ResourceUI.GetInstance());
             ProcessManager.RemoveProcess(BossStatusUI.GetInstance());
             ProcessManager.RemoveProcess(ComboCounter.GetInstance());
         }

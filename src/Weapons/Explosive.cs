@@ -14,7 +14,7 @@ namespace Trashman.Weapons
     /// <summary>
     /// A round blast that lasts a moment and hurts each thing it reaches once. An enemy's blast
     /// hurts the player, and also foes when a bomber's death sets it off; the player's hurts foes
-    /// and breakable scenery.
+    /// and breakable scenery, and brings down the walls only grenades can break.
     /// </summary>
     public class Explosive : Bullet
     {
@@ -98,10 +98,16 @@ namespace Trashman.Weapons
 
         public override bool HitLevel(AxisAlignedRectangle hitPolygon)
         {
-            if (_fromPlayer && hitPolygon is IBreakable && !_hitBoxes.Contains(hitPolygon as IBreakable))
+            if (!_fromPlayer)
+                return false;
+            if (hitPolygon is IBreakable && !_hitBoxes.Contains(hitPolygon as IBreakable))
             {
                 _hitBoxes.Add(hitPolygon as IBreakable);
                 (hitPolygon as IBreakable).ReceivedDamage(_damage);
+            }
+            else if (hitPolygon is GrenadeDestroyableObject)
+            {
+                (hitPolygon as GrenadeDestroyableObject).DestroyPolygonObject();
             }
             return false;
         }
@@ -143,6 +149,14 @@ namespace Trashman.Weapons
                 return false;
             }
             return base.HitObject(hitObject, partType, hitPolygon);
+        }
+
+        /// <summary>
+        /// A shock breaks nothing.
+        /// </summary>
+        public override bool HitLevel(AxisAlignedRectangle hitPolygon)
+        {
+            return false;
         }
     }
 }

@@ -8,7 +8,6 @@ using Trashman.Collision;
 using Trashman.Common;
 using Trashman.ParticleEffects;
 using X10.Trashman.AssetLoader.Content.EMX.ONC;
-using X10.Trashman.AssetLoader.Content.EMX.TMD;
 
 namespace Trashman.Weapons
 {
@@ -24,15 +23,6 @@ namespace Trashman.Weapons
         private GrenadeType _type;
         private bool _charged;
         private float _fuse;
-
-        /// <summary>
-        /// Loads the EMP blast and the stun effect it puts on foes; run on each stage load.
-        /// </summary>
-        public static void PreloadAsset()
-        {
-            OnceEmitParticlePool.Instance.LoadParticle("emp_blast", new Emitteremp_blast());
-            TimedEmitParticlePool.Instance.LoadParticle("emp_shock", new Emitteremp_shock(), 10);
-        }
 
         public Grenade(GrenadeType type, ref Vector3 position, ref Vector3 velocity, bool charged)
             : base(null)
@@ -98,6 +88,8 @@ namespace Trashman.Weapons
             else
             {
                 int level = GameSetting.CurrentProfile.EMPLevel;
+                // Loading is skipped when the effect is already there.
+                OnceEmitParticlePool.Instance.LoadParticle("emp_blast", new Emitteremp_blast());
                 new EMPExplosive(position, (int)(power * (16 + 2 * level)), 0, "emp_blast", power * (2f + level));
                 SoundLibrary.PlaySound(SoundFile.EMPBlast);
             }

@@ -4,6 +4,7 @@ using Trashman.AssetLoader.Prototype;
 
 namespace X10.Trashman.AssetLoader.Content.EMX.ONC
 {
+    public class Emitterares_valkyl : EmitterListLoader { public Emitterares_valkyl() : base("Content/EMX/ONC/ares_valkyl.emix") { } }
     public class Emitterbullet_impact_heat : EmitterListLoader { public Emitterbullet_impact_heat() : base("Content/EMX/ONC/bullet_impact_heat.emix") { } }
     public class Emitteremp_blast : EmitterListLoader { public Emitteremp_blast() : base("Content/EMX/ONC/emp_blast.emix") { } }
     public class Emitterenergy_bullet_impact : EmitterListLoader { public Emitterenergy_bullet_impact() : base("Content/EMX/ONC/energy_bullet_impact.emix") { } }
