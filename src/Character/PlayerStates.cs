@@ -58,6 +58,27 @@ namespace Trashman.Character
         }
 
         /// <summary>
+        /// Jump and roll, shared by the standing and running states.
+        /// </summary>
+        protected static bool GroundAction(Player player, int move)
+        {
+            if (Pushed(player, TrashmanControl.Jump))
+            {
+                Face(player, move);
+                player.RootSprite.YVelocity = GameSetting.JumpVelocity;
+                player.FSM.ChangeState(State_Jump.GetInstance());
+                return true;
+            }
+            if (Pushed(player, TrashmanControl.Roll))
+            {
+                Face(player, move);
+                player.FSM.ChangeState(State_Roll.GetInstance());
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Air control and second jump, shared by the jump and fall states.
         /// </summary>
         protected static bool AirMove(Player player)
@@ -237,19 +258,8 @@ namespace Trashman.Character
                 return;
             }
             int move = MoveInput(player);
-            if (Pushed(player, TrashmanControl.Jump))
-            {
-                Face(player, move);
-                player.RootSprite.YVelocity = GameSetting.JumpVelocity;
-                player.FSM.ChangeState(State_Jump.GetInstance());
+            if (GroundAction(player, move))
                 return;
-            }
-            if (Pushed(player, TrashmanControl.Roll))
-            {
-                Face(player, move);
-                player.FSM.ChangeState(State_Roll.GetInstance());
-                return;
-            }
             if (move != 0)
             {
                 Face(player, move);
@@ -299,19 +309,8 @@ namespace Trashman.Character
             if (CommonInput(player))
                 return;
             int move = MoveInput(player);
-            if (Pushed(player, TrashmanControl.Jump))
-            {
-                Face(player, move);
-                player.RootSprite.YVelocity = GameSetting.JumpVelocity;
-                player.FSM.ChangeState(State_Jump.GetInstance());
+            if (GroundAction(player, move))
                 return;
-            }
-            if (Pushed(player, TrashmanControl.Roll))
-            {
-                Face(player, move);
-                player.FSM.ChangeState(State_Roll.GetInstance());
-                return;
-            }
             if (!player.IsOnGround)
             {
                 player.FSM.ChangeState(State_Fall.GetInstance());
