@@ -13,8 +13,62 @@ namespace Trashman.Profile
 {
     public static class Achievement
     {
+        /// <summary>
+        /// Indices into Data that the bosses name. Goliath is the shared count of bosses killed
+        /// with the blaster (the other bosses notify index 7 for it), GoliathWithoutDamage comes
+        /// before the no-damage entries of Carrion (9), Sentinel (10) and PrimeGuardian (11), and
+        /// Level4_1 is the count of 1000 kills that every enemy adds to.
+        /// </summary>
+        public enum AchievementIndex
+        {
+            Goliath = 7,
+            GoliathWithoutDamage = 8,
+            Level4_1 = 13,
+        }
+
+        /// <summary>
+        /// The same kill count under the name BomberHive uses.
+        /// </summary>
+        public enum AchievementType
+        {
+            Hunter = 13,
+        }
+
         public static AchievementSave Save;
         public static AchievementData[] Data;
+
+        /// <summary>
+        /// Name, description, target count and points of each achievement; the Data index is also
+        /// the Steam index and the cell of the icon sheet. The entries no code notifies are kept
+        /// so that the indices stay in place.
+        /// </summary>
+        static Achievement()
+        {
+            Data = new AchievementData[GameSetting.AchievementNumber];
+            for (int i = 0; i < Data.Length; i++)
+            {
+                SetData(i, "Achievement " + (i + 1), string.Empty, 1, 10);
+            }
+            SetData(7, "Blaster Ace", "Kill five bosses with the blaster", 5, 50);
+            SetData(8, "Untouched: Goliath", "Beat Goliath without taking damage", 1, 30);
+            SetData(9, "Untouched: Carrion", "Beat Carrion without taking damage", 1, 30);
+            SetData(10, "Untouched: Sentinel", "Beat Sentinel without taking damage", 1, 30);
+            SetData(11, "Untouched: Prime Guardian", "Beat Prime Guardian without taking damage", 1, 30);
+            SetData(13, "Hunter", "Destroy 1000 enemies", 1000, 50);
+            SetData(14, "Collector", "Gather 3000 materials", 3000, 50);
+            SetData(17, "Stunner", "Stun 10 enemies with a shock", 10, 20);
+            SetData(21, "Short Circuit", "Destroy 20 stunned enemies with the shock", 20, 20);
+            SetData(23, "Friend", "Share the game on Facebook", 1, 10);
+            SetData(24, "Friendly Fire", "Let a bomber destroy a walker", 1, 20);
+        }
+
+        private static void SetData(int index, string name, string description, int maxCount, int point)
+        {
+            Data[index].Name = name;
+            Data[index].Description = description;
+            Data[index].MaxCount = maxCount;
+            Data[index].Point = point;
+        }
 
         private static DESCryptoServiceProvider DES = new DESCryptoServiceProvider();
         
@@ -37,7 +91,7 @@ namespace Trashman.Profile
                     fileStream = new FileStream(files[0], FileMode.Open, FileAccess.Read);
                     CryptoStream stream = new CryptoStream(fileStream, decryptor, CryptoStreamMode.Read);
 
-                    XmlSerializer serializer = FlatRedBall.IO.Xml.Helper.GetXmlSerializer(typeof(AchievementSave));
+                    XmlSerializer serializer = Helper.GetXmlSerializer(typeof(AchievementSave));
 
                     tempStream = new MemoryStream();
                     int readValue = stream.ReadByte();
@@ -109,7 +163,7 @@ namespace Trashman.Profile
 
             // Create truncates any existing file, so the whole list is written every time.
             FileStream fs = new FileStream(Environment.GetFolderPath( Environment.SpecialFolder.Personal) + @"\ARES\current.ach", FileMode.Create, FileAccess.ReadWrite);
-            XmlSerializer xzs = FlatRedBall.IO.Xml.Helper.GetXmlSerializer(typeof(AchievementSave));
+            XmlSerializer xzs = Helper.GetXmlSerializer(typeof(AchievementSave));
 
             ICryptoTransform encryptor = DES.CreateEncryptor();
             CryptoStream stream = new CryptoStream(fs, encryptor, CryptoStreamMode.Write);
@@ -119,6 +173,16 @@ namespace Trashman.Profile
         }
 
         public static bool SteamACHValid = false;
+
+        public static void Notify(int achievementIndex)
+        {
+            Notify(achievementIndex, 1);
+        }
+
+        public static void Notify(AchievementType achievementType, int successAmount)
+        {
+            Notify((int)achievementType, successAmount);
+        }
 
         public static void Notify(int achievementIndex, int successAmount)
         {
