@@ -79,7 +79,7 @@ namespace Trashman.Profile
 
             // The ARES folder must already exist, because GetFiles throws outside the try if it is
             // missing. Key and IV are set here, so LoadData must run before any SaveData.
-            string[] files = Directory.GetFiles(Environment.GetFolderPath( Environment.SpecialFolder.Personal) + @"\ARES\", "current.ach");
+            string[] files = Directory.GetFiles(Environment.GetFolderPath( Environment.SpecialFolder.Personal) + @"/ARES/", "current.ach");
             if (files.Length > 0)
             {
                 FileStream fileStream = null;
@@ -162,7 +162,7 @@ namespace Trashman.Profile
             }
 
             // Create truncates any existing file, so the whole list is written every time.
-            FileStream fs = new FileStream(Environment.GetFolderPath( Environment.SpecialFolder.Personal) + @"\ARES\current.ach", FileMode.Create, FileAccess.ReadWrite);
+            FileStream fs = new FileStream(Environment.GetFolderPath( Environment.SpecialFolder.Personal) + @"/ARES/current.ach", FileMode.Create, FileAccess.ReadWrite);
             XmlSerializer xzs = Helper.GetXmlSerializer(typeof(AchievementSave));
 
             ICryptoTransform encryptor = DES.CreateEncryptor();
