@@ -113,6 +113,9 @@ namespace Trashman {
 				ProcessManager.Initialize();
 				ProfileManager.Initialize();
 				ProfileManager.LoadProfile();
+				Achievement.LoadData();
+				Achievement.SyncWithSteam();
+				ProcessManager.AddProcess(UI.AchievementAcquireUI.GetInstance());
 				
 				SoundLibrary.Initialize();
 

@@ -101,16 +101,17 @@ namespace Trashman.UI
         }
 
         /// <summary>
-        /// Hands the settings to the graphics device manager, which resizes the back buffer and
-        /// the window at once.
+        /// Hands the settings to the game's graphics device manager, which resizes the back buffer
+        /// and the window at once, and fits the camera to the new shape.
         /// </summary>
         private static void Apply()
         {
-            GraphicsDeviceManager graphics = FlatRedBallServices.GraphicsDeviceManager;
+            GraphicsDeviceManager graphics = (GraphicsDeviceManager)FlatRedBallServices.Game.Services.GetService(typeof(IGraphicsDeviceManager));
             graphics.PreferredBackBufferWidth = GameSetting.Width;
             graphics.PreferredBackBufferHeight = GameSetting.Height;
             graphics.IsFullScreen = GameSetting.FullScreen;
             graphics.ApplyChanges();
+            GameSetting.ActiveCamera.AspectRatio = (float)GameSetting.Width / GameSetting.Height;
         }
     }
 }

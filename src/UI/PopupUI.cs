@@ -217,6 +217,13 @@ namespace Trashman.UI
         {
         }
 
+        /// <summary>
+        /// Takes out what Build added besides its sprites and texts.
+        /// </summary>
+        protected virtual void Teardown()
+        {
+        }
+
         private void SetVisible(bool visible)
         {
             _bg.Visible = visible;
@@ -299,6 +306,7 @@ namespace Trashman.UI
             _sprites.Clear();
             _rows.Clear();
             _buttons.Clear();
+            Teardown();
         }
 
         public void Update()

@@ -1,0 +1,217 @@
+using System;
+using Microsoft.Xna.Framework.Input;
+using FlatRedBall.Audio;
+using X10.FRB;
+
+namespace Trashman.UI
+{
+    /// <summary>
+    /// The controls screen: a row for each ControlMenuItem with its primary, secondary and game pad
+    /// binding, the column chosen with Left and Right. Ok on a binding the row lets the player
+    /// change waits for the next key or mouse button (a game pad button in the game pad column);
+    /// Cancel stops the wait. OK saves the rows as the ControlMapList and applies them, Cancel
+    /// reads the saved ones back. The last row shows the game pad layout (ControlOptionXBOXUI).
+    /// </summary>
+    public partial class ControlOptionUI : PopupUI, IProcessable
+    {
+        private static readonly string[] ColumnName = { "Primary", "Secondary", "Game pad" };
+
+        private int _column;
+        private bool _capturing;
+        private bool _waitRelease;
+        private bool _showingLayout;
+
+        private ControlOptionUI()
+            : base("Control", 8, @"Content/GUI/CTL/popup_btn_cancel", @"Content/GUI/CTL/popup_btn_ok")
+        {
+        }
+
+        private static ControlOptionUI _instance;
+        public static ControlOptionUI GetInstance()
+        {
+            if (_instance == null)
+            {
+                _instance = new ControlOptionUI();
+            }
+            return _instance;
+        }
+
+        public static void DeleteInstance()
+        {
+            _instance = null;
+        }
+
+        public void Show(bool inGame, ControlOptionExitEventHandler onExit)
+        {
+            Open(inGame, onExit == null ? null : new Action(onExit));
+        }
+
+        protected override void Build()
+        {
+            ProcessManager.AddProcess(ControlOptionXBOXUI.GetInstance());
+        }
+
+        protected override void Teardown()
+        {
+            ProcessManager.RemoveProcess(ControlOptionXBOXUI.GetInstance());
+            ControlOptionXBOXUI.DeleteInstance();
+        }
+
+        protected override void OnShow()
+        {
+            _column = 0;
+            _capturing = false;
+            _showingLayout = false;
+        }
+
+        protected override int ItemCount
+        {
+            get { return MovementAndCombatInput.Count + 1; }
+        }
+
+        protected override string ItemText(int item)
+        {
+            if (item == MovementAndCombatInput.Count)
+                return "Game pad layout";
+
+            ControlMenuItem row = MovementAndCombatInput[item];
+            string text = row.Name;
+            for (int i = 0; i < ColumnName.Length; i++)
+            {
+                GameInput input = Binding(row, i);
+                string name = input == null ? "-" : input.GetName();
+                if (item == _selected && i == _column)
+                    name = _capturing ? "[ ? ]" : "[" + name + "]";
+                text += "  " + name;
+            }
+            return text;
+        }
+
+        protected override void ItemInput(int item)
+        {
+            if (item == MovementAndCombatInput.Count)
+            {
+                if (InputControlBinder.KeyPushed(TrashmanControl.Ok))
+                {
+                    _showingLayout = true;
+                    ControlOptionXBOXUI.GetInstance().Show(OnLayoutExit);
+                    AudioManager.PlaySound("ok");
+                }
+            }
+            else if (InputControlBinder.KeyPushed(TrashmanControl.Left) && _column > 0)
+            {
+                _column--;
+                AudioManager.PlaySound("cursor");
+                Refresh();
+            }
+            else if (InputControlBinder.KeyPushed(TrashmanControl.Right) && _column < ColumnName.Length - 1)
+            {
+                _column++;
+                AudioManager.PlaySound("cursor");
+                Refresh();
+            }
+            else if (InputControlBinder.KeyPushed(TrashmanControl.Ok) && Changeable(MovementAndCombatInput[item], _column))
+            {
+                // The Ok key is still down; the wait starts once everything is let go.
+                _capturing = true;
+                _waitRelease = true;
+                AudioManager.PlaySound("ok");
+                Refresh();
+            }
+        }
+
+        /// <summary>
+        /// Takes the keys while the layout shows and while a new binding is awaited.
+        /// </summary>
+        protected override bool TakeInput()
+        {
+            if (_showingLayout)
+                return true;
+            if (!_capturing)
+                return false;
+
+            GameInput input = PressedInput(_column == 2);
+            if (_waitRelease)
+            {
+                _waitRelease = input != null;
+            }
+            else if (InputControlBinder.KeyPushed(TrashmanControl.Cancel))
+            {
+                _capturing = false;
+                AudioManager.PlaySound("ok");
+                Refresh();
+            }
+            else if (input != null)
+            {
+                ControlMenuItem row = MovementAndCombatInput[_selected];
+                if (_column == 0)
+                    row.PrimaryInput = input;
+                else if (_column == 1)
+                    row.SecondaryInput = input;
+                else
+                    row.Xbox360Input = input;
+                _capturing = false;
+                AudioManager.PlaySound("ok");
+                Refresh();
+            }
+            return true;
+        }
+
+        protected override void ButtonPushed(int button)
+        {
+            if (button == 1)
+            {
+                SaveControlMapping();
+                ApplyControlMapping();
+            }
+            else
+            {
+                LoadControlMapping();
+            }
+            Exit();
+        }
+
+        private void OnLayoutExit()
+        {
+            _showingLayout = false;
+        }
+
+        private static GameInput Binding(ControlMenuItem row, int column)
+        {
+            return column == 0 ? row.PrimaryInput : column == 1 ? row.SecondaryInput : row.Xbox360Input;
+        }
+
+        private static bool Changeable(ControlMenuItem row, int column)
+        {
+            return column == 0 ? row.ChangePrimary : column == 1 ? row.ChangeSecondary : row.Change360;
+        }
+
+        /// <summary>
+        /// The key or mouse button down now, or for the game pad column the pad button; null when
+        /// none is.
+        /// </summary>
+        private static GameInput PressedInput(bool gamePad)
+        {
+            if (gamePad)
+            {
+                foreach (Buttons button in Enum.GetValues(typeof(Buttons)))
+                {
+                    GameInput input = new GamePadButtonInput(button);
+                    if (input.IsDown())
+                        return input;
+                }
+                return null;
+            }
+            Keys[] keys = Keyboard.GetState().GetPressedKeys();
+            if (keys.Length > 0)
+                return new KeyboardButtonInput(keys[0]);
+            foreach (FlatRedBall.Input.Mouse.MouseButtons button in Enum.GetValues(typeof(FlatRedBall.Input.Mouse.MouseButtons)))
+            {
+                GameInput input = new MouseButtonInput(button);
+                if (input.IsDown())
+                    return input;
+            }
+            return null;
+        }
+    }
+}
