@@ -1,7 +1,0 @@
-namespace Trashman.UI
-{
-    /// <summary>
-    /// Raised when the profile screen closes.
-    /// </summary>
-    public delegate void ProfileOutEventHandler();
-}
