@@ -342,7 +342,7 @@ namespace Trashman.UI
                                     Profile.Achievement.Data[23].CurrentCount = 1;
                                     Profile.Achievement.SaveData();
 
-                                    Process.Start("http://facebook.com/share.php?u=http://game.example/fbshare");
+                                    Process.Start(new ProcessStartInfo("http://facebook.com/share.php?u=http://game.example/fbshare") { UseShellExecute = true });
                                     // Leaves Update at once after opening the link.
                                     return;
                                 }
@@ -359,7 +359,7 @@ namespace Trashman.UI
                                 if (InputControlBinder.KeyPushed(TrashmanControl.Ok) || (InputControlBinder.KeyPushed(TrashmanControl.MouseOk) && _page.CheckMouseHover()))
                                 {
                                     AudioManager.PlaySound("ok");
-                                    Process.Start("http://facebook.com/examplestudio");
+                                    Process.Start(new ProcessStartInfo("http://facebook.com/examplestudio") { UseShellExecute = true });
                                     return;
                                 }
                                 else if (InputControlBinder.KeyPushed(TrashmanControl.Up))
