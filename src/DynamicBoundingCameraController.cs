@@ -106,7 +106,7 @@ namespace Trashman
         #endregion
 
         #region entry function
-        public void TakeControl(bool takeControl, bool reserveLastFocusPolygons)
+        public void TakeControl(bool takeControl, bool reserveLastFocusPolygons = false)
         {
             _takeControl = takeControl;
             if (takeControl)
