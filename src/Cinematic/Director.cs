@@ -25,7 +25,7 @@ namespace Trashman.Cinematic
     /// weapon and grenade pick-ups, warps, the stage 5 unlock events and the endings. A cinematic
     /// is a list of cues, each run a set time after the one before it; a cue that shows a dialog
     /// holds the list until the dialog closes. Registering the Director also registers the in-play
-    /// popups, and removing it removes them.
+    /// popups (with the option popups the pause menu opens), and removing it removes them.
     /// </summary>
     public class Director : IProcessable
     {
@@ -656,9 +656,9 @@ namespace Trashman.Cinematic
         #region endings
 
         /// <summary>
-        /// Ends the play session. GameOver goes to the game-over menu; StageClear records the stage
+        /// Ends the play session. GameOver opens the game-over menu; StageClear records the stage
         /// and moves on to the next one (the credits after the last); ChangeStage loads the
-        /// profile's current stage again, at the last checkpoint; AbortMission goes back to the
+        /// profile's current stage again, at its last checkpoint; AbortMission goes back to the
         /// main menu.
         /// </summary>
         public void Ending(EndingType type)
@@ -666,7 +666,7 @@ namespace Trashman.Cinematic
             switch (type)
             {
                 case EndingType.GameOver:
-                    Leave("Trashman.Screens.GameOverScreen");
+                    GameOverUI.GetInstance().Show();
                     return;
                 case EndingType.StageClear:
                     int stage = Stage;
@@ -674,7 +674,6 @@ namespace Trashman.Cinematic
                     if (stage < 5)
                         GameSetting.CurrentProfile.CurrentStage = stage + 1;
                     GameSetting.CurrentProfile.UnlockedStage = Math.Max(GameSetting.CurrentProfile.UnlockedStage, stage + 1);
-                    GameSetting.LastCheckPoint = Vector3.Zero;
                     GameSetting.SCTotalDamage = 0;
                     GameSetting.SCDamageFromBoss = 0;
                     GameSetting.SCCollectedMaterial = 0;
@@ -740,6 +739,12 @@ namespace Trashman.Cinematic
             _popups.Add(InstructionUI.GetInstance());
             _popups.Add(FinishingButtonUI.GetInstance());
             _popups.Add(InGameOptionUI.GetInstance());
+            _popups.Add(GameOverUI.GetInstance());
+            _popups.Add(GameplayOptionUI.GetInstance());
+            _popups.Add(AudioOptionUI.GetInstance());
+            _popups.Add(GraphicOptionUI.GetInstance());
+            _popups.Add(ControlOptionUI.GetInstance());
+            _popups.Add(AchievementUI.GetInstance());
             foreach (IProcessable popup in _popups)
                 ProcessManager.AddProcess(popup);
         }
@@ -768,6 +773,12 @@ namespace Trashman.Cinematic
             InstructionUI.DeleteInstance();
             FinishingButtonUI.DeleteInstance();
             InGameOptionUI.DeleteInstance();
+            GameOverUI.DeleteInstance();
+            GameplayOptionUI.DeleteInstance();
+            AudioOptionUI.DeleteInstance();
+            GraphicOptionUI.DeleteInstance();
+            ControlOptionUI.DeleteInstance();
+            AchievementUI.DeleteInstance();
 
             SpriteManager.RemoveSprite(_fade);
         }

@@ -19,8 +19,6 @@ namespace Trashman.UI
     /// </summary>
     public class DialogBoxUI : IProcessable
     {
-        public const string ScriptFile = @"Content/XML/Dialog.xml";
-
         private int _processID;
         private ProcessStatus _status;
 
@@ -56,7 +54,7 @@ namespace Trashman.UI
 
         private DialogBoxUI()
         {
-            LoadScript(ScriptFile);
+            LoadScript((ScriptSave)FileManager.XmlDeserialize(Helper.GetXmlSerializer(typeof(ScriptSave)), @"Content/XML/Dialog.xml"));
         }
 
         public static DialogBoxUI GetInstance()
@@ -76,9 +74,9 @@ namespace Trashman.UI
         /// <summary>
         /// Replaces the script, e.g. with a stage's own dialog file.
         /// </summary>
-        public void LoadScript(string fileName)
+        public void LoadScript(ScriptSave script)
         {
-            _script = (ScriptSave)FileManager.XmlDeserialize(Helper.GetXmlSerializer(typeof(ScriptSave)), fileName);
+            _script = script;
         }
 
         public void Show(string dialogName)
