@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
+using FlatRedBall.ManagedSpriteGroups;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -47,7 +48,7 @@ namespace Trashman.Cinematic
         private float _cueTime;
         private bool _holding;
 
-        private Boss _boss;
+        private Enemy _boss;
         private Sprite _fade;
         private float _gameOverTime;
         private bool _gameOver;
@@ -159,15 +160,15 @@ namespace Trashman.Cinematic
         /// </summary>
         private void StartFight(string music)
         {
-            BossStatusUI.GetInstance().ShowBossStatus(_boss);
+            if (_boss is Boss)
+                BossStatusUI.GetInstance().ShowBossStatus((Boss)_boss);
             GameSetting.CurrentScreen.SetBGMusic(music);
             InputControlBinder.Enabled = true;
         }
 
-        private Boss CreateBoss(string type, Vector3 position, Direction face)
+        private Enemy CreateBoss(string type, Vector3 position, Direction face)
         {
-            GameSetting.SCDamageFromBoss = 0;
-            _boss = EnemyFactory.GetInstane().CreateEnemy(type, ref position, face) as Boss;
+            _boss = EnemyFactory.GetInstane().CreateEnemy(type, ref position, face);
             return _boss;
         }
 

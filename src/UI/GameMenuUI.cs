@@ -57,6 +57,7 @@ namespace Trashman.UI
         private bool _showing;
         private bool _dataPage;
         private int _selected;
+        private float _inputDelay;
 
         public bool Showing { get { return _showing; } }
 
@@ -310,6 +311,7 @@ namespace Trashman.UI
             _showing = true;
             _dataPage = false;
             _selected = 0;
+            _inputDelay = 0.2f;
             RefreshMenuItemList();
             _panel.Visible = true;
             _picture.Visible = true;
@@ -455,6 +457,11 @@ namespace Trashman.UI
         {
             if (!_showing)
                 return;
+            if (_inputDelay > 0f)
+            {
+                _inputDelay -= TimeManager.SecondDifference;
+                return;
+            }
 
             int count = _dataPage ? _dataCubes.Count : _menuItems.Count;
             if (InputControlBinder.KeyPushed(TrashmanControl.Up) && _selected > 0)
