@@ -1,6 +1,4 @@
 using Microsoft.Xna.Framework;
-using Trashman.Common;
-using Trashman.ParticleEffects;
 using Trashman.Weapons;
 
 namespace Trashman.Level
@@ -19,11 +17,10 @@ namespace Trashman.Level
         {
             base.Break();
 
+            // The blast reaches twice the barrel's half width and hurts the player it reaches.
             Vector3 position = Position;
-            OnceEmitParticlePool.Instance.Emit(ref position, Direction.None, "explosion");
-            SoundLibrary.PlaySound(SoundFile.Boom);
-            // The blast is twice the barrel's half width across.
             new Explosive(ref position, ScaleX * 2, 20);
+            SoundLibrary.PlaySound(SoundFile.Boom);
         }
     }
 }

@@ -132,7 +132,6 @@ namespace Trashman.Level
                     Velocity = Vector3.Zero;
                     if (close)
                         Position = _originPosition;
-                    _model.UpdateDependencies();
                     ModelManager.ConvertToManuallyUpdated(_model);
                 }
             }
