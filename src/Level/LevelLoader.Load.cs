@@ -18,6 +18,14 @@ namespace Trashman.Level
     /// </summary>
     public partial class LevelLoader
     {
+        /// <summary>
+        /// Loads the scene file that a LevelSave names.
+        /// </summary>
+        private class StageSceneLoader : SpriteEditorSceneLoader
+        {
+            public StageSceneLoader(string fileName) : base(fileName) { }
+        }
+
         private static LevelLoader _instance;
         private Screen _currentScreen;
         private int _currentStageNumber;
@@ -50,7 +58,7 @@ namespace Trashman.Level
             _currentScreen = currentScreen;
             _currentStageNumber = levelSave.StageNumber;
 
-            _currentScreen.LoadScene(new SpriteEditorSceneLoader(levelSave.SceneFile));
+            _currentScreen.LoadScene(new StageSceneLoader(levelSave.SceneFile));
             CollisionData.SetStaticRectangle(_currentScreen.LoadPolygonList(levelSave.PolygonFile, false, false), Axis.X);
             EnemyFactory.GetInstane().LoadEnemySpawnList(levelSave.EnemyFile);
             LoadLevelObject(_currentStageNumber);

@@ -5,6 +5,7 @@ using FlatRedBall.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Trashman.Character;
+using Trashman.Cinematic;
 using Trashman.Collision;
 using Trashman.Common;
 using Trashman.Event;
@@ -44,13 +45,16 @@ namespace Trashman.Screens
         public PlayScreen() : base(string.Empty, ContentManagerName)
         {
             _rotateModelList = new Dictionary<PositionedModel, float>();
+            // The screen manager names its new screen current only once it is built, but the
+            // stage's objects add their shapes to the current screen while it loads.
+            GameSetting.CurrentScreen = this;
             int stage = GameSetting.CurrentProfile.CurrentStage;
             LevelSave levelSave = (LevelSave)FileManager.XmlDeserialize(
                 Helper.GetXmlSerializer(typeof(LevelSave)), "Content/LVL/LV" + stage + "/level.xml");
 
             // The rig and armour textures are static on Player, so they are in place before the
             // constructor clones the rig.
-            Player.PrototypeRig = new X10.Trashman.AssetLoader.Content.SPR.RIG.ARS.Spriteares().ParseSpriteRig(ContentManagerName);
+            Player.PrototypeRig = new X10.Trashman.AssetLoader.Content.SPR.RIG.ARS.SpriteARS_ares().ParseSpriteRig(ContentManagerName);
             Player.ArmorTexture = new Texture2D[7];
             for (int i = 0; i < Player.ArmorTexture.Length; i++)
             {
@@ -96,6 +100,7 @@ namespace Trashman.Screens
             ProcessManager.AddProcess(EnemyFactory.GetInstane());
             ProcessManager.AddProcess(StatusUI.GetInstance());
             ProcessManager.AddProcess(ResourceUI.GetInstance());
+            ProcessManager.AddProcess(Director.GetInstance());
 
             if (GameSetting.LastCheckPoint != Vector3.Zero)
             {
@@ -159,14 +164,27 @@ namespace Trashman.Screens
 
             PositionTriggerLoader.GetInstance().Clear();
             CollisionData.Clear();
-            EnemyFactory.GetInstane().Clear();
-            ProcessManager.RemoveProcess(EnemyFactory.GetInstane());
-            ProcessManager.RemoveProcess(GameSetting.ActiveCamera);
-            ProcessManager.RemoveProcess(GameSetting.CurrentPlayer);
+            ProcessManager.RemoveProcess(Director.GetInstance());
+            Director.DeleteInstance();
             ProcessManager.RemoveProcess(StatusUI.GetInstance());
             StatusUI.DeleteInstance();
             ProcessManager.RemoveProcess(ResourceUI.GetInstance());
             ResourceUI.DeleteInstance();
+            ProcessManager.RemoveProcess(EnemyFactory.GetInstane());
+            EnemyFactory.GetInstane().Clear();
+            ProcessManager.RemoveProcess(GameSetting.ActiveCamera);
+            ProcessManager.RemoveProcess(GameSetting.CurrentPlayer);
+            // The stage's enemies and named level objects leave with the collision processor.
+            foreach (Enemy enemy in BulletCollisionProcesser.GetInstance().EnemyList.ToArray())
+            {
+                ProcessManager.RemoveProcess(enemy);
+            }
+            foreach (PolygonObject levelObject in new List<PolygonObject>(BulletCollisionProcesser.GetInstance().LevelObjectList.Values))
+            {
+                ProcessManager.RemoveProcess(levelObject);
+            }
+            BulletCollisionProcesser.DeleteInstance();
+            Inventory.DeleteInstance();
             if (LevelLoader.Instance.CurrentStageNumber == 5)
             {
                 ProcessManager.RemoveProcess(LV5EventController.GetInstance());
