@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework;
 using Trashman.Character;
 using Trashman.Cinematic;
 using Trashman.Items;
+using Trashman.Level;
 using Trashman.Profile;
 using Trashman.Screens;
 using Trashman.UI;

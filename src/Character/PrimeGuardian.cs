@@ -17,6 +17,7 @@ using Trashman.Common;
 using Trashman.Level;
 using Trashman.ParticleEffects;
 using Trashman.Profile;
+using Trashman.Screens;
 using Trashman.UI;
 using Trashman.Weapons;
 using X10.FRB;

@@ -175,7 +175,7 @@ namespace Trashman.Items
         /// Resets every per-drop field, because pooled instances carry the state of their last use.
         /// A size outside Small, Medium and Large keeps the previous animation chains.
         /// </summary>
-        public virtual void Drop(MaterialType type, MaterialSize size, ref Vector3 position, ref Vector3 initialVelocity, float lifeTime, bool isSpecialAreaMaterial = false)
+        public virtual void Drop(MaterialType type, MaterialSize size, ref Vector3 position, ref Vector3 initialVelocity, float lifeTime = 20f, bool isSpecialAreaMaterial = false)
         {
             _type = type;
             _size = size;

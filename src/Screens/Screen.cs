@@ -71,6 +71,8 @@ namespace Trashman.Screens
 
     protected bool mUnloadContentWhenDestroy = true;
 
+    public const string PLAY = "PlayScreen";
+
     public string ContentManagerName
     {
       get { return mContentManagerName; }

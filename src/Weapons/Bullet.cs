@@ -467,7 +467,7 @@ namespace Trashman.Weapons
         /// 45 degrees apart.
         /// </summary>
         public ZytronGunnerBullet(Vector3 position
-            , Direction direction,Weapon ownWeapon)
+            , Direction direction,Weapon ownWeapon = null)
             : base(ownWeapon)
         {
             float angle = (int)direction * MathHelper.PiOver4;
