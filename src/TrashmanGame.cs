@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
@@ -9,6 +10,16 @@ namespace Trashman
 	public partial class TrashmanGame
 	{
 		static MouseCursorMode mouseMode = MouseCursorMode.Pointer;
+
+		/// <summary>
+		/// .NET on Linux takes the Personal folder to be ~/Documents and names none where that is
+		/// missing; the home folder stands in then, as it did for .NET before version 8.
+		/// </summary>
+		static TrashmanGame()
+		{
+			if (Environment.GetFolderPath(Environment.SpecialFolder.Personal).Length == 0)
+				Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+		}
 
 		private void LoadTranslationLibrary(Translator.Lang lang)
 		{
