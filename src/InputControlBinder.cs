@@ -30,7 +30,7 @@ namespace Trashman
 		/// </summary>
 		public static TrashmanControl CurrentFinishingMoveControl = TrashmanControl.None;
 
-		internal static GamePadState GamePad;
+		internal static GamePadState Pad;
 
 		static bool[] _down = new bool[32];
 		static bool[] _lastDown = new bool[32];
@@ -38,12 +38,12 @@ namespace Trashman
 
 		public static bool Xbox360GamePadConnected
 		{
-			get { return GamePad.IsConnected; }
+			get { return Pad.IsConnected; }
 		}
 
 		public static void OnEnterFrame()
 		{
-			GamePad = Microsoft.Xna.Framework.Input.GamePad.GetState(PlayerIndex.One);
+			Pad = GamePad.GetState(PlayerIndex.One);
 
 			Array.Clear(_down, 0, _down.Length);
 			foreach (KeyValuePair<TrashmanControl, List<GameInput>> binding in Bindings)
@@ -59,7 +59,7 @@ namespace Trashman
 			{
 				_vibrateTime -= TimeManager.SecondDifference;
 				if (_vibrateTime <= 0)
-					Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.One, 0, 0);
+					GamePad.SetVibration(PlayerIndex.One, 0, 0);
 			}
 		}
 
@@ -89,7 +89,7 @@ namespace Trashman
 		/// </summary>
 		public static double RightStickMagnitude()
 		{
-			return Enabled ? GamePad.ThumbSticks.Right.Length() : 0;
+			return Enabled ? Pad.ThumbSticks.Right.Length() : 0;
 		}
 
 		/// <summary>
@@ -97,9 +97,9 @@ namespace Trashman
 		/// </summary>
 		public static void Vibrate(float leftMotor, float rightMotor, float time)
 		{
-			if (GameSetting.Vibration && GamePad.IsConnected)
+			if (GameSetting.Vibration && Pad.IsConnected)
 			{
-				Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.One, leftMotor, rightMotor);
+				GamePad.SetVibration(PlayerIndex.One, leftMotor, rightMotor);
 				_vibrateTime = time;
 			}
 		}

@@ -22,7 +22,9 @@ namespace Trashman.Tests
 		{
 			string home = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(home);
+			// The Personal folder is the XDG documents folder, $HOME/Documents unless set.
 			Environment.SetEnvironmentVariable("HOME", home);
+			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", home);
 			return home;
 		}
 

@@ -35,7 +35,7 @@ namespace Trashman.Screens
 		/// <summary>
 		/// The selected entry.
 		/// </summary>
-		internal MainMenuState Selected
+		MainMenuState Selected
 		{
 			get { return _menu[_selected]; }
 		}

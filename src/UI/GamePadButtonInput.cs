@@ -16,7 +16,7 @@ namespace Trashman.UI
 
 		public override bool IsDown()
 		{
-			return InputControlBinder.GamePad.IsButtonDown(Button);
+			return InputControlBinder.Pad.IsButtonDown(Button);
 		}
 
 		/// <summary>
