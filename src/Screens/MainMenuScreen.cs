@@ -78,17 +78,21 @@ namespace Trashman.Screens
 			}
 			ShowMenu(TopMenu, 0);
 
-			ProcessManager.AddProcess(ProfileUI.GetInstance());
-			ProcessManager.AddProcess(GameplayOptionUI.GetInstance());
-			ProcessManager.AddProcess(AudioOptionUI.GetInstance());
-			ProcessManager.AddProcess(GraphicOptionUI.GetInstance());
-			ProcessManager.AddProcess(ControlOptionUI.GetInstance());
-			ProcessManager.AddProcess(FacebookUI.GetInstance());
-			ProcessManager.AddProcess(AchievementUI.GetInstance());
-			ProcessManager.AddProcess(DLCUI.GetInstance());
+			foreach (IProcessable popup in Popups())
+				ProcessManager.AddProcess(popup);
 
 			SoundLibrary.LoadMusic("title", ContentManagerName);
 			SetBGMusic("title");
+		}
+
+		/// <summary>
+		/// The popups the menu opens, registered while it shows.
+		/// </summary>
+		static IProcessable[] Popups()
+		{
+			return new IProcessable[] { ProfileUI.GetInstance(), GameplayOptionUI.GetInstance(), AudioOptionUI.GetInstance(),
+				GraphicOptionUI.GetInstance(), ControlOptionUI.GetInstance(), FacebookUI.GetInstance(), AchievementUI.GetInstance(),
+				DLCUI.GetInstance() };
 		}
 
 		/// <summary>
@@ -235,14 +239,8 @@ namespace Trashman.Screens
 
 		public override void Destroy()
 		{
-			ProcessManager.RemoveProcess(ProfileUI.GetInstance());
-			ProcessManager.RemoveProcess(GameplayOptionUI.GetInstance());
-			ProcessManager.RemoveProcess(AudioOptionUI.GetInstance());
-			ProcessManager.RemoveProcess(GraphicOptionUI.GetInstance());
-			ProcessManager.RemoveProcess(ControlOptionUI.GetInstance());
-			ProcessManager.RemoveProcess(FacebookUI.GetInstance());
-			ProcessManager.RemoveProcess(AchievementUI.GetInstance());
-			ProcessManager.RemoveProcess(DLCUI.GetInstance());
+			foreach (IProcessable popup in Popups())
+				ProcessManager.RemoveProcess(popup);
 			ProfileUI.DeleteInstance();
 			GameplayOptionUI.DeleteInstance();
 			AudioOptionUI.DeleteInstance();
