@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using AssetLoader;
+using Content = X10.Trashman.AssetLoader.Content;
 using FlatRedBall;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
@@ -17,6 +17,7 @@ using Trashman.Common;
 using Trashman.Level;
 using Trashman.ParticleEffects;
 using Trashman.Profile;
+using Trashman.Screens;
 using Trashman.UI;
 using Trashman.Weapons;
 using X10.FRB;
