@@ -10,7 +10,6 @@ namespace Trashman.Character
     using Point = FlatRedBall.Math.Geometry.Point;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
-    using Trashman.Character.Stage;
     using Trashman.Collision;
     using Trashman.Common;
     using Trashman.ParticleEffects;

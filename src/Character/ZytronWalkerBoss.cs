@@ -6,20 +6,16 @@ using Trashman.Common;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;
 using Point = FlatRedBall.Math.Geometry.Point;
-using Trashman.States;
 using FlatRedBall;
 using Trashman.Cinematic;
-using Trashman.Components.State;
 using Trashman.Items;
 using Trashman.UI;
 using Microsoft.Xna.Framework.Graphics;
-using X10.Trashman.Effect;
 using FlatRedBall.Graphics.Particle;
 using Trashman.Collision;
 using FlatRedBall.Graphics;
 using X10.FRB;
 using Trashman.ParticleEffects;
-using Trashman.Audio;
 using Trashman.Profile;
 
 namespace Trashman.Character
