@@ -24,6 +24,7 @@ namespace Trashman.Tests
 		{
 			Directory.CreateDirectory(_home);
 			Environment.SetEnvironmentVariable("HOME", _home);
+			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", _home);
 		}
 
 		/// <summary>

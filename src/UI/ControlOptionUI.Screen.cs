@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Audio;
 using X10.FRB;
@@ -18,7 +19,10 @@ namespace Trashman.UI
 
         private int _column;
         private bool _capturing;
-        private bool _waitRelease;
+        /// <summary>
+        /// The inputs that were down in the last frame of the wait, saved as GameInput writes them.
+        /// </summary>
+        private List<string> _down = new List<string>();
         private bool _showingLayout;
 
         private ControlOptionUI()
@@ -112,9 +116,9 @@ namespace Trashman.UI
             }
             else if (InputControlBinder.KeyPushed(TrashmanControl.Ok) && Changeable(MovementAndCombatInput[item], _column))
             {
-                // The Ok key is still down; the wait starts once everything is let go.
+                // What is down now, the Ok key among it, is not taken; only a new press is.
                 _capturing = true;
-                _waitRelease = true;
+                _down = DownInputs(_column == 2).ConvertAll(input => input.ToString());
                 AudioManager.PlaySound("ok");
                 Refresh();
             }
@@ -130,12 +134,10 @@ namespace Trashman.UI
             if (!_capturing)
                 return false;
 
-            GameInput input = PressedInput(_column == 2);
-            if (_waitRelease)
-            {
-                _waitRelease = input != null;
-            }
-            else if (InputControlBinder.KeyPushed(TrashmanControl.Cancel))
+            List<GameInput> down = DownInputs(_column == 2);
+            GameInput input = down.Find(pressed => !_down.Contains(pressed.ToString()));
+            _down = down.ConvertAll(pressed => pressed.ToString());
+            if (InputControlBinder.KeyPushed(TrashmanControl.Cancel))
             {
                 _capturing = false;
                 AudioManager.PlaySound("ok");
@@ -187,31 +189,24 @@ namespace Trashman.UI
         }
 
         /// <summary>
-        /// The key or mouse button down now, or for the game pad column the pad button; null when
-        /// none is.
+        /// The keys and mouse buttons down now, or for the game pad column the pad buttons.
         /// </summary>
-        private static GameInput PressedInput(bool gamePad)
+        private static List<GameInput> DownInputs(bool gamePad)
         {
+            List<GameInput> down = new List<GameInput>();
             if (gamePad)
             {
                 foreach (Buttons button in Enum.GetValues(typeof(Buttons)))
-                {
-                    GameInput input = new GamePadButtonInput(button);
-                    if (input.IsDown())
-                        return input;
-                }
-                return null;
+                    down.Add(new GamePadButtonInput(button));
             }
-            Keys[] keys = Keyboard.GetState().GetPressedKeys();
-            if (keys.Length > 0)
-                return new KeyboardButtonInput(keys[0]);
-            foreach (FlatRedBall.Input.Mouse.MouseButtons button in Enum.GetValues(typeof(FlatRedBall.Input.Mouse.MouseButtons)))
+            else
             {
-                GameInput input = new MouseButtonInput(button);
-                if (input.IsDown())
-                    return input;
+                foreach (Keys key in Keyboard.GetState().GetPressedKeys())
+                    down.Add(new KeyboardButtonInput(key));
+                foreach (FlatRedBall.Input.Mouse.MouseButtons button in Enum.GetValues(typeof(FlatRedBall.Input.Mouse.MouseButtons)))
+                    down.Add(new MouseButtonInput(button));
             }
-            return null;
+            return down.FindAll(input => input.IsDown());
         }
     }
 }
