@@ -41,7 +41,7 @@ namespace Trashman.Tests
         static TrashmanGame StartStage1()
         {
             string home = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
             TrashmanGame game = new TrashmanGame();
             game.RunOneFrame();
@@ -55,6 +55,16 @@ namespace Trashman.Tests
             return game;
         }
 
+        /// <summary>
+        /// Leaves the stage for the main menu, as the player would, and closes the game.
+        /// </summary>
+        static void Leave(TrashmanGame game)
+        {
+            GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.MainMenuScreen");
+            game.RunOneFrame();
+            game.Dispose();
+        }
+
         static void Frames(TrashmanGame game, int count)
         {
             for (int i = 0; i < count; i++)
@@ -64,7 +74,8 @@ namespace Trashman.Tests
         [Fact]
         public void KeysTakeThePlayerFromStandToRunToJumpAndDownAgain()
         {
-            using (TrashmanGame game = StartStage1())
+            TrashmanGame game = StartStage1();
+            try
             {
                 Player player = GameSetting.CurrentPlayer;
                 HeldInput right = Hold(TrashmanControl.Right);
@@ -91,12 +102,17 @@ namespace Trashman.Tests
                 Assert.True(player.FSM.CurrentState is State_Stand);
                 Assert.True(player.IsOnGround);
             }
+            finally
+            {
+                Leave(game);
+            }
         }
 
         [Fact]
         public void ShotFoeLosesHpDiesAndItsMaterialIsPickedUpAndKeptAtTheCheckpoint()
         {
-            using (TrashmanGame game = StartStage1())
+            TrashmanGame game = StartStage1();
+            try
             {
                 Player player = GameSetting.CurrentPlayer;
                 EnemyFactory.GetInstane().LoadEnemy("PodShooter");
@@ -131,12 +147,17 @@ namespace Trashman.Tests
                 UserProfile profile = GameSetting.CurrentProfile;
                 Assert.Equal(picked, profile.Energy + profile.Mechanical + profile.Shard);
             }
+            finally
+            {
+                Leave(game);
+            }
         }
 
         [Fact]
         public void EnemyBulletCostsHpOnceAndNoHpLeftIsDeath()
         {
-            using (TrashmanGame game = StartStage1())
+            TrashmanGame game = StartStage1();
+            try
             {
                 Player player = GameSetting.CurrentPlayer;
                 TurretBullet bullet = new TurretBullet(player.RootSprite.Position, 0f);
@@ -155,6 +176,10 @@ namespace Trashman.Tests
                 Assert.False(State_Die.GetInstance().Finished);
                 Frames(game, 200);
                 Assert.True(State_Die.GetInstance().Finished);
+            }
+            finally
+            {
+                Leave(game);
             }
         }
     }
