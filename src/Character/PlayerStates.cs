@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall;
 using FlatRedBall.Audio;
+using FlatRedBall.Input;
 using X10.FRB;
 using Trashman.Collision;
 using Trashman.Common;
@@ -102,23 +103,36 @@ namespace Trashman.Character
         }
 
         /// <summary>
+        /// Set once the mouse has moved in play; from then on the mouse aims.
+        /// </summary>
+        private static bool _mouseAim;
+
+        /// <summary>
         /// Sets FireDirection, in radians from the right. A right stick pushed past half way aims
-        /// freely; otherwise the direction keys aim in 45-degree steps, and with none held the
-        /// shot goes the way the player faces. Down aims only in the air. Returns the aim's
-        /// horizontal sign.
+        /// freely; up and down keys aim in 45-degree steps; otherwise a mouse that has been moved
+        /// aims at its pointer, and without one the shot goes the way the player faces. Down aims
+        /// only in the air. Returns the aim's horizontal sign.
         /// </summary>
         protected static int Aim(Player player, bool inAir)
         {
             float angle;
+            int y = Held(player, TrashmanControl.Up) ? 1 : ((inAir && Held(player, TrashmanControl.Down)) ? -1 : 0);
+            if (InputManager.Mouse.XChange != 0 || InputManager.Mouse.YChange != 0)
+                _mouseAim = true;
             if (player.CanReceiveInput && InputControlBinder.RightStickMagnitude() > 0.5)
             {
                 Vector2 stick = GamePad.GetState(PlayerIndex.One).ThumbSticks.Right;
                 angle = (float)Math.Atan2(stick.Y, stick.X);
             }
+            else if (y == 0 && _mouseAim && player.CanReceiveInput)
+            {
+                Vector3 position = player.RootSprite.Position;
+                angle = (float)Math.Atan2(InputManager.Mouse.WorldYAt(position.Z) - position.Y,
+                    InputManager.Mouse.WorldXAt(position.Z) - position.X);
+            }
             else
             {
                 int x = MoveInput(player);
-                int y = Held(player, TrashmanControl.Up) ? 1 : ((inAir && Held(player, TrashmanControl.Down)) ? -1 : 0);
                 if (y == 0)
                     x = (player.FaceDirection == Direction.Left) ? -1 : 1;
                 angle = (float)Math.Atan2(y, x);
@@ -126,6 +140,16 @@ namespace Trashman.Character
             player.FireDirection = angle;
             float cos = (float)Math.Cos(angle);
             return (cos > 0.01f) ? 1 : ((cos < -0.01f) ? -1 : 0);
+        }
+
+        /// <summary>
+        /// In the air the player turns to the aim unless steered.
+        /// </summary>
+        protected static void AirAim(Player player)
+        {
+            int aim = Aim(player, true);
+            if (MoveInput(player) == 0)
+                Face(player, aim);
         }
 
         /// <summary>
@@ -396,7 +420,7 @@ namespace Trashman.Character
                 player.FSM.ChangeState(State_Fall.GetInstance());
                 return;
             }
-            Aim(player, true);
+            AirAim(player);
         }
     }
 
@@ -432,7 +456,7 @@ namespace Trashman.Character
             }
             if (AirMove(player))
                 return;
-            Aim(player, true);
+            AirAim(player);
         }
     }
 
