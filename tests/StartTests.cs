@@ -18,14 +18,17 @@ namespace Trashman.Tests
 			public override string GetName() { return "Held"; }
 		}
 
+		/// <summary>
+		/// A fresh home with its Documents folder, which .NET takes for the Personal folder; returns
+		/// that folder.
+		/// </summary>
 		static string NewHome()
 		{
 			string home = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(home);
-			// The Personal folder is the XDG documents folder, $HOME/Documents unless set.
+			Directory.CreateDirectory(Path.Combine(home, "Documents"));
 			Environment.SetEnvironmentVariable("HOME", home);
-			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", home);
-			return home;
+			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", null);
+			return Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 		}
 
 		static HeldInput Hold(TrashmanControl control)
@@ -38,8 +41,8 @@ namespace Trashman.Tests
 		[Fact]
 		public void ConfigIsWrittenOnFirstStartThenReadAndClamped()
 		{
-			string home = NewHome();
-			string config = Path.Combine(home, "ARES", "config.ini");
+			string personal = NewHome();
+			string config = Path.Combine(personal, "ARES", "config.ini");
 			new TrashmanGame().Dispose();
 			Assert.Contains("width 800", File.ReadAllText(config));
 
@@ -106,7 +109,7 @@ namespace Trashman.Tests
 		[Fact]
 		public void SplashPassesToTheMainMenuWhichAnswersKeys()
 		{
-			string home = NewHome();
+			string personal = NewHome();
 			using (TrashmanGame game = new TrashmanGame())
 			{
 				game.RunOneFrame();
@@ -141,7 +144,7 @@ namespace Trashman.Tests
 				Assert.Equal(1f, GameSetting.CurrentScreen.SpriteList.FindByName("mm_Option").Alpha);
 				Assert.True(GameSetting.CurrentScreen.SpriteList.FindByName("mm_NewGame").Visible);
 			}
-			Assert.False(File.Exists(Path.Combine(home, "ARES", "error.log")));
+			Assert.False(File.Exists(Path.Combine(personal, "ARES", "error.log")));
 		}
 	}
 }
