@@ -18,13 +18,19 @@ namespace Trashman.Tests
 		}
 
 		readonly Dictionary<TrashmanControl, Key> _keys = new Dictionary<TrashmanControl, Key>();
-		readonly string _home = Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid().ToString("N"));
+		readonly string _personal;
 
+		/// <summary>
+		/// Each test has a fresh home with its Documents folder, which .NET takes for the Personal
+		/// folder that holds ARES.
+		/// </summary>
 		public OptionsTests()
 		{
-			Directory.CreateDirectory(_home);
-			Environment.SetEnvironmentVariable("HOME", _home);
-			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", _home);
+			string home = Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(home, "Documents"));
+			Environment.SetEnvironmentVariable("HOME", home);
+			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", null);
+			_personal = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 		}
 
 		/// <summary>
@@ -81,7 +87,7 @@ namespace Trashman.Tests
 
 			// A file that can't be read is written over with no progress; Steam still knows of
 			// the unlock and gives it back.
-			File.WriteAllText(Path.Combine(_home, "ARES", "current.ach"), "not an achievement file");
+			File.WriteAllText(Path.Combine(_personal, "ARES", "current.ach"), "not an achievement file");
 			Achievement.Data[13].CurrentCount = 0;
 			Achievement.Data[23].CurrentCount = 0;
 			Achievement.LoadData();
@@ -144,7 +150,7 @@ namespace Trashman.Tests
 				Press(game, TrashmanControl.DeleteProfile);
 				Assert.Equal(2, ProfileManager.Profiles.Count);
 				Press(game, TrashmanControl.Ok);
-				Assert.False(File.Exists(Path.Combine(_home, "ARES", "Profile", "Second.xml")));
+				Assert.False(File.Exists(Path.Combine(_personal, "ARES", "Profile", "Second.xml")));
 				Assert.Equal("Player", GameSetting.CurrentProfile.Name);
 				Assert.Single(ProfileManager.Profiles);
 			}

@@ -241,6 +241,11 @@ namespace Trashman.UI
         {
             _processID = processID;
             _status = ProcessStatus.Active;
+            // A popup registered again without being removed builds its rows anew.
+            _texts.Clear();
+            _sprites.Clear();
+            _rows.Clear();
+            _buttons.Clear();
 
             SpriteManager.AddSprite(_bg);
             _bg.AttachTo(GameSetting.ActiveCamera, false);
