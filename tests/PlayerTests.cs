@@ -38,11 +38,13 @@ namespace Trashman.Tests
         /// Starts the game on a new profile and plays frames until stage 1 runs with the player
         /// standing on the ground.
         /// </summary>
+        static string _home;
+
         static TrashmanGame StartStage1()
         {
-            string home = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", home);
+            _home = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(_home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", _home);
             TrashmanGame game = new TrashmanGame();
             game.RunOneFrame();
             GameSetting.CurrentProfile = new UserProfile("player");
@@ -63,6 +65,7 @@ namespace Trashman.Tests
             GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.MainMenuScreen");
             game.RunOneFrame();
             game.Dispose();
+            Directory.Delete(_home, true);
         }
 
         static void Frames(TrashmanGame game, int count)
