@@ -65,6 +65,9 @@ namespace Trashman.Tests
 
         static TrashmanGame StartStage(int stage)
         {
+            // The stage an earlier game left running is taken down first.
+            if (GameSetting.CurrentScreen != null)
+                GameSetting.CurrentScreen.Destroy();
             string home = Path.Combine(Path.GetTempPath(), "story-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
@@ -80,7 +83,8 @@ namespace Trashman.Tests
             GameSetting.CurrentProfile.CurrentStage = stage;
             GameSetting.LastCheckPoint = Vector3.Zero;
             GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.PlayScreen");
-            Until(game, () => GameSetting.CurrentScreen is PlayScreen && GameSetting.CurrentPlayer.IsOnGround);
+            Until(game, () => GameSetting.CurrentScreen is PlayScreen);
+            Frames(game, 30);
             return game;
         }
 
