@@ -608,12 +608,12 @@ namespace Trashman.Cinematic
 
         /// <summary>
         /// Shows a tutorial once per profile; it closes when the player uses the control it
-        /// teaches.
+        /// teaches. Returns whether it was shown now.
         /// </summary>
-        private void Instruct(string name, string description, TrashmanControl control)
+        private bool Instruct(string name, string description, TrashmanControl control)
         {
             if (GameSetting.CurrentProfile.Tutorials.Contains(name))
-                return;
+                return false;
             GameSetting.CurrentProfile.Tutorials.Add(name);
 
             InstructionData data = new InstructionData();
@@ -629,22 +629,22 @@ namespace Trashman.Cinematic
             data.ShowValkyl = true;
             data.ShowControl = data.MouseKeyboardInput != null;
             InstructionUI.GetInstance().Show(data);
+            return true;
         }
 
         /// <summary>
-        /// The first tutorials of the first stage, and the repair kit one the first time the
-        /// player is badly hurt while holding a kit.
+        /// The first tutorials of the first stage, one after the other, and the repair kit one the
+        /// first time the player is badly hurt while holding a kit.
         /// </summary>
         private void CheckTutorials()
         {
             if (InstructionUI.GetInstance().Showing || !InputControlBinder.Enabled)
                 return;
             Player player = GameSetting.CurrentPlayer;
-            if (Stage == 1)
+            if (Stage == 1 && (Instruct("jump", "Jump", TrashmanControl.Jump) ||
+                Instruct("fire", "Fire your weapon", TrashmanControl.Fire) || Instruct("roll", "Roll", TrashmanControl.Roll)))
             {
-                Instruct("jump", "Jump", TrashmanControl.Jump);
-                Instruct("fire", "Fire your weapon", TrashmanControl.Fire);
-                Instruct("roll", "Roll", TrashmanControl.Roll);
+                return;
             }
             if (player.HP > 0 && player.HP < player.HPMax / 2 && Inventory.GetInstance().GetItemAmount(ItemType.RepairKit) > 0)
             {
