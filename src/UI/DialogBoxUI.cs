@@ -45,13 +45,6 @@ namespace Trashman.UI
         // turn the first page.
         private float _inputDelay;
 
-        public bool Showing { get { return _showing; } }
-
-        /// <summary>
-        /// The text on screen now, speaker first.
-        /// </summary>
-        public string CurrentText { get { return _speaker.DisplayText + ": " + _message.DisplayText; } }
-
         private DialogBoxUI()
         {
             LoadScript((ScriptSave)FileManager.XmlDeserialize(Helper.GetXmlSerializer(typeof(ScriptSave)), @"Content/XML/Dialog.xml"));

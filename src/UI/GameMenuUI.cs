@@ -59,8 +59,6 @@ namespace Trashman.UI
         private int _selected;
         private float _inputDelay;
 
-        public bool Showing { get { return _showing; } }
-
         /// <summary>
         /// The items now for sale, in menu order.
         /// </summary>
@@ -101,17 +99,17 @@ namespace Trashman.UI
             return item - ItemMenuType.ArmorLv1 + 1;
         }
 
-        public static bool IsDLC(ItemMenuType item)
+        private static bool IsDLC(ItemMenuType item)
         {
             return (IsWeapon(item) && LevelOf(item) == 3) || (item >= ItemMenuType.AirJump && item < ItemMenuType.Rank);
         }
 
-        public static bool IsLocked(ItemMenuType item)
+        private static bool IsLocked(ItemMenuType item)
         {
             return IsDLC(item) && !GameSetting.DLCUnlock;
         }
 
-        public static RecycleCost CostOf(ItemMenuType item)
+        private static RecycleCost CostOf(ItemMenuType item)
         {
             RecycleCost cost = new RecycleCost();
             if (item == ItemMenuType.RepairKit)
