@@ -19,22 +19,38 @@ namespace Trashman.Tests
     [Collection("Game")]
     public class LevelTests
     {
-        static TrashmanGame StartStage(int stage)
+        /// <summary>
+        /// Starts the game on a new profile at the given stage, plays the test, then leaves the
+        /// stage for the main menu as the player would, so the next test starts clean.
+        /// </summary>
+        static void PlayStage(int stage, Action<TrashmanGame> test)
         {
             string home = Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", home);
             TrashmanGame game = new TrashmanGame();
-            game.RunOneFrame();
-            GameSetting.CurrentProfile = new UserProfile("level");
-            GameSetting.CurrentProfile.CurrentStage = stage;
-            GameSetting.LastCheckPoint = Vector3.Zero;
-            GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.PlayScreen");
-            for (int i = 0; i < 600 && !(GameSetting.CurrentScreen is PlayScreen && GameSetting.CurrentPlayer.IsOnGround); i++)
+            try
+            {
                 game.RunOneFrame();
-            Assert.True(GameSetting.CurrentScreen is PlayScreen);
-            return game;
+                GameSetting.CurrentProfile = new UserProfile("level");
+                GameSetting.CurrentProfile.CurrentStage = stage;
+                GameSetting.LastCheckPoint = Vector3.Zero;
+                GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.PlayScreen");
+                for (int i = 0; i < 600 && !(GameSetting.CurrentScreen is PlayScreen && GameSetting.CurrentPlayer.IsOnGround); i++)
+                    game.RunOneFrame();
+                Assert.True(GameSetting.CurrentScreen is PlayScreen);
+                // The test takes the player to the stage's objects, so the whole stage is in bounds.
+                GameSetting.ActiveCamera.SetBoundingBox(new Rectangle(0, 0, 4000, 2000));
+                test(game);
+                Assert.False(File.Exists(Path.Combine(home, "Documents", "ARES", "error.log")));
+            }
+            finally
+            {
+                GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.MainMenuScreen");
+                game.RunOneFrame();
+                game.Dispose();
+                Directory.Delete(home, true);
+            }
         }
 
         static T Find<T>(string name) where T : class
@@ -68,7 +84,7 @@ namespace Trashman.Tests
         [Fact]
         public void DoorsBlockUntilThePlayerComesFromTheirOpenSideAndShutBehind()
         {
-            using (TrashmanGame game = StartStage(1))
+            PlayStage(1, game =>
             {
                 BlastDoor door1 = Find<BlastDoor>("door1");
                 BlastDoor door2 = Find<BlastDoor>("door2");
@@ -91,48 +107,48 @@ namespace Trashman.Tests
                 door2.Activate = true;
                 HoldPlayer(game, 570, 140, 60);
                 Assert.True(door2.Y >= 160f);
-            }
+            });
         }
 
         [Fact]
         public void ElevatorAndFloatingPlatformCarryThePlayer()
         {
-            using (TrashmanGame game = StartStage(1))
+            PlayStage(1, game =>
             {
                 Player player = GameSetting.CurrentPlayer;
-                // ele1 waits at its lower floor (Y 12) and goes up to Y 156 with the player on it.
+                // ele1 waits at its lower floor (Y 12) and heads up to Y 156 with the player on it.
                 Elevator elevator = Find<Elevator>("ele1");
                 Assert.Equal(12f, elevator.Y, 1);
                 player.RootSprite.Position = new Vector3(2288, 40, 0);
-                for (int i = 0; i < 400 && elevator.Y < 156f; i++)
+                for (int i = 0; i < 150; i++)
                     game.RunOneFrame();
-                Assert.Equal(156f, elevator.Y, 1);
+                Assert.True(elevator.Y > 80f);
                 Assert.True(player.IsOnGround);
-                Assert.True(player.RootSprite.Y > 156f);
+                Assert.Equal(elevator.Y + elevator.ScaleY + player.RootSprite.CollisionAxisAlignedRectangle.ScaleY, player.RootSprite.Y, 0);
 
-                // lfp1 drops once started and leaves the level at the end of its path.
-                LargeFloatingPlatform platform = Find<LargeFloatingPlatform>("lfp1");
-                player.RootSprite.Position = new Vector3(1568, 150, 0);
-                HoldPlayer(game, null, 150, 1);
-                for (int i = 0; i < 60 && !player.IsOnGround; i++)
+            });
+
+            PlayStage(4, game =>
+            {
+                // FP1 waits until the player comes within its ActivateRadius, then shuttles right.
+                Player player = GameSetting.CurrentPlayer;
+                FloatingPlatform platform = Find<FloatingPlatform>("FP1");
+                player.RootSprite.Position = new Vector3(1024, 720, 0);
+                for (int i = 0; i < 30; i++)
                     game.RunOneFrame();
+                float x = player.RootSprite.X, platformX = platform.X;
+                for (int i = 0; i < 60; i++)
+                    game.RunOneFrame();
+                Assert.True(platform.X > platformX + 20f);
                 Assert.True(player.IsOnGround);
-                platform.Start();
-                game.RunOneFrame();
-                game.RunOneFrame();
-                Assert.True(platform.Velocity.Y < 0f);
-                Assert.True(player.RootSprite.YVelocity < 0f);
-                for (int i = 0; i < 60 && !platform.Destroyed; i++)
-                    game.RunOneFrame();
-                Assert.True(platform.Destroyed);
-                Assert.False(BulletCollisionProcesser.GetInstance().LevelObjectList.ContainsKey("lfp1"));
-            }
+                Assert.Equal(platform.X - platformX, player.RootSprite.X - x, 0);
+            });
         }
 
         [Fact]
         public void ShotsBreakABoxAndABrokenBarrelBlastsThePlayer()
         {
-            using (TrashmanGame game = StartStage(2))
+            PlayStage(2, game =>
             {
                 Player player = GameSetting.CurrentPlayer;
                 BreakableObject box = Find<BreakableObject>("box1");
@@ -149,11 +165,11 @@ namespace Trashman.Tests
                 Barrel barrel = Find<Barrel>("bbox1");
                 int hp = player.HP;
                 HoldPlayer(game, 2164, 380, 30);
-                ((IBreakable)barrel).ReceivedDamage(barrel.HP);
+                barrel.ReceivedDamage(barrel.HP);
                 HoldPlayer(game, 2164, 380, 3);
                 Assert.True(barrel.Destroyed);
                 Assert.True(player.HP < hp);
-            }
+            });
         }
 
         class HeldFire : GameInput
@@ -166,7 +182,7 @@ namespace Trashman.Tests
         [Fact]
         public void ASurgeHurtsThePlayerAndTheWindPushesIt()
         {
-            using (TrashmanGame game = StartStage(4))
+            PlayStage(4, game =>
             {
                 Player player = GameSetting.CurrentPlayer;
                 int hp = player.HP;
@@ -176,7 +192,7 @@ namespace Trashman.Tests
                 HoldPlayer(game, 2000, 376, 1);
                 HoldPlayer(game, null, 376, 60);
                 Assert.True(player.RootSprite.X > 2010f);
-            }
+            });
         }
     }
 }

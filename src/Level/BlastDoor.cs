@@ -24,7 +24,11 @@ namespace Trashman.Level
         protected Vector3 _originPosition;
         protected bool _activate;
         /// <summary>
-        /// True while the door is shut or shutting.
+        /// Whether the door is open or opening.
+        /// </summary>
+        protected bool _opened;
+        /// <summary>
+        /// Set while Close runs Open backward, so that Open knows it is no real opening.
         /// </summary>
         protected bool close;
         protected float _openTime;
@@ -40,8 +44,11 @@ namespace Trashman.Level
             set
             {
                 // An open door that is switched off shuts first, while it can still move.
-                if (!value && _activate && !close)
+                if (!value && _activate && _opened)
+                {
+                    _opened = false;
                     Close(_openVelocity);
+                }
                 _activate = value;
             }
         }
@@ -61,7 +68,6 @@ namespace Trashman.Level
             _openVelocity = openVelocity;
             _openRange = openRange;
             _closeRange = openRange;
-            close = true;
         }
 
         public override void Create(ref Vector3 position, bool addToScreen)
@@ -130,7 +136,7 @@ namespace Trashman.Level
                 if (_openTime <= 0f)
                 {
                     Velocity = Vector3.Zero;
-                    if (close)
+                    if (!_opened)
                         Position = _originPosition;
                     ModelManager.ConvertToManuallyUpdated(_model);
                 }
@@ -144,13 +150,17 @@ namespace Trashman.Level
                 bool inRange = fromOpenSide && Math.Abs(distance) <= _openRange
                     && Math.Abs(player.Y - _originPosition.Y) <= ScaleY * 2;
 
-                if (close)
+                if (!_opened)
                 {
                     if (inRange)
+                    {
+                        _opened = true;
                         Open(_openVelocity);
+                    }
                 }
                 else if (!inRange && Math.Abs(distance) > _closeRange)
                 {
+                    _opened = false;
                     Close(_openVelocity);
                 }
             }
