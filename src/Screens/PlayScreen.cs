@@ -25,7 +25,7 @@ namespace Trashman.Screens
     /// </summary>
     public class PlayScreen : Screen
     {
-        public new const string ContentManagerName = "PlayScreen";
+        public new const string ContentManagerName = PLAY;
 
         /// <summary>
         /// Camera distance from the player at the start of a stage.
@@ -48,6 +48,9 @@ namespace Trashman.Screens
             // The screen manager names its new screen current only once it is built, but the
             // stage's objects add their shapes to the current screen while it loads.
             GameSetting.CurrentScreen = this;
+            // The weapons, bullets and HUD load their art into this content manager once, when the
+            // game starts, so it outlives each stage.
+            mUnloadContentWhenDestroy = false;
             int stage = GameSetting.CurrentProfile.CurrentStage;
             LevelSave levelSave = (LevelSave)FileManager.XmlDeserialize(
                 Helper.GetXmlSerializer(typeof(LevelSave)), "Content/LVL/LV" + stage + "/level.xml");
@@ -190,8 +193,6 @@ namespace Trashman.Screens
                 ProcessManager.RemoveProcess(LV5EventController.GetInstance());
                 LV5EventController.DeleteInstance();
             }
-            OnceEmitParticlePool.Clear();
-            TimedEmitParticlePool.Clear();
             GameSetting.ActiveCamera.SideScrollingMode = false;
             _rotateModelList.Clear();
 

@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using FlatRedBall.Math.Geometry;
+using Microsoft.Xna.Framework;
+using Trashman.Cinematic;
+using Trashman.Collision;
+using Trashman.Event;
+using Trashman.Level;
+using Trashman.Profile;
+using Trashman.Screens;
+using Trashman.UI;
+using X10.FRB;
+using Xunit;
+
+namespace Trashman.Tests
+{
+    /// <summary>
+    /// Playing a stage: its files loaded into the running game, its triggers firing their events,
+    /// and the stage left for the next one or entered again at its checkpoint.
+    /// </summary>
+    [Collection("Game")]
+    public class PlayTests
+    {
+        class HeldInput : GameInput
+        {
+            public bool Down;
+            public override bool IsDown() { return Down; }
+            public override string GetName() { return "Held"; }
+        }
+
+        /// <summary>
+        /// Starts the game on a new profile at the given stage, plays frames until the player
+        /// stands on the floor, plays the test, then leaves for the main menu.
+        /// </summary>
+        static void PlayStage(int stage, Action<TrashmanGame> test)
+        {
+            string home = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            TrashmanGame game = new TrashmanGame();
+            try
+            {
+                game.RunOneFrame();
+                GameSetting.CurrentProfile = new UserProfile("play");
+                GameSetting.CurrentProfile.CurrentStage = stage;
+                GameSetting.LastCheckPoint = Vector3.Zero;
+                GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.PlayScreen");
+                Frames(game, 2);
+                Until(game, () => GameSetting.CurrentPlayer.IsOnGround);
+                test(game);
+                Assert.False(File.Exists(Path.Combine(home, "Documents", "ARES", "error.log")));
+            }
+            finally
+            {
+                GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.MainMenuScreen");
+                game.RunOneFrame();
+                game.Dispose();
+                Directory.Delete(home, true);
+            }
+        }
+
+        static void Frames(TrashmanGame game, int count)
+        {
+            for (int i = 0; i < count; i++)
+                game.RunOneFrame();
+        }
+
+        static void Until(TrashmanGame game, Func<bool> condition)
+        {
+            for (int i = 0; i < 600 && !condition(); i++)
+                game.RunOneFrame();
+            Assert.True(condition());
+        }
+
+        static void MovePlayerTo(TrashmanGame game, float x, float y)
+        {
+            GameSetting.CurrentPlayer.RootSprite.Position = new Vector3(x, y, 0);
+            game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// Pushes Ok until the stage clear's score board has gone and the next screen runs.
+        /// </summary>
+        static void LeaveScoreBoard(TrashmanGame game)
+        {
+            HeldInput ok = new HeldInput();
+            InputControlBinder.Bindings[TrashmanControl.Ok] = new List<GameInput> { ok };
+            Screen stage = GameSetting.CurrentScreen;
+            for (int i = 0; i < 300 && GameSetting.CurrentScreen == stage; i++)
+            {
+                ok.Down = i % 10 == 9;
+                game.RunOneFrame();
+            }
+            ok.Down = false;
+        }
+
+        [Fact]
+        public void NewGameLandsThePlayerOnTheStageFloorWithTheCameraOnIt()
+        {
+            PlayStage(1, game =>
+            {
+                Assert.Equal(1, LevelLoader.Instance.CurrentStageNumber);
+                Assert.Equal(48, GameSetting.CurrentPlayer.RootSprite.X, 1);
+                Assert.Equal(348, GameSetting.CurrentPlayer.RootSprite.Y, 0);
+                AxisAlignedRectangle probe = new AxisAlignedRectangle(1, 1);
+                probe.Position = new Vector3(48, 336, 0);
+                Assert.True(CollisionData.CollideAgaint(probe));
+                CollisionData.LastCollisionAxisAlignedRectangles.Clear();
+                // The camera follows the player but keeps its view inside the stage's bounds.
+                Assert.True(GameSetting.ActiveCamera.SideScrollingMode);
+                Assert.Equal(GameSetting.ActiveCamera.XViewVolume, GameSetting.ActiveCamera.X, 1);
+            });
+        }
+
+        /// <summary>
+        /// Leaving the checkpoint removes that trigger while the dispatcher walks its subjects,
+        /// and the stage clear trigger reached in the same frame still fires.
+        /// </summary>
+        [Fact]
+        public void TriggersSaveTheCheckpointThenClearTheStageForTheNextOne()
+        {
+            PlayStage(1, game =>
+            {
+                MovePlayerTo(game, 600, 348);
+                Assert.Equal(new Vector3(600, 348, 0), GameSetting.LastCheckPoint);
+                Assert.True(PositionTriggerLoader.GetInstance().PositionTriggerDict.ContainsKey("checkpoint1"));
+
+                MovePlayerTo(game, 1152, 348);
+                Assert.False(PositionTriggerLoader.GetInstance().PositionTriggerDict.ContainsKey("checkpoint1"));
+                Assert.True(ScoreUI.GetInstance().Showing);
+
+                LeaveScoreBoard(game);
+                Until(game, () => GameSetting.CurrentPlayer.IsOnGround);
+                Assert.Equal(2, LevelLoader.Instance.CurrentStageNumber);
+                Assert.Equal(Vector3.Zero, GameSetting.LastCheckPoint);
+                Assert.Equal(48, GameSetting.CurrentPlayer.RootSprite.X, 1);
+                Assert.Equal(2, PositionTriggerLoader.GetInstance().PositionTriggerDict.Count);
+                Assert.Empty(BulletCollisionProcesser.GetInstance().EnemyList);
+            });
+        }
+
+        [Fact]
+        public void TheStageEnteredAgainStartsAtItsCheckpoint()
+        {
+            PlayStage(1, game =>
+            {
+                MovePlayerTo(game, 600, 348);
+                Director.GetInstance().Ending(EndingType.ChangeStage);
+                Frames(game, 2);
+                Until(game, () => GameSetting.CurrentPlayer.IsOnGround);
+                Assert.Equal(600, GameSetting.CurrentPlayer.RootSprite.X, 1);
+                Assert.Equal(new Vector3(600, 348, 0), GameSetting.LastCheckPoint);
+            });
+        }
+
+        [Theory]
+        [InlineData(2)]
+        [InlineData(4)]
+        [InlineData(5)]
+        public void EachStageLoadsFromTheProfileAndItsClearIsReached(int stage)
+        {
+            PlayStage(stage, game =>
+            {
+                Assert.Equal(stage, LevelLoader.Instance.CurrentStageNumber);
+                Vector3 drop = GameSetting.CurrentPlayer.RootSprite.Position;
+                MovePlayerTo(game, 1152, drop.Y);
+                Assert.True(ScoreUI.GetInstance().Showing);
+            });
+        }
+    }
+}
