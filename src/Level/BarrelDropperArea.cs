@@ -43,7 +43,7 @@ namespace Trashman.Level
                 if (_dropTime <= 0f)
                 {
                     _dropTime = _dropGap;
-                    Vector2 size = new Vector2(6f, 6f);
+                    Vector2 size = new Vector2(12f, 12f);
                     _barrel = new Barrel(ref size, Name + "barrel" + _index++);
                     _barrel.CollideWithLevel = true;
                     _barrel.Create(ref _dropPosition, 40, false);

@@ -65,7 +65,7 @@ namespace Trashman.Level
 
         private BreakableObject Drop()
         {
-            Vector2 size = new Vector2(8f, 8f);
+            Vector2 size = new Vector2(12f, 12f);
             BreakableObject box = new BreakableObject(ref size, Name + "box" + _index++);
             box.CollideWithLevel = true;
             box.Create(ref _dropPosition, 40, false);
