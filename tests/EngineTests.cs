@@ -4,16 +4,27 @@ using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using Trashman.Collision;
+using Trashman.Common;
+using X10.FRB;
 using Xunit;
 
 namespace Trashman.Tests
 {
+	/// <summary>
+	/// Objects moved by the engine and pushed out of the level, stepped as the game's Update steps
+	/// them: engine, collision sort, then the processes.
+	/// </summary>
+	[Collection("Game")]
 	public class EngineTests
 	{
-		static void Frame()
+		static void Frames(int count)
 		{
-			FlatRedBallServices.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
-			CollisionData.Update();
+			for (int i = 0; i < count; i++)
+			{
+				FlatRedBallServices.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
+				CollisionData.Update();
+				ProcessManager.Process();
+			}
 		}
 
 		static AxisAlignedRectangle Rectangle(float x, float y, float scaleX, float scaleY)
@@ -23,42 +34,65 @@ namespace Trashman.Tests
 			return rectangle;
 		}
 
-		[Fact]
-		public void FallingSpriteLandsOnTheLevelAndStopsAtAWall()
+		/// <summary>A floor whose top is at Y 0 from X -200 to 200, and a wall whose left side is at X 50.</summary>
+		static void Level()
 		{
+			ProcessManager.Initialize();
+			CollisionData.Clear();
 			PositionedObjectList<AxisAlignedRectangle> level = new PositionedObjectList<AxisAlignedRectangle>();
-			AxisAlignedRectangle floor = Rectangle(0, -10, 200, 10);
-			level.Add(floor);
+			level.Add(Rectangle(0, -10, 200, 10));
 			level.Add(Rectangle(60, 90, 10, 100));
 			CollisionData.SetStaticRectangle(level, Axis.X);
-			Sprite sprite = SpriteManager.AddSprite(new Sprite());
-			sprite.SetCollision(new AxisAlignedRectangle(2, 4));
-			sprite.Position = new Vector3(0, 20, 0);
-			sprite.Velocity = new Vector3(30, 0, 0);
-			sprite.YAcceleration = -200;
-			bool landed = false;
-			for (int i = 0; i < 200; i++)
+		}
+
+		[Fact]
+		public void ASpriteObjectThrownAtAWallStopsThereThenFallsToTheFloor()
+		{
+			Level();
+			SpriteObject thrown = new SpriteObject();
+			thrown.CreateSprite();
+			thrown.SetCollisionPolygon(2, 4);
+			thrown.CollideWithLevel = true;
+			thrown.Sprite.Position = new Vector3(30, 20, 0);
+			thrown.Sprite.Velocity = new Vector3(200, 0, 0);
+			thrown.Sprite.YAcceleration = GameSetting.GlobalGravity;
+			Frames(1);
+			Assert.True(thrown.Sprite.X > 30 && thrown.Sprite.Y < 20);
+			for (int i = 0; i < 120; i++)
 			{
-				Frame();
-				if (CollisionData.CollideAgaintMove(sprite.CollisionAxisAlignedRectangle, 0, 1))
-				{
-					landed |= CollisionData.LastCollisionAxisAlignedRectangles.Contains(floor);
-					sprite.YVelocity = Math.Max(0, sprite.YVelocity);
-				}
+				Frames(1);
+				thrown.CheckLevelCollision();
 			}
-			SpriteManager.RemoveSprite(sprite);
-			CollisionData.Clear();
-			Assert.True(landed);
-			Assert.Equal(4, sprite.Y, 1);
-			Assert.Equal(48, sprite.X, 1);
+			thrown.Destroy();
+			Assert.Equal(4, thrown.Sprite.Y, 1);
+			Assert.Equal(48, thrown.Sprite.X, 1);
+			Assert.Equal(Vector3.Zero, thrown.Sprite.Velocity);
+		}
+
+		[Fact]
+		public void APolygonObjectFallsUnderGravityAndLandsOnTheLevel()
+		{
+			Level();
+			PolygonObject box = new PolygonObject(4, 4, "box");
+			box.CollideWithLevel = true;
+			Vector3 start = new Vector3(-20, 30, 0);
+			box.Create(ref start, false);
+			Frames(20);
+			Assert.True(box.Y < 30 && !box.IsCollide);
+			Frames(40);
+			box.DestroyPolygonObject();
+			Assert.True(box.IsCollide);
+			Assert.Equal(4, box.Y, 1);
+			Assert.Equal(-20, box.X, 3);
 		}
 
 		[Fact]
 		public void PlayerBlockersStopOnlyThePlayer()
 		{
-			AxisAlignedRectangle blocker = Rectangle(0, 0, 5, 5);
+			Level();
+			AxisAlignedRectangle blocker = Rectangle(0, 50, 5, 5);
 			CollisionData.AddPlayerBlocker(blocker);
-			AxisAlignedRectangle box = Rectangle(4, 0, 2, 2);
+			AxisAlignedRectangle box = Rectangle(4, 50, 2, 2);
 			bool other = CollisionData.CollideAgaint(box);
 			bool player = CollisionData.CollideAgaintMove(box, 0, 1, true);
 			CollisionData.RemoveRectangle(blocker);
@@ -66,6 +100,29 @@ namespace Trashman.Tests
 			Assert.True(player);
 			Assert.Equal(7, box.X, 3);
 			Assert.Contains(blocker, CollisionData.LastCollisionAxisAlignedRectangles);
+		}
+
+		[Fact]
+		public void ACameraTransformMovesTheCameraToItsTargetInTheGivenTime()
+		{
+			ProcessManager.Initialize();
+			ProcessableCamera camera = new ProcessableCamera(800, 600);
+			camera.Position = new Vector3(0, 0, 90);
+			SpriteManager.Cameras.Remove(SpriteManager.Camera);
+			SpriteManager.Cameras.Add(camera);
+			ProcessManager.AddProcess(camera);
+			Frames(1);
+			camera.TargetingTransform(new Vector3(120, 60, 150), new Vector3(0, 0, MathHelper.PiOver2), 1, true);
+			Frames(30);
+			Assert.Equal(60, camera.X, 0);
+			Assert.Equal(120, camera.Z, 0);
+			Assert.True(camera.Panning);
+			Frames(31);
+			ProcessManager.RemoveProcess(camera);
+			Assert.False(camera.Panning);
+			Assert.Equal(new Vector3(120, 60, 150), camera.Position);
+			Assert.Equal(MathHelper.PiOver2, camera.RotationZ, 1);
+			Assert.Equal(Vector3.Zero, camera.Velocity);
 		}
 	}
 }
