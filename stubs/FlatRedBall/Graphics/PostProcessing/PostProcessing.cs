@@ -7,7 +7,7 @@ namespace FlatRedBall.Graphics.PostProcessing
 	/// <summary>A full-screen effect; it keeps whether it is on and its settings.</summary>
 	public class PostProcessingEffect
 	{
-		public bool Enabled;
+		internal bool _enabled;
 	}
 
 	public class RadialBlur : PostProcessingEffect
@@ -36,7 +36,7 @@ namespace FlatRedBall.Graphics.PostProcessing
 			PostProcessingEffect effect;
 			if (!_effects.TryGetValue(name, out effect))
 				_effects[name] = effect = name == "RadialBlur" ? new RadialBlur() : name == "Shockwave" ? new ShockwavePostProcessing() : new PostProcessingEffect();
-			effect.Enabled = true;
+			effect._enabled = true;
 			return effect;
 		}
 
@@ -44,13 +44,13 @@ namespace FlatRedBall.Graphics.PostProcessing
 		{
 			PostProcessingEffect effect;
 			if (_effects.TryGetValue(name, out effect))
-				effect.Enabled = false;
+				effect._enabled = false;
 		}
 
 		public static void DisableAllPostProcessing()
 		{
 			foreach (PostProcessingEffect effect in _effects.Values)
-				effect.Enabled = false;
+				effect._enabled = false;
 		}
 	}
 }
