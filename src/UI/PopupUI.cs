@@ -241,7 +241,7 @@ namespace Trashman.UI
         {
             _processID = processID;
             _status = ProcessStatus.Active;
-            // A popup registered again without being removed builds its rows anew.
+            // The lists are built anew at each registration; OnRemove only takes their objects out.
             _texts.Clear();
             _sprites.Clear();
             _rows.Clear();
@@ -307,10 +307,6 @@ namespace Trashman.UI
                 SpriteManager.RemoveSprite(sprite);
             foreach (Button button in _buttons)
                 SpriteManager.RemoveSprite(button);
-            _texts.Clear();
-            _sprites.Clear();
-            _rows.Clear();
-            _buttons.Clear();
             Teardown();
         }
 
