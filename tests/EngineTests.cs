@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using FlatRedBall;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using Trashman.Collision;
 using Trashman.Common;
+using Trashman.Profile;
+using Trashman.UI;
 using X10.FRB;
 using Xunit;
 
@@ -100,6 +104,47 @@ namespace Trashman.Tests
 			Assert.True(player);
 			Assert.Equal(7, box.X, 3);
 			Assert.Contains(blocker, CollisionData.LastCollisionAxisAlignedRectangles);
+		}
+
+		class HeldInput : GameInput
+		{
+			public bool Down;
+			public override bool IsDown() { return Down; }
+			public override string GetName() { return "Held"; }
+		}
+
+		/// <summary>
+		/// The game's camera is the engine's after the start, so the foe just past the right edge
+		/// of the view spawns when the player runs toward it.
+		/// </summary>
+		[Fact]
+		public void TheGameSeesThroughItsCameraAndFoesSpawnAsTheyComeIntoView()
+		{
+			string home = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(home, "Documents"));
+			Environment.SetEnvironmentVariable("HOME", home);
+			using (TrashmanGame game = new TrashmanGame())
+			{
+				game.RunOneFrame();
+				Assert.Same(GameSetting.ActiveCamera, SpriteManager.Camera);
+				HeldInput right = new HeldInput();
+				List<GameInput> keys = InputControlBinder.Bindings[TrashmanControl.Right];
+				InputControlBinder.Bindings[TrashmanControl.Right] = new List<GameInput> { right };
+				GameSetting.CurrentProfile = new UserProfile("engine");
+				GameSetting.CurrentProfile.CurrentStage = 1;
+				GameSetting.LastCheckPoint = Vector3.Zero;
+				GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.PlayScreen");
+				for (int i = 0; i < 300 && !(GameSetting.CurrentPlayer != null && GameSetting.CurrentPlayer.IsOnGround); i++)
+					game.RunOneFrame();
+				right.Down = true;
+				for (int i = 0; i < 300 && BulletCollisionProcesser.GetInstance().EnemyList.Count == 0; i++)
+					game.RunOneFrame();
+				InputControlBinder.Bindings[TrashmanControl.Right] = keys;
+				Assert.NotEmpty(BulletCollisionProcesser.GetInstance().EnemyList);
+				GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.MainMenuScreen");
+				game.RunOneFrame();
+			}
+			Directory.Delete(home, true);
 		}
 
 		[Fact]

@@ -38,6 +38,8 @@ namespace FlatRedBall
 		public PositionedModelList PositionedModels = new PositionedModelList();
 		Layer _layer;
 		bool _inManagers;
+		/// <summary>The texture of the sprites that come into being.</summary>
+		internal Texture2D _blankTexture;
 
 		public Scene()
 		{
@@ -45,6 +47,7 @@ namespace FlatRedBall
 			{
 				Sprite sprite = new Sprite();
 				sprite.Name = name;
+				sprite.Texture = _blankTexture;
 				Sprites.Add(sprite);
 				if (_inManagers)
 					SpriteManager.AddToLayer(sprite, _layer);
@@ -85,8 +88,8 @@ namespace FlatRedBall
 	/// <summary>
 	/// Starts the engine, runs its per-frame work and loads content. A file that is there is
 	/// read; missing content comes back as a blank placeholder: a small white texture, a model with
-	/// no mesh, an empty scene, a rig or emitter list whose parts come into being when asked for,
-	/// one animation chain of one blank frame.
+	/// no mesh, a scene or rig whose sprites come into being when asked for (on a white texture
+	/// named as the file), a list of blank emitters, one animation chain of one blank frame.
 	/// </summary>
 	public static class FlatRedBallServices
 	{
@@ -95,6 +98,8 @@ namespace FlatRedBall
 		static readonly Dictionary<string, ContentManager> _contentManagers = new Dictionary<string, ContentManager>();
 		static readonly Dictionary<string, Dictionary<string, object>> _loaded = new Dictionary<string, Dictionary<string, object>>();
 		static int _frame;
+		/// <summary>The most emitters the game reaches for in one list (TheCore's orbital [5]).</summary>
+		const int BlankEmitterCount = 6;
 
 		public static readonly Random Random = new Random();
 		public static readonly GraphicsOptions GraphicsOptions = new GraphicsOptions();
@@ -225,13 +230,22 @@ namespace FlatRedBall
 			if (typeof(T) == typeof(Model))
 				return _graphicsDevice == null ? null : new Model(_graphicsDevice, new List<ModelBone>(), new List<ModelMesh>());
 			if (typeof(T) == typeof(Scene))
-				return new Scene();
+			{
+				Scene scene = new Scene();
+				scene._blankTexture = BlankTexture(assetName);
+				return scene;
+			}
 			if (typeof(T) == typeof(SpriteRig))
-				return new SpriteRig();
+			{
+				SpriteRig rig = new SpriteRig();
+				rig._blankTexture = BlankTexture(assetName);
+				return rig;
+			}
 			if (typeof(T) == typeof(EmitterList))
 			{
 				EmitterList emitters = new EmitterList();
-				emitters._grow = true;
+				for (int i = 0; i < BlankEmitterCount; i++)
+					emitters.Add(new Emitter());
 				return emitters;
 			}
 			if (typeof(T) == typeof(AnimationChainList))

@@ -16,18 +16,11 @@ namespace FlatRedBall
 		internal static readonly List<Emitter> Emitters = new List<Emitter>();
 		internal static readonly List<Layer> Layers = new List<Layer>();
 		internal static readonly List<IDrawableBatch> DrawableBatches = new List<IDrawableBatch>();
-		static readonly List<Camera> _cameras = new List<Camera>();
+		static readonly List<Camera> _cameras = new List<Camera> { new Camera("Global") };
 		static readonly Layer _topLayer = new Layer();
 
-		public static List<Camera> Cameras
-		{
-			get
-			{
-				if (_cameras.Count == 0)
-					_cameras.Add(new Camera("Global"));
-				return _cameras;
-			}
-		}
+		/// <summary>Starts with one camera; the game may swap it for its own.</summary>
+		public static List<Camera> Cameras { get { return _cameras; } }
 
 		/// <summary>The first camera, the one the world is seen through.</summary>
 		public static Camera Camera { get { return Cameras[0]; } }
@@ -198,6 +191,7 @@ namespace FlatRedBall
 			Layers.Clear();
 			DrawableBatches.Clear();
 			_cameras.Clear();
+			_cameras.Add(new Camera("Global"));
 			_topLayer.Sprites.Clear();
 			_topLayer.Texts.Clear();
 		}

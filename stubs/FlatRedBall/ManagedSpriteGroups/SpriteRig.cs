@@ -62,6 +62,8 @@ namespace FlatRedBall.ManagedSpriteGroups
 		double _time;
 		bool _ended, _visible = true;
 		internal bool _managed;
+		/// <summary>The texture of the body sprites and joints that come into being.</summary>
+		internal Microsoft.Xna.Framework.Graphics.Texture2D _blankTexture;
 
 		public SpriteRig() : this(new Sprite())
 		{
@@ -184,6 +186,7 @@ namespace FlatRedBall.ManagedSpriteGroups
 			copy._time = _time;
 			copy._ended = _ended;
 			copy._visible = _visible;
+			copy._blankTexture = _blankTexture;
 			return copy;
 		}
 
@@ -208,6 +211,7 @@ namespace FlatRedBall.ManagedSpriteGroups
 		{
 			Sprite sprite = new Sprite();
 			sprite.Name = name;
+			sprite.Texture = _blankTexture;
 			sprite.Visible = _visible;
 			sprite.AttachTo(Root, false);
 			list.Add(sprite);

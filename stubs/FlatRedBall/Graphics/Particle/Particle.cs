@@ -94,18 +94,6 @@ namespace FlatRedBall.Graphics.Particle
 	public class EmitterList : PositionedObjectList<Emitter>
 	{
 		public string Name;
-		/// <summary>When set, reaching past the end brings blank emitters into being.</summary>
-		internal bool _grow;
-
-		public new Emitter this[int index]
-		{
-			get
-			{
-				while (_grow && index >= Count)
-					Add(new Emitter());
-				return base[index];
-			}
-		}
 
 		public void TimedEmit()
 		{
@@ -123,7 +111,6 @@ namespace FlatRedBall.Graphics.Particle
 		public EmitterList Clone()
 		{
 			EmitterList copy = new EmitterList();
-			copy._grow = _grow;
 			copy.Name = Name;
 			foreach (Emitter emitter in this)
 				copy.Add(emitter.Clone());

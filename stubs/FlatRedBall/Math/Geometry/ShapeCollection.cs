@@ -68,7 +68,7 @@ namespace FlatRedBall.Math.Geometry
 			Vector2 moved, point;
 			foreach (AxisAlignedRectangle rectangle in AxisAlignedRectangles.ToArray())
 			{
-				if (partition && System.Math.Abs(Along(rectangle, axis) - Along(shape, axis)) > reach)
+				if (rectangle == shape || partition && System.Math.Abs(Along(rectangle, axis) - Along(shape, axis)) > reach)
 					continue;
 				if (move ? ShapeMath.Move(rectangle, shape, thisMass, shapeMass, elasticity, out moved, out point) : ShapeMath.Overlap(rectangle, shape))
 					LastCollisionAxisAlignedRectangles.Add(rectangle);
