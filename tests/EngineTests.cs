@@ -7,6 +7,7 @@ using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using Trashman.Collision;
 using Trashman.Common;
+using Trashman.Event;
 using Trashman.Profile;
 using Trashman.UI;
 using X10.FRB;
@@ -114,12 +115,16 @@ namespace Trashman.Tests
 		}
 
 		/// <summary>
-		/// The game's camera is the engine's after the start, so the foe just past the right edge
-		/// of the view spawns when the player runs toward it.
+		/// Starts the game on a new profile at the stage, plays the test with the control held by
+		/// the given input, then leaves the stage for the main menu.
 		/// </summary>
-		[Fact]
-		public void TheGameSeesThroughItsCameraAndFoesSpawnAsTheyComeIntoView()
+		static void PlayStage(int stage, TrashmanControl control, Action<TrashmanGame, HeldInput> test)
 		{
+			// A stage an earlier game left running is taken down first; one whose screen was
+			// replaced without leaving it still holds its triggers.
+			if (GameSetting.CurrentScreen != null)
+				GameSetting.CurrentScreen.Destroy();
+			PositionTriggerLoader.GetInstance().Clear();
 			string home = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(home, "Documents"));
 			Environment.SetEnvironmentVariable("HOME", home);
@@ -127,24 +132,65 @@ namespace Trashman.Tests
 			{
 				game.RunOneFrame();
 				Assert.Same(GameSetting.ActiveCamera, SpriteManager.Camera);
-				HeldInput right = new HeldInput();
-				List<GameInput> keys = InputControlBinder.Bindings[TrashmanControl.Right];
-				InputControlBinder.Bindings[TrashmanControl.Right] = new List<GameInput> { right };
+				HeldInput input = new HeldInput();
+				List<GameInput> keys = InputControlBinder.Bindings[control];
+				InputControlBinder.Bindings[control] = new List<GameInput> { input };
 				GameSetting.CurrentProfile = new UserProfile("engine");
-				GameSetting.CurrentProfile.CurrentStage = 1;
+				GameSetting.CurrentProfile.CurrentStage = stage;
 				GameSetting.LastCheckPoint = Vector3.Zero;
 				GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.PlayScreen");
 				for (int i = 0; i < 300 && !(GameSetting.CurrentPlayer != null && GameSetting.CurrentPlayer.IsOnGround); i++)
 					game.RunOneFrame();
-				right.Down = true;
-				for (int i = 0; i < 300 && BulletCollisionProcesser.GetInstance().EnemyList.Count == 0; i++)
-					game.RunOneFrame();
-				InputControlBinder.Bindings[TrashmanControl.Right] = keys;
-				Assert.NotEmpty(BulletCollisionProcesser.GetInstance().EnemyList);
+				try
+				{
+					test(game, input);
+				}
+				finally
+				{
+					InputControlBinder.Bindings[control] = keys;
+				}
+				Assert.False(File.Exists(Path.Combine(home, "Documents", "ARES", "error.log")));
 				GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.MainMenuScreen");
 				game.RunOneFrame();
 			}
 			Directory.Delete(home, true);
+		}
+
+		/// <summary>
+		/// The game's camera is the engine's after the start, so the foe just past the right edge
+		/// of the view spawns when the player runs toward it.
+		/// </summary>
+		[Fact]
+		public void FoesSpawnAsTheyComeIntoTheGameCamerasView()
+		{
+			PlayStage(1, TrashmanControl.Right, (game, right) =>
+			{
+				Assert.Empty(BulletCollisionProcesser.GetInstance().EnemyList);
+				right.Down = true;
+				for (int i = 0; i < 300 && BulletCollisionProcesser.GetInstance().EnemyList.Count == 0; i++)
+					game.RunOneFrame();
+				Assert.NotEmpty(BulletCollisionProcesser.GetInstance().EnemyList);
+			});
+		}
+
+		/// <summary>
+		/// A shocker charging at the player takes its arm from its rig after it registered; the
+		/// pause menu then pauses it with the others.
+		/// </summary>
+		[Fact]
+		public void TheGamePausesWhileAShockerCharges()
+		{
+			PlayStage(4, TrashmanControl.SystemMenu, (game, menu) =>
+			{
+				GameSetting.CurrentPlayer.RootSprite.Position = new Vector3(930, 900, 0);
+				for (int i = 0; i < 240; i++)
+					game.RunOneFrame();
+				menu.Down = true;
+				game.RunOneFrame();
+				menu.Down = false;
+				game.RunOneFrame();
+				Assert.True(ProcessManager.Paused);
+			});
 		}
 
 		[Fact]

@@ -45,8 +45,10 @@ namespace FlatRedBall.ManagedSpriteGroups
 	}
 
 	/// <summary>
-	/// Sprites (body sprites on joints under a root) moved together by poses. Named body sprites,
-	/// joints and pose chains that are asked for and missing come into being blank.
+	/// Sprites (body sprites on joints under a root) moved together by poses. Body sprites, joints
+	/// and pose chains that are asked for and missing come into being blank. One asked for by name
+	/// stays out of its list: a file lists all its parts from the start, so a list the game reads
+	/// once (a snapshot of the parts' colours) must not grow later.
 	/// </summary>
 	public class SpriteRig
 	{
@@ -58,6 +60,7 @@ namespace FlatRedBall.ManagedSpriteGroups
 		public PoseChain CurrentChain;
 		public Sprite Root;
 		readonly SpriteList _bodySprites = new SpriteList(), _joints = new SpriteList();
+		readonly Dictionary<string, Sprite> _namedBodySprites = new Dictionary<string, Sprite>(), _namedJoints = new Dictionary<string, Sprite>();
 		Dictionary<string, PoseChain> _poseChains = new Dictionary<string, PoseChain>();
 		double _time;
 		bool _ended, _visible = true;
@@ -72,8 +75,8 @@ namespace FlatRedBall.ManagedSpriteGroups
 		SpriteRig(Sprite root)
 		{
 			Root = root;
-			_bodySprites._grow = name => Grow(name, _bodySprites);
-			_joints._grow = name => Grow(name, _joints);
+			_bodySprites._grow = name => Grow(name, _bodySprites, _namedBodySprites);
+			_joints._grow = name => Grow(name, _joints, _namedJoints);
 		}
 
 		public SpriteList BodySprites { get { return _bodySprites; } }
@@ -85,6 +88,8 @@ namespace FlatRedBall.ManagedSpriteGroups
 			{
 				_visible = value;
 				_bodySprites.Visible = value;
+				foreach (Sprite sprite in _namedBodySprites.Values)
+					sprite.Visible = value;
 			}
 		}
 
@@ -172,6 +177,10 @@ namespace FlatRedBall.ManagedSpriteGroups
 				copy._joints.Add(copies[sprite]);
 			foreach (Sprite sprite in _bodySprites)
 				copy._bodySprites.Add(copies[sprite]);
+			foreach (KeyValuePair<string, Sprite> pair in _namedJoints)
+				copy._namedJoints[pair.Key] = copies[pair.Value];
+			foreach (KeyValuePair<string, Sprite> pair in _namedBodySprites)
+				copy._namedBodySprites[pair.Key] = copies[pair.Value];
 			foreach (KeyValuePair<Sprite, Sprite> pair in copies)
 				if (pair.Key.Parent is Sprite && copies.ContainsKey((Sprite)pair.Key.Parent))
 					pair.Value.AttachTo(copies[(Sprite)pair.Key.Parent], false);
@@ -204,17 +213,25 @@ namespace FlatRedBall.ManagedSpriteGroups
 			sprites.Add(Root);
 			sprites.AddRange(_joints);
 			sprites.AddRange(_bodySprites);
+			sprites.AddRange(_namedJoints.Values);
+			sprites.AddRange(_namedBodySprites.Values);
 			return sprites;
 		}
 
-		Sprite Grow(string name, SpriteList list)
+		Sprite Grow(string name, SpriteList list, Dictionary<string, Sprite> named)
 		{
-			Sprite sprite = new Sprite();
+			Sprite sprite;
+			if (name != null && named.TryGetValue(name, out sprite))
+				return sprite;
+			sprite = new Sprite();
 			sprite.Name = name;
 			sprite.Texture = _blankTexture;
 			sprite.Visible = _visible;
 			sprite.AttachTo(Root, false);
-			list.Add(sprite);
+			if (name == null)
+				list.Add(sprite);
+			else
+				named[name] = sprite;
 			if (_managed)
 				SpriteManager.AddSprite(sprite);
 			return sprite;
