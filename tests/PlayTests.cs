@@ -35,6 +35,11 @@ namespace Trashman.Tests
         /// </summary>
         static void PlayStage(int stage, Action<TrashmanGame> test)
         {
+            // A stage that an earlier test's game left running is taken down first, with the
+            // triggers of one it left behind.
+            if (GameSetting.CurrentScreen is PlayScreen)
+                GameSetting.CurrentScreen.Destroy();
+            PositionTriggerLoader.GetInstance().Clear();
             string home = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);

@@ -52,7 +52,7 @@ namespace Trashman.Event
                 AddTriggerEvent(trigger, TriggerEventType.OnHold, save.Event.OnHold);
                 AddTriggerEvent(trigger, TriggerEventType.OnLeave, save.Event.OnLeave);
                 ShapeManager.AddAxisAlignedRectangle(trigger);
-                _positionTriggerDict.Add(save.Name, trigger);
+                _positionTriggerDict[save.Name] = trigger;
             }
         }
 
