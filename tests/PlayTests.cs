@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using Trashman.Cinematic;
@@ -76,6 +78,15 @@ namespace Trashman.Tests
             for (int i = 0; i < 600 && !condition(); i++)
                 game.RunOneFrame();
             Assert.True(condition());
+        }
+
+        static void HoldPlayer(TrashmanGame game, float x, float y, int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                GameSetting.CurrentPlayer.RootSprite.Velocity = Vector3.Zero;
+                MovePlayerTo(game, x, y);
+            }
         }
 
         static void MovePlayerTo(TrashmanGame game, float x, float y)
@@ -156,6 +167,26 @@ namespace Trashman.Tests
                 Until(game, () => GameSetting.CurrentPlayer.IsOnGround);
                 Assert.Equal(600, GameSetting.CurrentPlayer.RootSprite.X, 1);
                 Assert.Equal(new Vector3(600, 348, 0), GameSetting.LastCheckPoint);
+            });
+        }
+
+        /// <summary>
+        /// At its start point the crane draws up a pod body; over the belt it lets it fall, and
+        /// the belt carries it off.
+        /// </summary>
+        [Fact]
+        public void TheCraneDropsAPodBodyOntoTheBeltThatCarriesItOff()
+        {
+            PlayStage(2, game =>
+            {
+                GameSetting.ActiveCamera.SetBoundingBox(new Rectangle(0, 0, 4000, 2000));
+                PositionedModel crane = GameSetting.CurrentScreen.ModelList.First(model => model.ModelFileName == "crane1");
+                HoldPlayer(game, 1100, 224, 10);
+                FlatRedBall.PositionedObject body = crane.Children[0];
+                HoldPlayer(game, 1100, 224, 150);
+                Assert.Null(body.Parent);
+                Assert.Equal(190, body.Y, 1);
+                Assert.Equal(12, body.XVelocity, 1);
             });
         }
 

@@ -88,8 +88,8 @@ namespace Trashman.Level
             podBody.ScaleX = 4;
             podBody.ScaleY = 4;
             podBody.AttachTo(crane.Model, false);
-            podBody.RelativePosition = new Vector3(0, -24, 0);
-            podBody.RelativeYVelocity = 32;
+            podBody.RelativePosition = new Vector3(0, -16, 0);
+            podBody.RelativeYVelocity = 64;
             crane.DrewObject = new PositionedObject[] { podBody };
             crane.HitReceiver = false;
         }
