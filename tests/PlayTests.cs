@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using Trashman.Cinematic;
@@ -35,6 +37,11 @@ namespace Trashman.Tests
         /// </summary>
         static void PlayStage(int stage, Action<TrashmanGame> test)
         {
+            // A stage that an earlier test's game left running is taken down first, with the
+            // triggers of one it left behind.
+            if (GameSetting.CurrentScreen is PlayScreen)
+                GameSetting.CurrentScreen.Destroy();
+            PositionTriggerLoader.GetInstance().Clear();
             string home = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
@@ -71,6 +78,15 @@ namespace Trashman.Tests
             for (int i = 0; i < 600 && !condition(); i++)
                 game.RunOneFrame();
             Assert.True(condition());
+        }
+
+        static void HoldPlayer(TrashmanGame game, float x, float y, int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                GameSetting.CurrentPlayer.RootSprite.Velocity = Vector3.Zero;
+                MovePlayerTo(game, x, y);
+            }
         }
 
         static void MovePlayerTo(TrashmanGame game, float x, float y)
@@ -151,6 +167,26 @@ namespace Trashman.Tests
                 Until(game, () => GameSetting.CurrentPlayer.IsOnGround);
                 Assert.Equal(600, GameSetting.CurrentPlayer.RootSprite.X, 1);
                 Assert.Equal(new Vector3(600, 348, 0), GameSetting.LastCheckPoint);
+            });
+        }
+
+        /// <summary>
+        /// At its start point the crane draws up a pod body; over the belt it lets it fall, and
+        /// the belt carries it off.
+        /// </summary>
+        [Fact]
+        public void TheCraneDropsAPodBodyOntoTheBeltThatCarriesItOff()
+        {
+            PlayStage(2, game =>
+            {
+                GameSetting.ActiveCamera.SetBoundingBox(new Rectangle(0, 0, 4000, 2000));
+                PositionedModel crane = GameSetting.CurrentScreen.ModelList.First(model => model.ModelFileName == "crane1");
+                HoldPlayer(game, 1100, 224, 10);
+                FlatRedBall.PositionedObject body = crane.Children[0];
+                HoldPlayer(game, 1100, 224, 150);
+                Assert.Null(body.Parent);
+                Assert.Equal(190, body.Y, 1);
+                Assert.Equal(12, body.XVelocity, 1);
             });
         }
 
