@@ -71,6 +71,9 @@ namespace Trashman.Tests
 			using (TrashmanGame game = new TrashmanGame())
 			{
 				game.RunOneFrame();
+				// Progress an earlier test's game made stays in memory where no file is read.
+				for (int i = 0; i < Achievement.Data.Length; i++)
+					Achievement.Data[i].CurrentCount = 0;
 				Achievement.Notify(Achievement.AchievementType.Hunter, 5);
 				// Completing one shows its notice and saves all progress.
 				Achievement.Notify(23);
