@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using FlatRedBall.IO;
 using FlatRedBall.Math.Geometry;
 using Trashman.Character;
+using Trashman.Cinematic;
 using Trashman.Screens;
 using Trashman.Xml;
 
@@ -127,6 +128,20 @@ namespace Trashman.Event
                     return GameSetting.CurrentPlayer.EventLightOut;
                 case "EventLightIn":
                     return GameSetting.CurrentPlayer.EventLightIn;
+                case "EventBossZytronWalker":
+                    return Director.GetInstance().EventBossZytronWalker;
+                case "EventBossGoliath":
+                    return Director.GetInstance().EventBossGoliath;
+                case "EventBossZytronGunner":
+                    return Director.GetInstance().EventBossZytronGunner;
+                case "EventBossCarrion":
+                    return Director.GetInstance().EventBossCarrion;
+                case "EventBossPrimeGuardian":
+                    return Director.GetInstance().EventBossPrimeGuardian;
+                case "EventBossTheCore":
+                    return Director.GetInstance().EventBossTheCore;
+                case "EventLV5Unlock":
+                    return Director.GetInstance().EventLV5Unlock;
                 default:
                     throw new ArgumentException("Unknown event handler " + handlerName);
             }

@@ -1,6 +1,7 @@
 using FlatRedBall;
 using FlatRedBall.IO;
 using FlatRedBall.Math;
+using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using Trashman.AssetLoader.Prototype;
 using Trashman.Character;
@@ -59,9 +60,12 @@ namespace Trashman.Level
             _currentStageNumber = levelSave.StageNumber;
 
             _currentScreen.LoadScene(new StageSceneLoader(levelSave.SceneFile));
-            CollisionData.SetStaticRectangle(_currentScreen.LoadPolygonList(levelSave.PolygonFile, false, false), Axis.X);
+            PositionedObjectList<AxisAlignedRectangle> levelCollision = _currentScreen.LoadPolygonList(levelSave.PolygonFile, false, false);
             EnemyFactory.GetInstane().LoadEnemySpawnList(levelSave.EnemyFile);
             LoadLevelObject(_currentStageNumber);
+            // Objects made solid by LoadLevelObject join the screen's list, so it goes to
+            // CollisionData only after them.
+            CollisionData.SetStaticRectangle(levelCollision, Axis.X);
             _currentScreen.AddLoadedSceneToEngine(_currentScreen.Layer);
 
             PositionTriggerLoader.GetInstance().LoadTrigger(levelSave.TriggerFile);
