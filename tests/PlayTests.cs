@@ -199,8 +199,8 @@ namespace Trashman.Tests
             PlayStage(stage, game =>
             {
                 Assert.Equal(stage, LevelLoader.Instance.CurrentStageNumber);
-                Vector3 drop = GameSetting.CurrentPlayer.RootSprite.Position;
-                MovePlayerTo(game, 1152, drop.Y);
+                Vector3 clear = PositionTriggerLoader.GetInstance().PositionTriggerDict["stageclear"].Position;
+                MovePlayerTo(game, clear.X, clear.Y);
                 Assert.True(ScoreUI.GetInstance().Showing);
             });
         }
