@@ -586,7 +586,7 @@ namespace Trashman.Character
         private float _time;
         private bool _fired;
 
-        private State_Valkyl() : base("瓦尔雨")
+        private State_Valkyl() : base("valkyl")
         {
         }
 
