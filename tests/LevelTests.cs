@@ -97,15 +97,15 @@ namespace Trashman.Tests
                 Assert.True(door1.Y >= 160f);
                 Assert.False(Solid(476, 140));
                 // Past it and out of range, it shuts again.
-                HoldPlayer(game, 560, 140, 90);
+                HoldPlayer(game, 530, 140, 90);
                 Assert.Equal(140f, door1.Y, 1);
                 Assert.True(Solid(476, 140));
 
                 // door2 is inactive until something activates it.
-                HoldPlayer(game, 570, 140, 60);
+                HoldPlayer(game, 585, 140, 60);
                 Assert.Equal(140f, door2.Y, 1);
                 door2.Activate = true;
-                HoldPlayer(game, 570, 140, 60);
+                HoldPlayer(game, 585, 140, 60);
                 Assert.True(door2.Y >= 160f);
             });
         }

@@ -118,9 +118,9 @@ namespace Trashman.Tests
             {
                 Assert.Equal(1, LevelLoader.Instance.CurrentStageNumber);
                 Assert.Equal(48, GameSetting.CurrentPlayer.RootSprite.X, 1);
-                Assert.Equal(348, GameSetting.CurrentPlayer.RootSprite.Y, 0);
+                Assert.Equal(136, GameSetting.CurrentPlayer.RootSprite.Y, 0);
                 AxisAlignedRectangle probe = new AxisAlignedRectangle(1, 1);
-                probe.Position = new Vector3(48, 336, 0);
+                probe.Position = new Vector3(48, 120, 0);
                 Assert.True(CollisionData.CollideAgaint(probe));
                 CollisionData.LastCollisionAxisAlignedRectangles.Clear();
                 // The camera follows the player but keeps its view inside the stage's bounds.
@@ -138,11 +138,11 @@ namespace Trashman.Tests
         {
             PlayStage(1, game =>
             {
-                MovePlayerTo(game, 600, 348);
-                Assert.Equal(new Vector3(600, 348, 0), GameSetting.LastCheckPoint);
+                MovePlayerTo(game, 648, 136);
+                Assert.Equal(new Vector3(648, 136, 0), GameSetting.LastCheckPoint);
                 Assert.True(PositionTriggerLoader.GetInstance().PositionTriggerDict.ContainsKey("checkpoint1"));
 
-                MovePlayerTo(game, 1152, 348);
+                MovePlayerTo(game, 2760, 24);
                 Assert.False(PositionTriggerLoader.GetInstance().PositionTriggerDict.ContainsKey("checkpoint1"));
                 Assert.True(ScoreUI.GetInstance().Showing);
 
@@ -161,12 +161,12 @@ namespace Trashman.Tests
         {
             PlayStage(1, game =>
             {
-                MovePlayerTo(game, 600, 348);
+                MovePlayerTo(game, 648, 136);
                 Director.GetInstance().Ending(EndingType.ChangeStage);
                 Frames(game, 2);
                 Until(game, () => GameSetting.CurrentPlayer.IsOnGround);
-                Assert.Equal(600, GameSetting.CurrentPlayer.RootSprite.X, 1);
-                Assert.Equal(new Vector3(600, 348, 0), GameSetting.LastCheckPoint);
+                Assert.Equal(648, GameSetting.CurrentPlayer.RootSprite.X, 1);
+                Assert.Equal(new Vector3(648, 136, 0), GameSetting.LastCheckPoint);
             });
         }
 

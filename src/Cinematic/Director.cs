@@ -111,6 +111,12 @@ namespace Trashman.Cinematic
 
         private void RunCues()
         {
+            // Time counts only while cues wait, so a new cinematic's first delay starts when it is set.
+            if (_cues.Count == 0)
+            {
+                _cueTime = 0f;
+                return;
+            }
             _cueTime += TimeManager.SecondDifference;
             // Cues with no delay run in the same frame as the cue before them.
             while (!_holding && _cues.Count > 0 && _cueTime >= _cues[0].Delay)
@@ -239,12 +245,13 @@ namespace Trashman.Cinematic
         }
 
         /// <summary>
-        /// Stage 1 boss: Goliath waits in the background while its turrets fire.
+        /// Stage 1 boss: Goliath waits just behind the play plane, out of reach, while its turrets
+        /// fire; the two on its sockets sit one unit in front of it, in the plane, to be shot.
         /// </summary>
         public void EventBossGoliath(object sender, params object[] args)
         {
             TakeControl();
-            Goliath goliath = (Goliath)CreateBoss("Goliath", new Vector3(2616f, 72f, -40f), Direction.Left);
+            Goliath goliath = (Goliath)CreateBoss("Goliath", new Vector3(2616f, 72f, -1f), Direction.Left);
             GameSetting.ActiveCamera.Shake(2, 1.5f);
             AudioManager.PlaySound("miniboss_roar");
             Then(1.5f, () => Say("Goliath"));
