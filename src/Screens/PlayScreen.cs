@@ -65,7 +65,7 @@ namespace Trashman.Screens
             }
             Player player = new Player(GameSetting.CurrentProfile);
             GameSetting.CurrentPlayer = player;
-            player.EquipWeapon(GetWeapon(GameSetting.CurrentProfile.EquipedWeapon));
+            player.EquipWeapon(PlayerState.GetWeapon(GameSetting.CurrentProfile.EquipedWeapon));
 
             Material.PreloadMaterial();
             OnceEmitParticlePool.Instance.LoadParticle("explosion", new X10.Trashman.AssetLoader.Content.EMX.ONC.Emitterexplosion());
@@ -125,23 +125,6 @@ namespace Trashman.Screens
             SoundLibrary.LoadMusic("mini_boss", ContentManagerName);
             SoundLibrary.LoadMusic("boss_3_4", ContentManagerName);
             SetBGMusic("level_" + stage);
-        }
-
-        private static Weapon GetWeapon(WeaponType type)
-        {
-            switch (type)
-            {
-                case WeaponType.LaserSMG:
-                    return LaserSMG.GetInstance();
-                case WeaponType.WaveEmitter:
-                    return WaveEmitter.GetInstance();
-                case WeaponType.PhotonLauncher:
-                    return PhotonLauncher.GetInstance();
-                case WeaponType.ArchCannon:
-                    return ArchCannon.GetInstance();
-                default:
-                    return ZytronBlaster.GetInstance();
-            }
         }
 
         public override void Activity()
