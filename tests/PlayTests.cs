@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using Trashman.Cinematic;
@@ -35,6 +37,11 @@ namespace Trashman.Tests
         /// </summary>
         static void PlayStage(int stage, Action<TrashmanGame> test)
         {
+            // A stage that an earlier test's game left running is taken down first, with the
+            // triggers of one it left behind.
+            if (GameSetting.CurrentScreen is PlayScreen)
+                GameSetting.CurrentScreen.Destroy();
+            PositionTriggerLoader.GetInstance().Clear();
             string home = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
@@ -73,6 +80,15 @@ namespace Trashman.Tests
             Assert.True(condition());
         }
 
+        static void HoldPlayer(TrashmanGame game, float x, float y, int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                GameSetting.CurrentPlayer.RootSprite.Velocity = Vector3.Zero;
+                MovePlayerTo(game, x, y);
+            }
+        }
+
         static void MovePlayerTo(TrashmanGame game, float x, float y)
         {
             GameSetting.CurrentPlayer.RootSprite.Position = new Vector3(x, y, 0);
@@ -102,9 +118,9 @@ namespace Trashman.Tests
             {
                 Assert.Equal(1, LevelLoader.Instance.CurrentStageNumber);
                 Assert.Equal(48, GameSetting.CurrentPlayer.RootSprite.X, 1);
-                Assert.Equal(348, GameSetting.CurrentPlayer.RootSprite.Y, 0);
+                Assert.Equal(136, GameSetting.CurrentPlayer.RootSprite.Y, 0);
                 AxisAlignedRectangle probe = new AxisAlignedRectangle(1, 1);
-                probe.Position = new Vector3(48, 336, 0);
+                probe.Position = new Vector3(48, 120, 0);
                 Assert.True(CollisionData.CollideAgaint(probe));
                 CollisionData.LastCollisionAxisAlignedRectangles.Clear();
                 // The camera follows the player but keeps its view inside the stage's bounds.
@@ -122,11 +138,11 @@ namespace Trashman.Tests
         {
             PlayStage(1, game =>
             {
-                MovePlayerTo(game, 600, 348);
-                Assert.Equal(new Vector3(600, 348, 0), GameSetting.LastCheckPoint);
+                MovePlayerTo(game, 648, 136);
+                Assert.Equal(new Vector3(648, 136, 0), GameSetting.LastCheckPoint);
                 Assert.True(PositionTriggerLoader.GetInstance().PositionTriggerDict.ContainsKey("checkpoint1"));
 
-                MovePlayerTo(game, 1152, 348);
+                MovePlayerTo(game, 2760, 24);
                 Assert.False(PositionTriggerLoader.GetInstance().PositionTriggerDict.ContainsKey("checkpoint1"));
                 Assert.True(ScoreUI.GetInstance().Showing);
 
@@ -145,12 +161,32 @@ namespace Trashman.Tests
         {
             PlayStage(1, game =>
             {
-                MovePlayerTo(game, 600, 348);
+                MovePlayerTo(game, 648, 136);
                 Director.GetInstance().Ending(EndingType.ChangeStage);
                 Frames(game, 2);
                 Until(game, () => GameSetting.CurrentPlayer.IsOnGround);
-                Assert.Equal(600, GameSetting.CurrentPlayer.RootSprite.X, 1);
-                Assert.Equal(new Vector3(600, 348, 0), GameSetting.LastCheckPoint);
+                Assert.Equal(648, GameSetting.CurrentPlayer.RootSprite.X, 1);
+                Assert.Equal(new Vector3(648, 136, 0), GameSetting.LastCheckPoint);
+            });
+        }
+
+        /// <summary>
+        /// At its start point the crane draws up a pod body; over the belt it lets it fall, and
+        /// the belt carries it off.
+        /// </summary>
+        [Fact]
+        public void TheCraneDropsAPodBodyOntoTheBeltThatCarriesItOff()
+        {
+            PlayStage(2, game =>
+            {
+                GameSetting.ActiveCamera.SetBoundingBox(new Rectangle(0, 0, 4000, 2000));
+                PositionedModel crane = GameSetting.CurrentScreen.ModelList.First(model => model.ModelFileName == "crane1");
+                HoldPlayer(game, 1100, 224, 10);
+                FlatRedBall.PositionedObject body = crane.Children[0];
+                HoldPlayer(game, 1100, 224, 150);
+                Assert.Null(body.Parent);
+                Assert.Equal(190, body.Y, 1);
+                Assert.Equal(12, body.XVelocity, 1);
             });
         }
 
@@ -163,8 +199,8 @@ namespace Trashman.Tests
             PlayStage(stage, game =>
             {
                 Assert.Equal(stage, LevelLoader.Instance.CurrentStageNumber);
-                Vector3 drop = GameSetting.CurrentPlayer.RootSprite.Position;
-                MovePlayerTo(game, 1152, drop.Y);
+                Vector3 clear = PositionTriggerLoader.GetInstance().PositionTriggerDict["stageclear"].Position;
+                MovePlayerTo(game, clear.X, clear.Y);
                 Assert.True(ScoreUI.GetInstance().Showing);
             });
         }
