@@ -349,7 +349,8 @@ namespace Trashman.Cinematic
         {
             TakeControl();
             TheCore core = (TheCore)_boss;
-            core.FullCharge();
+            // The core zeroes its delay after this call returns, so its charge is set on the next cue.
+            Then(0f, () => core.FullCharge());
             Then(5.5f, () => core.Dispatch());
         }
 
@@ -511,7 +512,7 @@ namespace Trashman.Cinematic
             {
                 core.GoToCinematic();
                 Vector3 at = core.SpriteRig.Root.Position;
-                OnceEmitParticlePool.Instance.Emit(ref at, Direction.None, "boss_explode", SpriteManager.TopLayer);
+                TimedEmitParticlePool.Instance.Summon("ending_fire", ref at, 3f);
                 TimedEmitParticlePool.Instance.Summon("ending_vakyl", ref at, 3f);
                 GameSetting.ActiveCamera.Shake(3, 3f);
                 AudioManager.PlaySound("boss_1_die");
