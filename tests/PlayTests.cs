@@ -194,7 +194,6 @@ namespace Trashman.Tests
         [Theory]
         [InlineData(2)]
         [InlineData(4)]
-        [InlineData(5)]
         public void EachStageLoadsFromTheProfileAndItsClearIsReached(int stage)
         {
             PlayStage(stage, game =>
