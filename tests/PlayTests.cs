@@ -151,7 +151,8 @@ namespace Trashman.Tests
                 Assert.Equal(2, LevelLoader.Instance.CurrentStageNumber);
                 Assert.Equal(Vector3.Zero, GameSetting.LastCheckPoint);
                 Assert.Equal(48, GameSetting.CurrentPlayer.RootSprite.X, 1);
-                Assert.Equal(2, PositionTriggerLoader.GetInstance().PositionTriggerDict.Count);
+                Assert.Equal(System.Xml.Linq.XDocument.Load("Content/LVL/LV2/trigger.xml").Descendants("PositionTriggerSave").Count(),
+                    PositionTriggerLoader.GetInstance().PositionTriggerDict.Count);
                 Assert.Empty(BulletCollisionProcesser.GetInstance().EnemyList);
             });
         }

@@ -739,6 +739,7 @@ namespace Trashman.Character {
 									CarrionCameraController.GetInstance(_core).ComputePlayerBounding = true;
 									CarrionCameraController.GetInstance(_core).YLimit = 350f;
 									InputControlBinder.Enabled = true;
+									GameSetting.CurrentPlayer.CanReceiveInput = true;
 									EnableBodyDamage = true;
 									_enableReceiveDamage = true;
 									

@@ -40,7 +40,7 @@ namespace Trashman.Character
         }
 
         /// <param name="tween">The control point of the curve; the jump passes below it.</param>
-        /// <param name="returnControl">On landing the state machine is switched back on.</param>
+        /// <param name="returnControl">On landing the state machine and the player's input are switched back on.</param>
         public void Jump(Vector3 start, Vector3 target, Vector3 tween, float duration, bool returnControl)
         {
             _start = start;
@@ -77,6 +77,7 @@ namespace Trashman.Character
             if (_returnControl)
             {
                 player.EnableFSM = true;
+                player.CanReceiveInput = true;
                 player.FSM.ChangeState(State_Fall.GetInstance());
             }
             if (onEndJumping != null)

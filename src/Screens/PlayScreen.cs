@@ -71,6 +71,7 @@ namespace Trashman.Screens
             OnceEmitParticlePool.Instance.LoadParticle("explosion", new X10.Trashman.AssetLoader.Content.EMX.ONC.Emitterexplosion());
             OnceEmitParticlePool.Instance.LoadParticle("ares_material_get", new X10.Trashman.AssetLoader.Content.EMX.ONC.Emitterares_material_get());
             OnceEmitParticlePool.Instance.LoadParticle("ares_valkyl_ready", new X10.Trashman.AssetLoader.Content.EMX.ONC.Emitterares_valkyl_ready());
+            OnceEmitParticlePool.Instance.LoadParticle("ares_valkyl", new X10.Trashman.AssetLoader.Content.EMX.ONC.Emitterares_valkyl());
             TimedEmitParticlePool.Instance.LoadParticle("emp_shock", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emitteremp_shock(), 10);
             TimedEmitParticlePool.Instance.LoadParticle("yellow_wink", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emitteryellow_wink(), 2);
             TimedEmitParticlePool.Instance.LoadParticle("zytron", new X10.Trashman.AssetLoader.Content.EMX.TMD.Emitterzytron(), 5);
