@@ -91,8 +91,9 @@ namespace Trashman.Tests
 			// A file that can't be read is written over with no progress; Steam still knows of
 			// the unlock and gives it back.
 			File.WriteAllText(Path.Combine(_personal, "ARES", "current.ach"), "not an achievement file");
-			Achievement.Data[13].CurrentCount = 0;
-			Achievement.Data[23].CurrentCount = 0;
+			// Unlocks an earlier test's boss kill left with Steam came back at start as well.
+			for (int i = 0; i < Achievement.Data.Length; i++)
+				Achievement.Data[i].CurrentCount = 0;
 			Achievement.LoadData();
 			Assert.Equal(new List<int>(new int[Achievement.Data.Length]), Achievement.Save.Current);
 			Achievement.SyncWithSteam();

@@ -24,7 +24,7 @@ namespace Trashman.Tests
     [Collection("Game")]
     public class PlayTests
     {
-        class HeldInput : GameInput
+        internal class HeldInput : GameInput
         {
             public bool Down;
             public override bool IsDown() { return Down; }
@@ -35,7 +35,7 @@ namespace Trashman.Tests
         /// Starts the game on a new profile at the given stage, plays frames until the player
         /// stands on the floor, plays the test, then leaves for the main menu.
         /// </summary>
-        static void PlayStage(int stage, Action<TrashmanGame> test)
+        internal static void PlayStage(int stage, Action<TrashmanGame> test)
         {
             // A stage that an earlier test's game left running is taken down first, with the
             // triggers of one it left behind.
@@ -67,13 +67,13 @@ namespace Trashman.Tests
             }
         }
 
-        static void Frames(TrashmanGame game, int count)
+        internal static void Frames(TrashmanGame game, int count)
         {
             for (int i = 0; i < count; i++)
                 game.RunOneFrame();
         }
 
-        static void Until(TrashmanGame game, Func<bool> condition)
+        internal static void Until(TrashmanGame game, Func<bool> condition)
         {
             for (int i = 0; i < 600 && !condition(); i++)
                 game.RunOneFrame();
@@ -89,7 +89,7 @@ namespace Trashman.Tests
             }
         }
 
-        static void MovePlayerTo(TrashmanGame game, float x, float y)
+        internal static void MovePlayerTo(TrashmanGame game, float x, float y)
         {
             GameSetting.CurrentPlayer.RootSprite.Position = new Vector3(x, y, 0);
             game.RunOneFrame();
