@@ -38,10 +38,11 @@ namespace Trashman.Tests
         internal static void PlayStage(int stage, Action<TrashmanGame> test)
         {
             // A stage that an earlier test's game left running is taken down first, with the
-            // triggers of one it left behind.
+            // triggers and the collision processor of one it left behind.
             if (GameSetting.CurrentScreen is PlayScreen)
                 GameSetting.CurrentScreen.Destroy();
             PositionTriggerLoader.GetInstance().Clear();
+            BulletCollisionProcesser.DeleteInstance();
             string home = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
