@@ -944,6 +944,7 @@ namespace Trashman.Character {
 							}
 							if ( !GameSetting.CurrentProfile.Dash ) {
 								DialogBoxUI.GetInstance().Show("Dash");
+								GameSetting.CurrentProfile.Dash = true;
 							}
 						}
 					}
