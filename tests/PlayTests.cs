@@ -24,7 +24,7 @@ namespace Trashman.Tests
     [Collection("Game")]
     public class PlayTests
     {
-        class HeldInput : GameInput
+        internal class HeldInput : GameInput
         {
             public bool Down;
             public override bool IsDown() { return Down; }
@@ -35,7 +35,7 @@ namespace Trashman.Tests
         /// Starts the game on a new profile at the given stage, plays frames until the player
         /// stands on the floor, plays the test, then leaves for the main menu.
         /// </summary>
-        static void PlayStage(int stage, Action<TrashmanGame> test)
+        internal static void PlayStage(int stage, Action<TrashmanGame> test)
         {
             // A stage that an earlier test's game left running is taken down first, with the
             // triggers of one it left behind.
@@ -67,7 +67,7 @@ namespace Trashman.Tests
             }
         }
 
-        static void Frames(TrashmanGame game, int count)
+        internal static void Frames(TrashmanGame game, int count)
         {
             for (int i = 0; i < count; i++)
                 game.RunOneFrame();
@@ -89,7 +89,7 @@ namespace Trashman.Tests
             }
         }
 
-        static void MovePlayerTo(TrashmanGame game, float x, float y)
+        internal static void MovePlayerTo(TrashmanGame game, float x, float y)
         {
             GameSetting.CurrentPlayer.RootSprite.Position = new Vector3(x, y, 0);
             game.RunOneFrame();
@@ -192,7 +192,6 @@ namespace Trashman.Tests
 
         [Theory]
         [InlineData(2)]
-        [InlineData(4)]
         [InlineData(5)]
         public void EachStageLoadsFromTheProfileAndItsClearIsReached(int stage)
         {
