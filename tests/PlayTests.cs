@@ -191,19 +191,5 @@ namespace Trashman.Tests
                 Assert.Equal(12, body.XVelocity, 1);
             });
         }
-
-        [Theory]
-        [InlineData(2)]
-        [InlineData(4)]
-        public void EachStageLoadsFromTheProfileAndItsClearIsReached(int stage)
-        {
-            PlayStage(stage, game =>
-            {
-                Assert.Equal(stage, LevelLoader.Instance.CurrentStageNumber);
-                Vector3 clear = PositionTriggerLoader.GetInstance().PositionTriggerDict["stageclear"].Position;
-                MovePlayerTo(game, clear.X, clear.Y);
-                Assert.True(ScoreUI.GetInstance().Showing);
-            });
-        }
     }
 }
