@@ -64,8 +64,8 @@ namespace Trashman.Tests
 
                 carrion.ReceivedDamage(carrion.HP, 0f, false);
                 Play(game, () => carrion.Destroyed && InputControlBinder.Enabled && player.RootSprite.X > 3456f, TrashmanControl.Ok);
-                Assert.True(GameSetting.CurrentProfile.Dash);
                 Play(game, () => ScoreUI.GetInstance().Showing, TrashmanControl.Right, TrashmanControl.Jump, TrashmanControl.Ok);
+                Assert.True(GameSetting.CurrentProfile.Dash);
             });
         }
     }
