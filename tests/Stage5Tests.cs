@@ -26,7 +26,9 @@ namespace Trashman.Tests
                 Assert.False(InputControlBinder.Enabled);
 
                 // The player's hits land on the turrets while they stand, then on the core itself
-                // once it has sent out its weapons; Ok turns the dialogs on the way.
+                // once it has sent out its weapons; Ok turns the dialogs on the way. The core rises
+                // as it changes form, and stops at its fighting height.
+                float top = 0f;
                 for (int i = 0; i < 6000 && !ScoreUI.GetInstance().Showing; i++)
                 {
                     ok.Down = i % 30 == 29;
@@ -34,8 +36,10 @@ namespace Trashman.Tests
                         if (InputControlBinder.Enabled && (enemy is CoreTurret || core.State == TheCoreState.Dispatched))
                             enemy.ReceivedDamage(100, 0f);
                     game.RunOneFrame();
+                    top = System.Math.Max(top, core.SpriteRig.Root.Y);
                 }
                 Assert.True(core.Destroyed);
+                Assert.Equal(208f, top);
                 Assert.True(ScoreUI.GetInstance().Showing);
             });
         }

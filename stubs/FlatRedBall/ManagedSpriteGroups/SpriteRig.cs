@@ -6,7 +6,7 @@ namespace FlatRedBall.ManagedSpriteGroups
 {
 	/// <summary>
 	/// A named animation of a rig: a row of poses, each held for a while. One that comes into
-	/// being blank has 16 poses of an eighth of a second.
+	/// being blank has 16 poses of three sixteenths of a second.
 	/// </summary>
 	public class PoseChain
 	{
@@ -18,7 +18,7 @@ namespace FlatRedBall.ManagedSpriteGroups
 			Name = name;
 			_poseLengths = new float[16];
 			for (int i = 0; i < _poseLengths.Length; i++)
-				_poseLengths[i] = 1 / 8f;
+				_poseLengths[i] = 3 / 16f;
 		}
 
 		internal float Length
