@@ -11,7 +11,6 @@ using Trashman.Items;
 using Trashman.ParticleEffects;
 using Trashman.UI;
 using Trashman.Weapons;
-using X10.Trashman.AssetLoader.Content.EMX.ONC;
 
 namespace Trashman.Character
 {
@@ -607,8 +606,6 @@ namespace Trashman.Character
             player.RootSprite.Acceleration = Vector3.Zero;
             player.Cycle = false;
             player.SpriteRig.SetPose(Name, 0);
-            // Loading is skipped when the effect is already there.
-            OnceEmitParticlePool.Instance.LoadParticle("ares_valkyl", new Emitterares_valkyl());
             OnceEmitParticlePool.Instance.Emit(ref player.RootSprite.Position, Direction.None, "ares_valkyl");
             AudioManager.PlaySound("cannon");
         }
