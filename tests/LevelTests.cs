@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using Trashman.Character;
 using Trashman.Collision;
 using Trashman.Level;
-using Trashman.Profile;
 using Trashman.Screens;
 using Trashman.UI;
 using Xunit;
@@ -20,37 +18,17 @@ namespace Trashman.Tests
     public class LevelTests
     {
         /// <summary>
-        /// Starts the game on a new profile at the given stage, plays the test, then leaves the
-        /// stage for the main menu as the player would, so the next test starts clean.
+        /// Plays the test in the given stage, with the whole stage in the camera's bounds, since the
+        /// test takes the player to the stage's objects.
         /// </summary>
         static void PlayStage(int stage, Action<TrashmanGame> test)
         {
-            string home = Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", home);
-            TrashmanGame game = new TrashmanGame();
-            try
+            PlayTests.PlayStage(stage, game =>
             {
-                game.RunOneFrame();
-                GameSetting.CurrentProfile = new UserProfile("level");
-                GameSetting.CurrentProfile.CurrentStage = stage;
-                GameSetting.LastCheckPoint = Vector3.Zero;
-                GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.PlayScreen");
-                for (int i = 0; i < 600 && !(GameSetting.CurrentScreen is PlayScreen && GameSetting.CurrentPlayer.IsOnGround); i++)
-                    game.RunOneFrame();
                 Assert.True(GameSetting.CurrentScreen is PlayScreen);
-                // The test takes the player to the stage's objects, so the whole stage is in bounds.
                 GameSetting.ActiveCamera.SetBoundingBox(new Rectangle(0, 0, 4000, 2000));
                 test(game);
-                Assert.False(File.Exists(Path.Combine(home, "Documents", "ARES", "error.log")));
-            }
-            finally
-            {
-                GameSetting.CurrentScreen.MoveToScreen("Trashman.Screens.MainMenuScreen");
-                game.RunOneFrame();
-                game.Dispose();
-                Directory.Delete(home, true);
-            }
+            });
         }
 
         static T Find<T>(string name) where T : class

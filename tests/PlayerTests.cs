@@ -20,16 +20,9 @@ namespace Trashman.Tests
     [Collection("Game")]
     public class PlayerTests
     {
-        class HeldInput : GameInput
+        static PlayTests.HeldInput Hold(TrashmanControl control)
         {
-            public bool Down;
-            public override bool IsDown() { return Down; }
-            public override string GetName() { return "Held"; }
-        }
-
-        static HeldInput Hold(TrashmanControl control)
-        {
-            HeldInput input = new HeldInput();
+            PlayTests.HeldInput input = new PlayTests.HeldInput();
             InputControlBinder.Bindings[control] = new List<GameInput> { input };
             return input;
         }
@@ -81,8 +74,8 @@ namespace Trashman.Tests
             try
             {
                 Player player = GameSetting.CurrentPlayer;
-                HeldInput right = Hold(TrashmanControl.Right);
-                HeldInput jump = Hold(TrashmanControl.Jump);
+                PlayTests.HeldInput right = Hold(TrashmanControl.Right);
+                PlayTests.HeldInput jump = Hold(TrashmanControl.Jump);
                 float x = player.RootSprite.X;
 
                 right.Down = true;
@@ -126,7 +119,7 @@ namespace Trashman.Tests
                 int materials = Inventory.GetInstance().GetItemAmount(ItemType.Energy) +
                     Inventory.GetInstance().GetItemAmount(ItemType.Mechanical) + Inventory.GetInstance().GetItemAmount(ItemType.Shard);
 
-                HeldInput fire = Hold(TrashmanControl.Fire);
+                PlayTests.HeldInput fire = Hold(TrashmanControl.Fire);
                 fire.Down = true;
                 for (int i = 0; i < 60 && pod.HP == pod.HPMax; i++)
                     game.RunOneFrame();
@@ -137,7 +130,7 @@ namespace Trashman.Tests
                 Assert.True(pod.Destroyed);
 
                 // The player walks over the drops.
-                HeldInput right = Hold(TrashmanControl.Right);
+                PlayTests.HeldInput right = Hold(TrashmanControl.Right);
                 right.Down = true;
                 Frames(game, 30);
                 right.Down = false;

@@ -22,14 +22,7 @@ namespace Trashman.Tests
     [Collection("Game")]
     public class StoryTests
     {
-        class HeldInput : GameInput
-        {
-            public bool Down;
-            public override bool IsDown() { return Down; }
-            public override string GetName() { return "Held"; }
-        }
-
-        static readonly Dictionary<TrashmanControl, HeldInput> Keys = new Dictionary<TrashmanControl, HeldInput>();
+        static readonly Dictionary<TrashmanControl, PlayTests.HeldInput> Keys = new Dictionary<TrashmanControl, PlayTests.HeldInput>();
 
         static void Frames(TrashmanGame game, int count)
         {
@@ -76,7 +69,7 @@ namespace Trashman.Tests
             foreach (TrashmanControl control in new[] { TrashmanControl.Ok, TrashmanControl.Up, TrashmanControl.Down,
                 TrashmanControl.Cancel, TrashmanControl.SystemMenu, TrashmanControl.RecycleMenu })
             {
-                Keys[control] = new HeldInput();
+                Keys[control] = new PlayTests.HeldInput();
                 InputControlBinder.Bindings[control] = new List<GameInput> { Keys[control] };
             }
             GameSetting.CurrentProfile = new UserProfile("story");
