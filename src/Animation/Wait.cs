@@ -6,7 +6,7 @@ namespace Trashman.Animation
 
 
 	public class Wait : Animator {
-		private float timeOut;
+		private float timeOut, remaining;
 		private float srcX, srcY, srcZ;
 
 		public Wait(float timeOut)
@@ -27,19 +27,19 @@ namespace Trashman.Animation
 		}
 
 		protected override void OnEnter(Enemy enemy) {
+			remaining = timeOut;
 			srcX = enemy.RootSprite.X;
 			srcY = enemy.RootSprite.Y;
 			srcZ = enemy.RootSprite.Z;
 		}
 
 		protected override Status Proceed(Enemy enemy) {
-			// Counts down the remaining time in place, so reusing one instance after it finishes
-			// ends on the first frame.
-			timeOut -= TimeManager.SecondDifference;
+			// Counts down the remaining time, which is reset to the full time out on each entry.
+			remaining -= TimeManager.SecondDifference;
 
 			// Pins the root sprite to the position saved on entry every frame, undoing any
 			// movement until time runs out.
-			if (timeOut > 0) {
+			if (remaining > 0) {
 				enemy.RootSprite.X = srcX;
 				enemy.RootSprite.Y = srcY;
 				enemy.RootSprite.Z = srcZ;
