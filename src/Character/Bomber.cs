@@ -260,8 +260,8 @@ namespace Trashman.Character
 
         public override void ProceedAI()
         {
-            // Any depth other than zero hides the rig; the Pack case snaps Z to 0 on landing, but
-            // nothing here sets it visible again.
+            // Any depth other than zero hides the rig; the Pack case snaps Z to 0 on landing and
+            // sets it visible again.
             if (_spriteRig.Root.Z != 0)
             {
                 _spriteRig.Root.Visible = false;
@@ -286,6 +286,7 @@ namespace Trashman.Character
                     if (_spriteRig.Root.Z >= 0)
                     {
                         _spriteRig.Root.Z = 0;
+                        _spriteRig.Root.Visible = true;
                         _spriteRig.Root.Velocity = Vector3.Zero;
 
                         _spriteRig.SetPose("deploy", 0);
