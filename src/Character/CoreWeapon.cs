@@ -182,6 +182,7 @@ namespace Trashman.Character
 
 			_spriteRig.Root.RelativeRotationZVelocity = 0f;
 			_targeting = false;
+			_delayTime = 0f;
 		}
 
 		public void SetFire()
