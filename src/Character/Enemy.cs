@@ -630,6 +630,7 @@ namespace Trashman.Character
                 foreach (TimedEmitParticle p in _shockEffect)
                     p.Destroy();
                 _shockEffect.Clear();
+                _shockTime = 0;
             }
         }
 
