@@ -160,6 +160,7 @@ namespace Trashman.Character
             
             // The named level object must exist and be of the chosen type, or the lookup or cast
             // throws.
+            _exitDoor = null;
             if (_doorOrPlatform) // door
                 _exitDoor = (BlastDoor) BulletCollisionProcesser.GetInstance().LevelObjectList[exitDoorOrPlatform];
             else
