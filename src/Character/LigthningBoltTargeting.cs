@@ -22,7 +22,7 @@ namespace Trashman.Character
 			// Drift starts at 30 units per second in a random direction.
 			_sprite.XVelocity = FlatRedBall.FlatRedBallServices.Random.Next( 2 ) == 0 ? -30 : 30;
 			_timeLeft = 2.7f;
-			// One time in three, _uTurnTime is -1, which never exceeds the elapsed time, so only
+			// One time in three, _uTurnTime is -1, which disables the timed turn, so only
 			// the X bounds can trigger the turn.
 			if(FlatRedBall.FlatRedBallServices.Random.Next(3) == 0)
 			{ _uTurnTime = -1f; }
@@ -63,7 +63,7 @@ namespace Trashman.Character
 			}
 			if ( _turned == false )
 			{
-				if ( _uTurnTime > (2.7f - _timeLeft)
+				if ( ( _uTurnTime >= 0f && (2.7f - _timeLeft) >= _uTurnTime )
 					|| _sprite.X <= 2472f || _sprite.X >= 2616f )
 				{
 					_turned = true;
