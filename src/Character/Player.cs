@@ -1028,9 +1028,10 @@ namespace Trashman.Character
                 }
             } 
 
-            // The current weapon is saved before unequipping so the no-argument
+            // The current weapon, if any, is saved before unequipping so the no-argument
             // ChangeToNormalSuit() can give it back.
-            _lastWeapon = _weapons;
+            if (_weapons != null)
+                _lastWeapon = _weapons;
             UnEquipWeapon();
             EquipWeapon(ArchCannon.GetInstance());
             StatusUI.GetInstance().WeaponType = WeaponType.ArchCannon;
