@@ -509,6 +509,14 @@ namespace Trashman.Character
             _invulnerable = true;
         }
 
+        public override void OnRemove()
+        {
+            // The rig goes back to the shared turret pool at its original size, so a later turret
+            // that takes it is not scaled twice.
+            _spriteRig.ScaleBy(0.5f, false);
+            base.OnRemove();
+        }
+
         public void Activate()
         {
             _spriteRig.Animate = true;
