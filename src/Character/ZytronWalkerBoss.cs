@@ -345,6 +345,7 @@ namespace Trashman.Character
             {
                 he.Y = 24;
                 he.YVelocity = 0;
+                he.YAcceleration = 0;
             }
         }
     }
