@@ -258,10 +258,12 @@ namespace Trashman.Collision
                 mAxisBasedStaticSC.RemoveFromManagers();
             }
 
-            // The sort axis is shared by all four collections. Changing it here re-sorts only the
-            // static collection, so the other three stay ordered on the old axis until they are
-            // sorted again.
+            // The sort axis is shared by all four collections. Changing it here re-sorts all of
+            // them, so every collection is ordered along the axis used by the collision tests.
             mSortingAxis = sortAxis;
+            mDynamicAddedSC.SortAscending(mSortingAxis);
+            mMoveableSC.SortAscending(mSortingAxis);
+            mPlayerBlockerSC.SortAscending(mSortingAxis);
             mAxisBasedStaticSC.AxisAlignedRectangles.AddRange(levelCollision);
             mAxisBasedStaticSC.CalculateAllMaxRadii();
             mAxisBasedStaticSC.SortAscending(mSortingAxis);
