@@ -115,9 +115,9 @@ namespace Trashman.Common
         }
         public void RemoveCollisionPolygon()
         {
-            if (_sprite != null && _sprite.CollisionPolygon != null)
+            if (_sprite != null && _sprite.CollisionAxisAlignedRectangle != null)
             {
-                ShapeManager.Remove(_sprite.CollisionPolygon);
+                ShapeManager.Remove(_sprite.CollisionAxisAlignedRectangle);
             }
         }
         /// <summary>
