@@ -110,8 +110,8 @@ namespace Trashman.ParticleEffects
         public void Emit(ref Vector3 position, Direction direction, string emitterFile)
         {
             // Eight facings in 45-degree steps: a direction whose value is 2 gives 2 * Pi/4 =
-            // Pi/2, a quarter turn.
-            var angle = (int)direction * MathHelper.PiOver4;
+            // Pi/2, a quarter turn. None turns nothing.
+            var angle = direction == Direction.None ? 0f : (int)direction * MathHelper.PiOver4;
             Emit(ref position, angle, emitterFile);
         }
 
@@ -123,7 +123,7 @@ namespace Trashman.ParticleEffects
         public void Emit(ref Vector3 position, Direction direction, string emitterFile, FlatRedBall.Graphics.Layer layer)
         {
             // Same mapping as the two-argument overload: direction value times Pi/4.
-            var angle = (int)direction * MathHelper.PiOver4;
+            var angle = direction == Direction.None ? 0f : (int)direction * MathHelper.PiOver4;
             Emit(ref position, angle, emitterFile, layer);
         }
 
@@ -144,9 +144,9 @@ namespace Trashman.ParticleEffects
             {
                 var emitter = _currentEmitList[i];
 
-                // Only an angle above zero rotates anything. At zero or below, each emitter is
-                // only shifted by position and its settings stay as loaded.
-                if (angle > 0)
+                // Any non-zero angle rotates. At zero, each emitter is only shifted by position
+                // and its settings stay as loaded.
+                if (angle != 0)
                 {
                     verctor.X = emitter.Position.X;
                     verctor.Y = emitter.Position.Y;
