@@ -282,6 +282,7 @@ namespace Trashman.ParticleEffects
 					// the position relative to the parent.
 					emitter.RelativePosition = emitter.Position + relativePosition;
 					emitter.AttachTo(parent, false);
+					emitter.RelativeRotationZ = rotationZ;
 
 					if (rotationZ != 0)
 					{
