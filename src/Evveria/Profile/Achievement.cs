@@ -186,6 +186,10 @@ namespace Trashman.Profile
 
         public static void Notify(int achievementIndex, int successAmount)
         {
+            if (Data[achievementIndex].CurrentCount >= Data[achievementIndex].MaxCount)
+            {
+                return;
+            }
             Data[achievementIndex].CurrentCount += successAmount;
             // The count is capped at MaxCount, so the equality check in SyncWithSteam can find it.
             if (Data[achievementIndex].CurrentCount >= Data[achievementIndex].MaxCount)
