@@ -739,6 +739,7 @@ namespace Trashman
 					_zoomTime -= TimeManager.SecondDifference;
 					Position.X -= _shakeDiffX;
 					Position.Y -= _shakeDiffY;
+					_shakeDiffX = _shakeDiffY = 0;
 					_yViewVolume = Z * (float)System.Math.Tan((double)FieldOfView/2);
 					_xViewVolume = _yViewVolume * AspectRatio;
 
@@ -933,6 +934,8 @@ namespace Trashman
 							return;
 						}
 					}
+					else
+						_playerOutOfCameraTime = 0;
 				}
 				else
 					_playerOutOfCameraTime = 0;
