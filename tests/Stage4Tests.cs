@@ -5,6 +5,7 @@ using Trashman.Character;
 using Trashman.Collision;
 using Trashman.Event;
 using Trashman.UI;
+using Trashman.Weapons;
 using X10.FRB;
 using Xunit;
 
@@ -17,6 +18,22 @@ namespace Trashman.Tests
     [Collection("Game")]
     public class Stage4Tests
     {
+        /// <summary>
+        /// GoliathMK2's shock ball that expires without touching the player hands back nothing,
+        /// so a scene that holds the camera keeps it.
+        /// </summary>
+        [Fact]
+        public void AShockBallThatMissesLeavesTheCameraAsItWas()
+        {
+            PlayTests.PlayStage(4, game =>
+            {
+                GameSetting.ActiveCamera.SideScrollingMode = false;
+                new ShockerBall(GameSetting.CurrentPlayer.RootSprite.Position + new Vector3(0f, 200f, 0f), 0.2f);
+                PlayTests.Frames(game, 30);
+                Assert.False(GameSetting.ActiveCamera.SideScrollingMode);
+            });
+        }
+
         [Fact]
         public void TheGuardianFightStartsAtItsTriggerAndItsDeathClearsTheStage()
         {

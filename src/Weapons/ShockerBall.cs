@@ -20,6 +20,7 @@ namespace Trashman.Weapons
     public class ShockerBall : Bullet
     {
         float _lifeTime;
+        bool _hasStunned;
 
         public ShockerBall(Vector3 position, float lifeTime) : base(null)
         {
@@ -67,6 +68,7 @@ namespace Trashman.Weapons
                 // Restarts the timer so the stun lasts 2 seconds from contact, whatever lifetime
                 // was left.
                 _lifeTime = 2.0f;
+                _hasStunned = true;
             }
             return false;
         }
@@ -85,11 +87,16 @@ namespace Trashman.Weapons
         }
 
         /// <summary>
-        /// Restores player control unconditionally, so this runs even when the ball expires without
-        /// having stunned anyone.
+        /// Restores player control only when this ball stunned the player; otherwise the ball is
+        /// simply removed.
         /// </summary>
         public override void Destroy()
         {
+            if (!_hasStunned)
+            {
+                base.Destroy();
+                return;
+            }
             GameSetting.CurrentPlayer.EnableFSM = true;
             GameSetting.CurrentPlayer.CollideWithLevel = true;
             GameSetting.ActiveCamera.SideScrollingMode = true;
