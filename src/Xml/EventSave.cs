@@ -89,7 +89,10 @@ namespace Trashman.Xml
                 if (reader.Name == "Arguments")
                 {
                     Arguments = new List<object>();
-                    reader.Read();
+                    if (!reader.IsEmptyElement)
+                    {
+                        reader.Read();
+                    }
                     // Each ReadArgument call moves the reader past the element it reads. Unknown
                     // nodes, whitespace and text return null and are skipped one read at a time,
                     // so the loop always advances.
