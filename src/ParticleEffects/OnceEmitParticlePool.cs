@@ -132,9 +132,9 @@ namespace Trashman.ParticleEffects
             // Kept in a field so InternalEmit can apply it. It is null when an overload without a
             // layer is used.
             _layer = layer;
-            var verctor = Vector3.Zero;
-            var outVerctor = Vector3.Zero;
-            var outVerctor2 = Vector3.Zero;
+            var vector = Vector3.Zero;
+            var outVector = Vector3.Zero;
+            var outVector2 = Vector3.Zero;
             // Vector3.Backward is the +Z axis, so this turns vectors within the XY plane.
             var quaternion = Quaternion.CreateFromAxisAngle(Vector3.Backward, angle);
             // The name must have been loaded first, or the dictionary indexer throws
@@ -148,13 +148,13 @@ namespace Trashman.ParticleEffects
                 // and its settings stay as loaded.
                 if (angle != 0)
                 {
-                    verctor.X = emitter.Position.X;
-                    verctor.Y = emitter.Position.Y;
-                    verctor.Z = emitter.Position.Z;
-                    Vector3.Transform(ref verctor, ref quaternion, out outVerctor);
+                    vector.X = emitter.Position.X;
+                    vector.Y = emitter.Position.Y;
+                    vector.Z = emitter.Position.Z;
+                    Vector3.Transform(ref vector, ref quaternion, out outVector);
                     // The loaded offset is turned about the origin before position is added. An
                     // offset of (10,0,0) at Pi/2 becomes (0,10,0), then gets position added.
-                    Vector3.Add(ref position, ref outVerctor, out emitter.Position);
+                    Vector3.Add(ref position, ref outVector, out emitter.Position);
 
                     emitter.EmissionSettings.RotationZ += angle;
                     switch (emitter.EmissionSettings.VelocityRangeType)
@@ -162,19 +162,19 @@ namespace Trashman.ParticleEffects
                         // For Uniform, the base velocity and its range are both turned as vectors,
                         // so each keeps its direction relative to the effect.
                         case FlatRedBall.Graphics.Particle.RangeType.Uniform:
-                            verctor.X = emitter.EmissionSettings.XVelocity;
-                            verctor.Y = emitter.EmissionSettings.YVelocity;
-                            verctor.Z = 0;
-                            Vector3.Transform(ref verctor, ref quaternion, out outVerctor);
-                            verctor.X = emitter.EmissionSettings.XVelocityRange;
-                            verctor.Y = emitter.EmissionSettings.YVelocityRange;
-                            verctor.Z = 0;
-                            Vector3.Transform(ref verctor, ref quaternion, out outVerctor2);
+                            vector.X = emitter.EmissionSettings.XVelocity;
+                            vector.Y = emitter.EmissionSettings.YVelocity;
+                            vector.Z = 0;
+                            Vector3.Transform(ref vector, ref quaternion, out outVector);
+                            vector.X = emitter.EmissionSettings.XVelocityRange;
+                            vector.Y = emitter.EmissionSettings.YVelocityRange;
+                            vector.Z = 0;
+                            Vector3.Transform(ref vector, ref quaternion, out outVector2);
 
-                            emitter.EmissionSettings.XVelocity = outVerctor.X;
-                            emitter.EmissionSettings.YVelocity = outVerctor.Y;
-                            emitter.EmissionSettings.XVelocityRange = outVerctor2.X;
-                            emitter.EmissionSettings.YVelocityRange = outVerctor2.Y;
+                            emitter.EmissionSettings.XVelocity = outVector.X;
+                            emitter.EmissionSettings.YVelocity = outVector.Y;
+                            emitter.EmissionSettings.XVelocityRange = outVector2.X;
+                            emitter.EmissionSettings.YVelocityRange = outVector2.Y;
                             break;
                         // For Wedge and Cone, shifting the wedge angle turns the spread, and the
                         // velocity fields are left unchanged. Other range types get no velocity
@@ -185,20 +185,20 @@ namespace Trashman.ParticleEffects
                             break;
                     }
 
-                    verctor.X = emitter.EmissionSettings.XAcceleration;
-                    verctor.Y = emitter.EmissionSettings.YAcceleration;
-                    verctor.Z = 0;
-                    Vector3.Transform(ref verctor, ref quaternion, out outVerctor);
-                    verctor.X = emitter.EmissionSettings.XAccelerationRange;
-                    verctor.Y = emitter.EmissionSettings.YAccelerationRange;
-                    verctor.Z = 0;
-                    Vector3.Transform(ref verctor, ref quaternion, out outVerctor2);
+                    vector.X = emitter.EmissionSettings.XAcceleration;
+                    vector.Y = emitter.EmissionSettings.YAcceleration;
+                    vector.Z = 0;
+                    Vector3.Transform(ref vector, ref quaternion, out outVector);
+                    vector.X = emitter.EmissionSettings.XAccelerationRange;
+                    vector.Y = emitter.EmissionSettings.YAccelerationRange;
+                    vector.Z = 0;
+                    Vector3.Transform(ref vector, ref quaternion, out outVector2);
 
-                    emitter.EmissionSettings.XAcceleration = outVerctor.X;
-                    emitter.EmissionSettings.YAcceleration = outVerctor.Y;
-                    emitter.EmissionSettings.XAccelerationRange = outVerctor2.X;
-                    emitter.EmissionSettings.YAccelerationRange = outVerctor2.Y;
-                    emitter.EmissionSettings.YAccelerationRange = outVerctor2.Y;
+                    emitter.EmissionSettings.XAcceleration = outVector.X;
+                    emitter.EmissionSettings.YAcceleration = outVector.Y;
+                    emitter.EmissionSettings.XAccelerationRange = outVector2.X;
+                    emitter.EmissionSettings.YAccelerationRange = outVector2.Y;
+                    emitter.EmissionSettings.YAccelerationRange = outVector2.Y;
                 }
                 else
                 {
