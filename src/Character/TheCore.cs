@@ -348,7 +348,7 @@ namespace Trashman.Character
                 case TheCoreState.Opening:
                     if (_delayTime <= 10.0f)
                     {
-                        _delayTime -= (float)TimeManager.SecondDifference;
+                        _delayTime -= TimeManager.SecondDifference;
                         if (_delayTime <= 0.0f)
                         {
                             _delayTime = 0.0f;
@@ -371,7 +371,7 @@ namespace Trashman.Character
                         if (!ProcessManager.Paused)
                         {
                             float tmp = _delayTime;
-                            _delayTime -= (float)TimeManager.SecondDifference;
+                            _delayTime -= TimeManager.SecondDifference;
                             if (_delayTime <= 20.0f)
                             {
                                 _delayTime = 0.0f;
@@ -405,7 +405,7 @@ namespace Trashman.Character
 
                         if (_delayTime > 21.0f)
                         {
-                            _soundTime -= (float)TimeManager.SecondDifference;
+                            _soundTime -= TimeManager.SecondDifference;
                             if (_soundTime <= 0.0f)
                             {
                                 _soundTime = 0.25f;
@@ -434,7 +434,7 @@ namespace Trashman.Character
                                 _turret[i].Invulnerable = true;
                         }
 
-                        _delayTime -= (float)TimeManager.SecondDifference;
+                        _delayTime -= TimeManager.SecondDifference;
                         if (_delayTime <= 0.0f)
                         {
                             if (_hp <= 1602.0f)
@@ -528,7 +528,7 @@ namespace Trashman.Character
                         if (_delayTime > 0.0f)
                         {
                             float tmp = _delayTime;
-                            _delayTime -= (float)TimeManager.SecondDifference;
+                            _delayTime -= TimeManager.SecondDifference;
 
                             Vector3 dir = Vector3.Forward;
                             if (_delayTime <= 0.0f)
@@ -578,7 +578,7 @@ namespace Trashman.Character
                     {
                         if (_chargeTime > 0.0f)
                         {
-                            _chargeTime -= (float)TimeManager.SecondDifference;
+                            _chargeTime -= TimeManager.SecondDifference;
                             if (_chargeTime <= 0.0f)
                             {
                                 _laserRoter.RelativeRotationZVelocity = MathHelper.Pi / 3.0f;
@@ -591,7 +591,7 @@ namespace Trashman.Character
                             }
                         }
 
-                        _delayTime -= (float)TimeManager.SecondDifference;
+                        _delayTime -= TimeManager.SecondDifference;
                         if (_delayTime <= 0.0f)
                         {
                             if (CurrentTurretNumber == 0)
@@ -671,7 +671,7 @@ namespace Trashman.Character
                         {
                             if (_chargeTime < 0.0f)
                             {
-                                _chargeTime += (float)TimeManager.SecondDifference * 3.0f;
+                                _chargeTime += TimeManager.SecondDifference * 3.0f;
                                 if (_chargeTime >= 0.0f)
                                 {
                                     _chargeTime = 1.0f;
@@ -680,7 +680,7 @@ namespace Trashman.Character
                             }
                             else
                             {
-                                _chargeTime -= (float)TimeManager.SecondDifference * 3.0f;
+                                _chargeTime -= TimeManager.SecondDifference * 3.0f;
                                 if (_chargeTime <= 0.0f)
                                 {
                                     _chargeTime = -1.0f;
@@ -700,7 +700,7 @@ namespace Trashman.Character
                             _laserRoter.Green = Math.Abs(_chargeTime) * 0.36f;
                             _laserRoter.Blue = Math.Abs(_chargeTime) * 0.6f;
 
-                            _delayTime -= (float)FlatRedBall.TimeManager.SecondDifference;
+                            _delayTime -= FlatRedBall.TimeManager.SecondDifference;
                             if (_delayTime <= 0.0f)
                             {
                                 foreach (Sprite s in _spriteRig.BodySprites)
@@ -716,9 +716,9 @@ namespace Trashman.Character
 
                             if (_delayTime > 2.0f)
                             {
-                                _chargeBall.Emitters[0].RelativePosition.Y += 10.0f * (float)TimeManager.SecondDifference;
-                                _chargeBall.Emitters[1].RelativePosition.Y += 10.0f * (float)TimeManager.SecondDifference;
-                                _chargeBall.Emitters[2].RelativePosition.Y += 10.0f * (float)TimeManager.SecondDifference;
+                                _chargeBall.Emitters[0].RelativePosition.Y += 10.0f * TimeManager.SecondDifference;
+                                _chargeBall.Emitters[1].RelativePosition.Y += 10.0f * TimeManager.SecondDifference;
+                                _chargeBall.Emitters[2].RelativePosition.Y += 10.0f * TimeManager.SecondDifference;
                                 break;
                             }
                         }
@@ -730,7 +730,7 @@ namespace Trashman.Character
                                 {
                                     if (_laserRoter != null)
                                     {
-                                        _laserRoter.RelativeRotationZVelocity += (float)TimeManager.SecondDifference * 4.0f;
+                                        _laserRoter.RelativeRotationZVelocity += TimeManager.SecondDifference * 4.0f;
                                         if (_laserRoter.RelativeRotationZVelocity > 15.0f)
                                         {
                                             _chargeBall.Destroy();
@@ -801,7 +801,7 @@ namespace Trashman.Character
                     }
                 case TheCoreState.Dispatched:
                     {
-                        _delayTime -= (float)TimeManager.SecondDifference;
+                        _delayTime -= TimeManager.SecondDifference;
                         if (_delayTime <= 0.0f)
                         {
                             if (_turretMode == 1)
@@ -834,7 +834,7 @@ namespace Trashman.Character
                             _delayTime = 3.0f;
                         }
 
-                        _bombTime -= (float)TimeManager.SecondDifference;
+                        _bombTime -= TimeManager.SecondDifference;
                         if (_bombTime <= 0.0f)
                         {
                             _weapon[0].SetFire();
@@ -861,7 +861,7 @@ namespace Trashman.Character
                 {
                     if (_chargeTime < 0.0f)
                     {
-                        _chargeTime += (float)TimeManager.SecondDifference * 3.0f;
+                        _chargeTime += TimeManager.SecondDifference * 3.0f;
                         if (_chargeTime >= 0.0f)
                         {
                             _chargeTime = 1.0f;
@@ -869,7 +869,7 @@ namespace Trashman.Character
                     }
                     else
                     {
-                        _chargeTime -= (float)TimeManager.SecondDifference * 3.0f;
+                        _chargeTime -= TimeManager.SecondDifference * 3.0f;
                         if (_chargeTime <= 0.0f)
                         {
                             _chargeTime = -1.0f;
@@ -886,7 +886,7 @@ namespace Trashman.Character
                 }
 
                 float tmp = _dieTime;
-                _dieTime -= (float)TimeManager.SecondDifference;
+                _dieTime -= TimeManager.SecondDifference;
                 if (_dieTime <= 0.0f)
                 {
                     float delta = 1072.0f - GameSetting.CurrentPlayer.RootSprite.Position.X;
@@ -1008,7 +1008,7 @@ namespace Trashman.Character
                     }
                 }
 
-                _delayTime -= (float)TimeManager.SecondDifference;
+                _delayTime -= TimeManager.SecondDifference;
                 if (_delayTime <= 0.0f)
                 {
                     _delayTime = 0.0f;
@@ -1031,7 +1031,7 @@ namespace Trashman.Character
 
                 if (_spriteRig.Root.Z == -60.0f)
                 {
-                    _soundTime -= (float)TimeManager.SecondDifference;
+                    _soundTime -= TimeManager.SecondDifference;
                     if (_soundTime <= 0.0f)
                     {
                         _soundTime = 0.25f;
