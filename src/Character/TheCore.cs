@@ -370,7 +370,7 @@ namespace Trashman.Character
                     {
                         if (!ProcessManager.Paused)
                         {
-                            float tmp = _delayTime;
+                            float lastDelayTime = _delayTime;
                             _delayTime -= TimeManager.SecondDifference;
                             if (_delayTime <= 20.0f)
                             {
@@ -379,7 +379,7 @@ namespace Trashman.Character
 
                             else if (_delayTime <= 22.0f)
                             {
-                                if (tmp > 22.0f)
+                                if (lastDelayTime > 22.0f)
                                 {
                                     _chargeBall = TimedEmitParticlePool.Instance.Summon("minos_charge_2", _spriteRig.Root, -1.0f);
                                     FlatRedBall.Audio.AudioManager.PlaySound("thunder_close");
@@ -387,7 +387,7 @@ namespace Trashman.Character
                             }
                             else if (_delayTime <= 23.0f)
                             {
-                                if (tmp > 23.0f)
+                                if (lastDelayTime > 23.0f)
                                 {
                                     TimedEmitParticlePool.Instance.Summon("minos_charge_2", _spriteRig.Root, 0.5f);
                                     FlatRedBall.Audio.AudioManager.PlaySound("emp_bomb");
@@ -395,7 +395,7 @@ namespace Trashman.Character
                             }
                             else if (_delayTime <= 24.0f)
                             {
-                                if (tmp > 24.0f)
+                                if (lastDelayTime > 24.0f)
                                 {
                                     TimedEmitParticlePool.Instance.Summon("minos_charge_2", _spriteRig.Root, 0.5f);
                                     FlatRedBall.Audio.AudioManager.PlaySound("emp_bomb");
@@ -527,7 +527,7 @@ namespace Trashman.Character
                         }
                         if (_delayTime > 0.0f)
                         {
-                            float tmp = _delayTime;
+                            float lastDelayTime = _delayTime;
                             _delayTime -= TimeManager.SecondDifference;
 
                             Vector3 dir = Vector3.Forward;
@@ -538,7 +538,7 @@ namespace Trashman.Character
                             }
                             else if (_delayTime <= 2.0f)
                             {
-                                if (tmp > 2.0f)
+                                if (lastDelayTime > 2.0f)
                                 {
                                     TimedEmitParticlePool.Instance.Summon("minos_lightning_spark", _laserRoter,
                                         ref dir, 0.5f);
@@ -546,7 +546,7 @@ namespace Trashman.Character
                             }
                             else if (_delayTime <= 4.0f)
                             {
-                                if (tmp > 4.0f)
+                                if (lastDelayTime > 4.0f)
                                 {
                                     TimedEmitParticlePool.Instance.Summon("minos_lightning_spark", _laserRoter,
                                         ref dir, 0.5f);
@@ -885,7 +885,7 @@ namespace Trashman.Character
                     }
                 }
 
-                float tmp = _dieTime;
+                float lastDieTime = _dieTime;
                 _dieTime -= TimeManager.SecondDifference;
                 if (_dieTime <= 0.0f)
                 {
@@ -910,42 +910,42 @@ namespace Trashman.Character
                 }
                 else if (_dieTime <= 0.5f)
                 {
-                    if (tmp > 0.5f)
+                    if (lastDieTime > 0.5f)
                     {
                         _spriteRig.AnimationSpeed = 1.0f;
                     }
                 }
                 else if (_dieTime <= 1.0f)
                 {
-                    if (tmp > 1.0f)
+                    if (lastDieTime > 1.0f)
                     {
                         _weapon[5].Destroy();
                     }
                 }
                 else if (_dieTime <= 1.4f)
                 {
-                    if (tmp > 1.4f)
+                    if (lastDieTime > 1.4f)
                     {
                         _weapon[4].Destroy();
                     }
                 }
                 else if (_dieTime <= 1.8f)
                 {
-                    if (tmp > 1.8f)
+                    if (lastDieTime > 1.8f)
                     {
                         _weapon[3].Destroy();
                     }
                 }
                 else if (_dieTime <= 2.2f)
                 {
-                    if (tmp > 2.2f)
+                    if (lastDieTime > 2.2f)
                     {
                         _weapon[2].Destroy();
                     }
                 }
                 else if (_dieTime <= 2.6f)
                 {
-                    if (tmp > 2.6f)
+                    if (lastDieTime > 2.6f)
                     {
                         _weapon[1].Destroy();
 
@@ -962,14 +962,14 @@ namespace Trashman.Character
                 }
                 else if (_dieTime <= 3.0f)
                 {
-                    if (tmp > 3.0f)
+                    if (lastDieTime > 3.0f)
                     {
                         _weapon[0].Destroy();
                     }
                 }
                 else if (_dieTime <= 4.0f)
                 {
-                    if (tmp > 4.0f)
+                    if (lastDieTime > 4.0f)
                     {
                         _spriteRig.AnimationSpeed = 30.0f;
                         BossStatusUI.GetInstance().BossDie();
@@ -979,7 +979,7 @@ namespace Trashman.Character
                 }
                 else if (_dieTime <= 5.0f)
                 {
-                    if (tmp > 5.0f)
+                    if (lastDieTime > 5.0f)
                     {
                         GameSetting.ActiveCamera.TargetingTransform(new Vector3(1072.0f, 200.0f, 160.0f), Vector3.Zero, 1.0f, false);
                     }
