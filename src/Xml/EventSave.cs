@@ -126,16 +126,16 @@ namespace Trashman.Xml
             switch (reader.Name)
             {
                 case "bool":
-                    return Convert.ToBoolean(reader.ReadElementContentAsBoolean());
+                    return reader.ReadElementContentAsBoolean();
 
                 case "float":
-                    return Convert.ToSingle(reader.ReadElementContentAsFloat());
+                    return reader.ReadElementContentAsFloat();
 
                 case "int":
-                    return Convert.ToInt32(reader.ReadElementContentAsInt());
+                    return reader.ReadElementContentAsInt();
 
                 case "string":
-                    return Convert.ToString(reader.ReadElementContentAsString());
+                    return reader.ReadElementContentAsString();
 
                 case "Rectangle":
                     return (Rectangle)RectangleSerializer.Deserialize(reader);
