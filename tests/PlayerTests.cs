@@ -111,9 +111,9 @@ namespace Trashman.Tests
             try
             {
                 Player player = GameSetting.CurrentPlayer;
-                EnemyFactory.GetInstane().LoadEnemy("PodShooter");
+                EnemyFactory.GetInstance().LoadEnemy("PodShooter");
                 // Sight 0: the pod never shoots back.
-                Enemy pod = EnemyFactory.GetInstane().CreateEnemy(new EnemySpawnDescription("PodShooter",
+                Enemy pod = EnemyFactory.GetInstance().CreateEnemy(new EnemySpawnDescription("PodShooter",
                     player.RootSprite.Position + new Vector3(24, 0, 0), 0, 0, Direction.Left), Direction.Left);
                 Frames(game, 2);
                 int materials = Inventory.GetInstance().GetItemAmount(ItemType.Energy) +

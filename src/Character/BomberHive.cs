@@ -125,27 +125,27 @@ namespace Trashman.Character
             position.Y = _spawnDescription.Position.Y + 12.0f;
             position.Z = _spawnDescription.Position.Z - 10.0f; 
 
-            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
+            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
 
             position.Y = _spawnDescription.Position.Y + 6.8f;
 
-            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
+            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
 
             position.Y = _spawnDescription.Position.Y + 1.6f;
 
-            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
+            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
 
             position.Y = _spawnDescription.Position.Y + 12.0f;
             position.X = _spawnDescription.Position.X + 7.0f;
-            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
+            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
 
             position.Y = _spawnDescription.Position.Y + 6.8f;
 
-            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
+            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
 
             position.Y = _spawnDescription.Position.Y + 1.6f;
 
-            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
+            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
 
             // This adds a short immortal window after a hit, which drives the blink handled in
             // ProceedAI.
@@ -361,27 +361,27 @@ namespace Trashman.Character
                             position.X = _spawnDescription.Position.X - 7.0f;
                             position.Y = _spawnDescription.Position.Y + 12.0f;
                             position.Z = _spawnDescription.Position.Z - 10.0f;
-                            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
+                            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
 
                             position.Y = _spawnDescription.Position.Y + 6.8f;
 
-                            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
+                            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
 
                             position.Y = _spawnDescription.Position.Y + 1.6f;
 
-                            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
+                            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Left, false) as Bomber);
 
                             position.Y = _spawnDescription.Position.Y + 12.0f;
                             position.X = _spawnDescription.Position.X + 7.0f;
-                            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
+                            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
 
                             position.Y = _spawnDescription.Position.Y + 6.8f;
 
-                            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
+                            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
 
                             position.Y = _spawnDescription.Position.Y + 1.6f;
 
-                            _bomber.Add(EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
+                            _bomber.Add(EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Right, false) as Bomber);
 
                             // The new bombers must be attached and given the hive before the rack
                             // moves, or they will not follow it down.

@@ -640,7 +640,7 @@ namespace Trashman.Character
                 {
                     if (_carrion.SpriteRig.JustChangedPose)
                     {
-                        Enemy enemy = EnemyFactory.GetInstane().CreateEnemy("PodShocker", _carrion.SpriteRig.BodySprites.FindByName("head_base_b1").Position, Direction.Left);
+                        Enemy enemy = EnemyFactory.GetInstance().CreateEnemy("PodShocker", _carrion.SpriteRig.BodySprites.FindByName("head_base_b1").Position, Direction.Left);
                         _carrionSpawnEnemy.Add(enemy);
                         if (_carrion.FaceDirection == Direction.Left)
                         {

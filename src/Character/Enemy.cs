@@ -222,7 +222,7 @@ namespace Trashman.Character
                     ShapeManager.Remove(_spriteRig.Root.CollisionAxisAlignedRectangle);
                 SpriteManager.RemoveSpriteOneWay(_spriteRig.Root);
 
-                EnemyFactory.GetInstane().StoreEnemyRig(_spriteRig);
+                EnemyFactory.GetInstance().StoreEnemyRig(_spriteRig);
             }
 
             // The status is set last, after sprites and shapes have been released.
@@ -685,7 +685,7 @@ namespace Trashman.Character
                 _destroyed = true;
                 _spriteRig.SetPose("die");
 
-                EnemyFactory.GetInstane().ReturnToNormalEnemySpawn();
+                EnemyFactory.GetInstance().ReturnToNormalEnemySpawn();
             }
         }
         #endregion

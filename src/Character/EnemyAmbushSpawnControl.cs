@@ -274,7 +274,7 @@ namespace Trashman.Character
             else
                 --_currentGroup.SpareLife;
 
-            var enemy = EnemyFactory.GetInstane().CreateEnemy(enemyDescription.Name,
+            var enemy = EnemyFactory.GetInstance().CreateEnemy(enemyDescription.Name,
                 ref enemyDescription.SpawnPosition, enemyDescription.FaceDirection);
             enemy.CheckOutOfCamera = false;
             // Links the enemy to its entry by ID so the seat can be returned when it is destroyed.
@@ -431,7 +431,7 @@ namespace Trashman.Character
                 {
                     _exitDoor.Activate = true;
                     Reward();
-                    EnemyFactory.GetInstane().ReturnToNormalEnemySpawn();
+                    EnemyFactory.GetInstance().ReturnToNormalEnemySpawn();
                 }
                 else
                 {
@@ -451,7 +451,7 @@ namespace Trashman.Character
                         _bombNum = 0;
                         _platform.Start();
                         Reward();
-                        EnemyFactory.GetInstane().ReturnToNormalEnemySpawn();
+                        EnemyFactory.GetInstance().ReturnToNormalEnemySpawn();
                     }
                 }
             }

@@ -71,7 +71,7 @@ namespace Trashman.Character
         /// Lazily creates the single instance. There is no locking, so it should only be called
         /// from the game thread.
         /// </summary>
-        public static EnemyFactory GetInstane()
+        public static EnemyFactory GetInstance()
         {
             if(_instance == null)
             {

@@ -176,16 +176,16 @@ namespace Trashman.Character
             _turret = new Enemy[10];
             // Eight wall turrets are placed along the arena edges, facing its center. Their
             // indices alternate between the two firing groups.
-            _turret[0] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", new Vector3(2544.0f, 64.0f, 0.0f), Direction.DownRight);
-            _turret[1] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", new Vector3(2552.0f, 80.0f, 0.0f), Direction.DownRight);
-            _turret[2] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", new Vector3(2568.0f, 96.0f, 0.0f), Direction.Down);
-            _turret[3] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", new Vector3(2584.0f, 96.0f, 0.0f), Direction.Down);
-            _turret[4] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", new Vector3(2648.0f, 96.0f, 0.0f), Direction.Down);
-            _turret[5] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", new Vector3(2664.0f, 96.0f, 0.0f), Direction.Down);
-            _turret[6] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", new Vector3(2680.0f, 80.0f, 0.0f), Direction.DownLeft);
-            _turret[7] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", new Vector3(2688.0f, 64.0f, 0.0f), Direction.DownLeft);
-            _turret[8] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", Vector3.Zero, Direction.Right);
-            _turret[9] = EnemyFactory.GetInstane().CreateEnemy("GoliathTurret", Vector3.Zero, Direction.Right);
+            _turret[0] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", new Vector3(2544.0f, 64.0f, 0.0f), Direction.DownRight);
+            _turret[1] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", new Vector3(2552.0f, 80.0f, 0.0f), Direction.DownRight);
+            _turret[2] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", new Vector3(2568.0f, 96.0f, 0.0f), Direction.Down);
+            _turret[3] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", new Vector3(2584.0f, 96.0f, 0.0f), Direction.Down);
+            _turret[4] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", new Vector3(2648.0f, 96.0f, 0.0f), Direction.Down);
+            _turret[5] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", new Vector3(2664.0f, 96.0f, 0.0f), Direction.Down);
+            _turret[6] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", new Vector3(2680.0f, 80.0f, 0.0f), Direction.DownLeft);
+            _turret[7] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", new Vector3(2688.0f, 64.0f, 0.0f), Direction.DownLeft);
+            _turret[8] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", Vector3.Zero, Direction.Right);
+            _turret[9] = EnemyFactory.GetInstance().CreateEnemy("GoliathTurret", Vector3.Zero, Direction.Right);
 
             // Turrets 8 and 9 ride on the boss's own socket joints. They are rotated -90 degrees
             // and set slightly forward in Z so they draw in front of the body.

@@ -455,7 +455,7 @@ namespace Trashman.Character
                                 {
                                     Vector3 position = new Vector3(1184, 888, 0);
                                     AudioManager.PlaySound("crash");
-                                    Bomber b = (Bomber)EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Left);
+                                    Bomber b = (Bomber)EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Left);
                                     // Base direction 225 degrees plus slot*30. For example, slot 2
                                     // gives 285 degrees, and the bomber slides 24 units that way
                                     // over 0.3 s while facing the opposite direction.
@@ -470,7 +470,7 @@ namespace Trashman.Character
                                 {
                                     Vector3 position = new Vector3(1216, 856, 0);
                                     AudioManager.PlaySound("crash");
-                                    Bomber b = (Bomber)EnemyFactory.GetInstane().CreateEnemy("Bomber", ref position, Direction.Left);
+                                    Bomber b = (Bomber)EnemyFactory.GetInstance().CreateEnemy("Bomber", ref position, Direction.Left);
                                     // On the side wall the fan starts at 135 degrees, so slots
                                     // 0..3 cover 135..225 degrees.
                                     float angle = MathHelper.PiOver4 * 3 + MathHelper.Pi / 6 * _slot[selection];

@@ -1560,7 +1560,7 @@ namespace Trashman.Character
             else
                 GameSetting.CurrentPlayer.FSM.ChangeState(State_Fall.GetInstance());
             BulletCollisionProcesser.GetInstance().RemoveEnemy(this);
-            EnemyFactory.GetInstane().ReturnToNormalEnemySpawn();
+            EnemyFactory.GetInstance().ReturnToNormalEnemySpawn();
             BossStatusUI.GetInstance().BossDie();
             GameSetting.CurrentScreen.FadeOffMusic();
             // The kill is counted once per save toward achievement 7, up to 5 kills. It does not

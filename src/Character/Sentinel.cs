@@ -2591,7 +2591,7 @@ namespace Trashman.Character
             }
             // Stops further bullet hits. DeadUpdate then owns the boss.
             BulletCollisionProcesser.GetInstance().RemoveEnemy(this);
-            EnemyFactory.GetInstane().ReturnToNormalEnemySpawn();
+            EnemyFactory.GetInstance().ReturnToNormalEnemySpawn();
             BossStatusUI.GetInstance().BossDie();
             // 成就
             if (Achievement.Data[7].CurrentCount < 5 && !Achievement.Save.BlasterKillSentinel

@@ -145,13 +145,13 @@ namespace Trashman.Character
 
             Vector3 tmpV = Vector3.Zero;
             tmpV = new Vector3(982.0f, 158.7f, 0.0f);
-            _turret[0] = EnemyFactory.GetInstane().CreateEnemy("CoreTurret", ref tmpV, Direction.UpRight) as CoreTurret;
+            _turret[0] = EnemyFactory.GetInstance().CreateEnemy("CoreTurret", ref tmpV, Direction.UpRight) as CoreTurret;
             tmpV = new Vector3(982.0f, 274.0f, 0.0f);
-            _turret[1] = EnemyFactory.GetInstane().CreateEnemy("CoreTurret", ref tmpV, Direction.DownRight) as CoreTurret;
+            _turret[1] = EnemyFactory.GetInstance().CreateEnemy("CoreTurret", ref tmpV, Direction.DownRight) as CoreTurret;
             tmpV = new Vector3(1162.0f, 274.0f, 0.0f);
-            _turret[2] = EnemyFactory.GetInstane().CreateEnemy("CoreTurret", ref tmpV, Direction.DownLeft) as CoreTurret;
+            _turret[2] = EnemyFactory.GetInstance().CreateEnemy("CoreTurret", ref tmpV, Direction.DownLeft) as CoreTurret;
             tmpV = new Vector3(1162.0f, 158.7f, 0.0f);
-            _turret[3] = EnemyFactory.GetInstane().CreateEnemy("CoreTurret", ref tmpV, Direction.UpLeft) as CoreTurret;
+            _turret[3] = EnemyFactory.GetInstance().CreateEnemy("CoreTurret", ref tmpV, Direction.UpLeft) as CoreTurret;
 
             for (int i = 0; i < 4; ++i)
             {
@@ -1071,7 +1071,7 @@ namespace Trashman.Character
             _dieTime = 6.0f;
 
             BulletCollisionProcesser.GetInstance().RemoveEnemy(this);
-            EnemyFactory.GetInstane().ReturnToNormalEnemySpawn();
+            EnemyFactory.GetInstance().ReturnToNormalEnemySpawn();
 
             // check achievements
             if (Achievement.Data[7].CurrentCount < 5 &&

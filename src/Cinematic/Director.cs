@@ -174,7 +174,7 @@ namespace Trashman.Cinematic
 
         private Enemy CreateBoss(string type, Vector3 position, Direction face)
         {
-            _boss = EnemyFactory.GetInstane().CreateEnemy(type, ref position, face);
+            _boss = EnemyFactory.GetInstance().CreateEnemy(type, ref position, face);
             return _boss;
         }
 

@@ -123,7 +123,7 @@ namespace Trashman.Event
                 case "EventLockCamera2way":
                     return GameSetting.ActiveCamera.EventLockCamera2way;
                 case "StartAmbushEvent":
-                    return EnemyFactory.GetInstane().StartAmbushEvent;
+                    return EnemyFactory.GetInstance().StartAmbushEvent;
                 case "EventLightOut":
                     return GameSetting.CurrentPlayer.EventLightOut;
                 case "EventLightIn":

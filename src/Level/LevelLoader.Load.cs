@@ -61,7 +61,7 @@ namespace Trashman.Level
 
             _currentScreen.LoadScene(new StageSceneLoader(levelSave.SceneFile));
             PositionedObjectList<AxisAlignedRectangle> levelCollision = _currentScreen.LoadPolygonList(levelSave.PolygonFile, false, false);
-            EnemyFactory.GetInstane().LoadEnemySpawnList(levelSave.EnemyFile);
+            EnemyFactory.GetInstance().LoadEnemySpawnList(levelSave.EnemyFile);
             LoadLevelObject(_currentStageNumber);
             // Objects made solid by LoadLevelObject join the screen's list, so it goes to
             // CollisionData only after them.

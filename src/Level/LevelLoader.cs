@@ -181,13 +181,13 @@ namespace Trashman.Level
 
                     // The counts are how many instances of each enemy type are cloned ahead of
                     // time for this stage.
-                    EnemyFactory.GetInstane().PreCloneEnemy("PodShocker", 5);
-                    EnemyFactory.GetInstane().PreCloneEnemy("FlyingPod", 6);
-                    EnemyFactory.GetInstane().PreCloneEnemy("Turret", 8);
+                    EnemyFactory.GetInstance().PreCloneEnemy("PodShocker", 5);
+                    EnemyFactory.GetInstance().PreCloneEnemy("FlyingPod", 6);
+                    EnemyFactory.GetInstance().PreCloneEnemy("Turret", 8);
                     // Boss types are loaded once rather than pre-cloned in quantity.
-                    EnemyFactory.GetInstane().LoadEnemy("ZytronWalkerBoss");
-                    EnemyFactory.GetInstane().LoadEnemy("GoliathTurret");
-                    EnemyFactory.GetInstane().LoadEnemy("Goliath");
+                    EnemyFactory.GetInstance().LoadEnemy("ZytronWalkerBoss");
+                    EnemyFactory.GetInstance().LoadEnemy("GoliathTurret");
+                    EnemyFactory.GetInstance().LoadEnemy("Goliath");
 
                     // AcquiredData holds the ids of data cubes the profile already owns. A cube is
                     // dropped only while its id is absent, so a collected cube never respawns.
@@ -1008,12 +1008,12 @@ namespace Trashman.Level
                     blocker.Position = new Vector3(2700, 196, 0);
                     CollisionData.AddPlayerBlocker(blocker);
 
-                    EnemyFactory.GetInstane().PreCloneEnemy("PodShocker", 6);
-                    EnemyFactory.GetInstane().PreCloneEnemy("FlyingPod", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("Turret", 3);
-                    EnemyFactory.GetInstane().PreCloneEnemy("ZytronCrawler", 3);
-                    EnemyFactory.GetInstane().LoadEnemy("Carrion");
-                    EnemyFactory.GetInstane().LoadEnemy("ZytronGunner");
+                    EnemyFactory.GetInstance().PreCloneEnemy("PodShocker", 6);
+                    EnemyFactory.GetInstance().PreCloneEnemy("FlyingPod", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("Turret", 3);
+                    EnemyFactory.GetInstance().PreCloneEnemy("ZytronCrawler", 3);
+                    EnemyFactory.GetInstance().LoadEnemy("Carrion");
+                    EnemyFactory.GetInstance().LoadEnemy("ZytronGunner");
 
                     //dummy large mate 1
                     pos.X = 1200; pos.Y = 640; pos.Z = 0;
@@ -1691,16 +1691,16 @@ namespace Trashman.Level
                         ProcessManager.AddProcess(ArmorUpgradeCapsule.Instance);
                     }
 
-                    EnemyFactory.GetInstane().PreCloneEnemy("PodShocker", 2);
-                    EnemyFactory.GetInstane().PreCloneEnemy("FlyingPod", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("Turret", 3);
-                    EnemyFactory.GetInstane().PreCloneEnemy("ZytronCrawler", 2);
-                    EnemyFactory.GetInstane().PreCloneEnemy("PodShooter", 2);
-                    EnemyFactory.GetInstane().PreCloneEnemy("ZytronWalker", 3);
+                    EnemyFactory.GetInstance().PreCloneEnemy("PodShocker", 2);
+                    EnemyFactory.GetInstance().PreCloneEnemy("FlyingPod", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("Turret", 3);
+                    EnemyFactory.GetInstance().PreCloneEnemy("ZytronCrawler", 2);
+                    EnemyFactory.GetInstance().PreCloneEnemy("PodShooter", 2);
+                    EnemyFactory.GetInstance().PreCloneEnemy("ZytronWalker", 3);
                     // Bomber is pre-cloned in the largest quantity of any stage, 24 instances.
-                    EnemyFactory.GetInstane().PreCloneEnemy("Bomber", 24);
-                    EnemyFactory.GetInstane().LoadEnemy("哨兵\0\0\0\0\0\0");
-                    EnemyFactory.GetInstane().LoadEnemy("Leviathan");
+                    EnemyFactory.GetInstance().PreCloneEnemy("Bomber", 24);
+                    EnemyFactory.GetInstance().LoadEnemy("哨兵\0\0\0\0\0\0");
+                    EnemyFactory.GetInstance().LoadEnemy("Leviathan");
 
                     //core big mate 1
                     pos.X = 816; pos.Y = 560; pos.Z = 0;
@@ -2073,16 +2073,16 @@ namespace Trashman.Level
                     lightningArea.Create(ref pos, false);
 
 
-                    EnemyFactory.GetInstane().PreCloneEnemy("PodShocker", 2);
-                    EnemyFactory.GetInstane().PreCloneEnemy("PodShooter", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("FlyingPod", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("Turret", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("ZytronCrawler", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("ZytronWalker", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("ZytronShocker", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("Bomber", 12);
-                    EnemyFactory.GetInstane().LoadEnemy("GoliathMK2");
-                    EnemyFactory.GetInstane().LoadEnemy("PrimeGuardian");
+                    EnemyFactory.GetInstance().PreCloneEnemy("PodShocker", 2);
+                    EnemyFactory.GetInstance().PreCloneEnemy("PodShooter", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("FlyingPod", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("Turret", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("ZytronCrawler", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("ZytronWalker", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("ZytronShocker", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("Bomber", 12);
+                    EnemyFactory.GetInstance().LoadEnemy("GoliathMK2");
+                    EnemyFactory.GetInstance().LoadEnemy("PrimeGuardian");
 
                     //big mat2
                     pos.X = 1184; pos.Y = 736; pos.Z = 0;
@@ -3049,15 +3049,15 @@ namespace Trashman.Level
 
                     CoreWeapon.LoadPrototype();
 
-                    EnemyFactory.GetInstane().PreCloneEnemy("PodShooter", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("FlyingPod", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("Turret", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("ZytronCrawler", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("ZytronWalker", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("ZytronShocker", 4);
-                    EnemyFactory.GetInstane().PreCloneEnemy("Bomber", 12);
-                    EnemyFactory.GetInstane().LoadEnemy("TheCore");
-                    EnemyFactory.GetInstane().LoadEnemy("CoreTurret");
+                    EnemyFactory.GetInstance().PreCloneEnemy("PodShooter", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("FlyingPod", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("Turret", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("ZytronCrawler", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("ZytronWalker", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("ZytronShocker", 4);
+                    EnemyFactory.GetInstance().PreCloneEnemy("Bomber", 12);
+                    EnemyFactory.GetInstance().LoadEnemy("TheCore");
+                    EnemyFactory.GetInstance().LoadEnemy("CoreTurret");
                     
 
                     //big mat 2

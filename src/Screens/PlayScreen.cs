@@ -101,7 +101,7 @@ namespace Trashman.Screens
 
             ProcessManager.AddProcess(player);
             ProcessManager.AddProcess(camera);
-            ProcessManager.AddProcess(EnemyFactory.GetInstane());
+            ProcessManager.AddProcess(EnemyFactory.GetInstance());
             ProcessManager.AddProcess(StatusUI.GetInstance());
             ProcessManager.AddProcess(ResourceUI.GetInstance());
             ProcessManager.AddProcess(Director.GetInstance());
@@ -157,8 +157,8 @@ namespace Trashman.Screens
             StatusUI.DeleteInstance();
             ProcessManager.RemoveProcess(ResourceUI.GetInstance());
             ResourceUI.DeleteInstance();
-            ProcessManager.RemoveProcess(EnemyFactory.GetInstane());
-            EnemyFactory.GetInstane().Clear();
+            ProcessManager.RemoveProcess(EnemyFactory.GetInstance());
+            EnemyFactory.GetInstance().Clear();
             ProcessManager.RemoveProcess(GameSetting.ActiveCamera);
             ProcessManager.RemoveProcess(GameSetting.CurrentPlayer);
             // The stage's enemies and named level objects leave with the collision processor.
