@@ -98,8 +98,8 @@ namespace Trashman.Tests
 			AxisAlignedRectangle blocker = Rectangle(0, 50, 5, 5);
 			CollisionData.AddPlayerBlocker(blocker);
 			AxisAlignedRectangle box = Rectangle(4, 50, 2, 2);
-			bool other = CollisionData.CollideAgaint(box);
-			bool player = CollisionData.CollideAgaintMove(box, 0, 1, true);
+			bool other = CollisionData.CollideAgainst(box);
+			bool player = CollisionData.CollideAgainstMove(box, 0, 1, true);
 			CollisionData.RemoveRectangle(blocker);
 			Assert.False(other);
 			Assert.True(player);

@@ -54,7 +54,7 @@ namespace Trashman.Tests
         {
             AxisAlignedRectangle probe = new AxisAlignedRectangle(1, 1);
             probe.Position = new Vector3(x, y, 0);
-            bool hit = CollisionData.CollideAgaint(probe);
+            bool hit = CollisionData.CollideAgainst(probe);
             CollisionData.LastCollisionAxisAlignedRectangles.Clear();
             return hit;
         }

@@ -122,7 +122,7 @@ namespace Trashman.Tests
                 Assert.Equal(136, GameSetting.CurrentPlayer.RootSprite.Y, 0);
                 AxisAlignedRectangle probe = new AxisAlignedRectangle(1, 1);
                 probe.Position = new Vector3(48, 120, 0);
-                Assert.True(CollisionData.CollideAgaint(probe));
+                Assert.True(CollisionData.CollideAgainst(probe));
                 CollisionData.LastCollisionAxisAlignedRectangles.Clear();
                 // The camera follows the player but keeps its view inside the stage's bounds.
                 Assert.True(GameSetting.ActiveCamera.SideScrollingMode);

@@ -248,9 +248,9 @@ namespace Trashman.Collision
             Sprite s = bullet.Sprite;
             CollisionData.LastCollisionAxisAlignedRectangles.Clear();
             if (s.CollisionPolygon != null)
-                CollisionData.CollideAgaint(s.CollisionPolygon);
+                CollisionData.CollideAgainst(s.CollisionPolygon);
             else if (s.CollisionAxisAlignedRectangle != null)
-                CollisionData.CollideAgaint(s.CollisionAxisAlignedRectangle);
+                CollisionData.CollideAgainst(s.CollisionAxisAlignedRectangle);
             else
                 return;
             _levelBuffer.Clear();

@@ -41,12 +41,12 @@ namespace Trashman.Collision
             }
         }
 
-        public static bool CollideAgaint(AxisAlignedRectangle rectangle)
+        public static bool CollideAgainst(AxisAlignedRectangle rectangle)
         {
-            return CollideAgaint(rectangle, false);
+            return CollideAgainst(rectangle, false);
         }
 
-        public static bool CollideAgaint(AxisAlignedRectangle rectangle, bool isPlayer)
+        public static bool CollideAgainst(AxisAlignedRectangle rectangle, bool isPlayer)
         {
             bool collided = false;
 
@@ -74,12 +74,12 @@ namespace Trashman.Collision
             return collided;
         }
 
-        public static bool CollideAgaint(Polygon polygon)
+        public static bool CollideAgainst(Polygon polygon)
         {
-            return CollideAgaint(polygon, false);
+            return CollideAgainst(polygon, false);
         }
 
-        public static bool CollideAgaint(Polygon polygon, bool isPlayer)
+        public static bool CollideAgainst(Polygon polygon, bool isPlayer)
         {
             bool collided = false;
 
@@ -104,12 +104,12 @@ namespace Trashman.Collision
             return collided;
         }
 
-        public static bool CollideAgaintMove(AxisAlignedRectangle rectangle, float rectangleMass, float thisMass)
+        public static bool CollideAgainstMove(AxisAlignedRectangle rectangle, float rectangleMass, float thisMass)
         {
-            return CollideAgaintMove(rectangle, rectangleMass, thisMass, false);
+            return CollideAgainstMove(rectangle, rectangleMass, thisMass, false);
         }
 
-        public static bool CollideAgaintMove(AxisAlignedRectangle rectangle, float rectangleMass, float thisMass, bool isPlayer)
+        public static bool CollideAgainstMove(AxisAlignedRectangle rectangle, float rectangleMass, float thisMass, bool isPlayer)
         {
             bool collided = false;
 
@@ -136,7 +136,7 @@ namespace Trashman.Collision
         /// <summary>
         /// Unlike the rectangle move test, this overload never checks player blockers.
         /// </summary>
-        public static bool CollideAgaintMove(Polygon polygon, float polygonMass, float thisMass)
+        public static bool CollideAgainstMove(Polygon polygon, float polygonMass, float thisMass)
         {
             bool collided = false;
 
@@ -159,7 +159,7 @@ namespace Trashman.Collision
         /// <summary>
         /// Bounce is never tested against player blockers.
         /// </summary>
-        public static bool CollideAgaintBounce(AxisAlignedRectangle rectangle, float rectangleMass, float thisMass, float elasticity)
+        public static bool CollideAgainstBounce(AxisAlignedRectangle rectangle, float rectangleMass, float thisMass, float elasticity)
         {
             bool collided = false;
 

@@ -136,7 +136,7 @@ namespace Trashman.Common
 				XVelocity = 0f;				
 				YAcceleration = GameSetting.GlobalGravity;
 				// Collision pushes only this object (weight 0 against 1 for the level).
-				if (CollisionData.CollideAgaintMove(this, 0f, 1f))
+				if (CollisionData.CollideAgainstMove(this, 0f, 1f))
 				{
 					foreach(AxisAlignedRectangle rectangle in CollisionData.LastCollisionAxisAlignedRectangles)
 					{

@@ -130,7 +130,7 @@ namespace Trashman.Common
             bool collided= false;
             if (_collideWithLevel)
             {
-                if (CollisionData.CollideAgaintMove(_sprite.CollisionAxisAlignedRectangle, 0f, 1f))
+                if (CollisionData.CollideAgainstMove(_sprite.CollisionAxisAlignedRectangle, 0f, 1f))
                 {
                     foreach (AxisAlignedRectangle aar in CollisionData.LastCollisionAxisAlignedRectangles)
                     {                       

@@ -78,7 +78,7 @@ namespace Trashman.Common
 
             AxisAlignedRectangle box = _spriteRig.Root.CollisionAxisAlignedRectangle;
             if (_collideWithLevel && box != null &&
-                CollisionData.CollideAgaintMove(box, 0f, 1f, this is Character.Player))
+                CollisionData.CollideAgainstMove(box, 0f, 1f, this is Character.Player))
             {
                 collided = true;
                 foreach (AxisAlignedRectangle rectangle in CollisionData.LastCollisionAxisAlignedRectangles)

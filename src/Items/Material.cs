@@ -411,7 +411,7 @@ namespace Trashman.Items
                     // Only the first contact of a special-area material is replaced with a random
                     // sideways push of 40 either way. Every later contact keeps 40% of the
                     // velocity on both axes.
-                    if (CollisionData.CollideAgaintBounce(_sprite.CollisionAxisAlignedRectangle, 0f, 1f, 0.8f))
+                    if (CollisionData.CollideAgainstBounce(_sprite.CollisionAxisAlignedRectangle, 0f, 1f, 0.8f))
                     {
                         foreach (AxisAlignedRectangle rec in CollisionData.LastCollisionAxisAlignedRectangles)
                         {
