@@ -158,7 +158,7 @@ namespace Trashman.Character
             return result;
         }
 
-        public void RecieveMessage(CarrionMessage message)
+        public void ReceiveMessage(CarrionMessage message)
         {
             _messageQueue.Add(message);
         }
@@ -1692,24 +1692,24 @@ namespace Trashman.Character
                         CarrionMovementMessage m = new CarrionMovementMessage(CarrionMovementType.MoveRight, 0f, 0.9f);
                         m.onCompleteProcess = OpeningEndMoveRight1;
 						m.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_QuickJump;
-                        RecieveMessage(m);
+                        ReceiveMessage(m);
                     }
                     {
                         CarrionMovementMessage m = new CarrionMovementMessage(CarrionMovementType.CrossRight, 0.1f, 1.5f);
                         m.onCompleteProcess = OpeningEndCrossRight2;
 						m.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_LongJump;
-                        RecieveMessage(m);
+                        ReceiveMessage(m);
                     }
                     {
                         CarrionMovementMessage m = new CarrionMovementMessage(CarrionMovementType.RiseLeft, 0f, 1f);
                         m.onCompleteProcess = OpeningEndRiseLeft;
-                        RecieveMessage(m);
+                        ReceiveMessage(m);
                     }
                     {
                         CarrionMovementMessage m = new CarrionMovementMessage(CarrionMovementType.SubMergeLeft, 0f);
                         m.onCompleteProcess = OpeningEndSubmergeLeft;
 						m.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_SubMerge;
-                        RecieveMessage(m);
+                        ReceiveMessage(m);
                     }
                     break;
                 #endregion
@@ -1726,30 +1726,30 @@ namespace Trashman.Character
                         {
                             if (_moveSlot > 0)
                             {
-                                RecieveMessage(new CarrionMovementMessage(CarrionMovementType.SubMergeLeft));
+                                ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.SubMergeLeft));
                                 for (int i = 1; i <= _moveSlot - 1; i++)
                                 {
-                                    RecieveMessage(new CarrionMovementMessage(CarrionMovementType.MoveLeft));
+                                    ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.MoveLeft));
                                 }
-                                RecieveMessage(new CarrionMovementMessage(CarrionMovementType.CrossRight));
+                                ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.CrossRight));
                             }
                             else if (_moveSlot == 0)
                             {
-                                RecieveMessage(new CarrionMovementMessage(CarrionMovementType.CrossRight));
+                                ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.CrossRight));
                             }
 
-                            RecieveMessage(new CarrionMovementMessage(CarrionMovementType.CrossLeft));
-                            RecieveMessage(new CarrionMovementMessage(CarrionMovementType.RiseRight));
+                            ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.CrossLeft));
+                            ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.RiseRight));
                             for (int i = 1; i <= _moveSlotLimit; i++)
                             {
-                                RecieveMessage(new CarrionMovementMessage(CarrionMovementType.MoveRight));
+                                ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.MoveRight));
                             }
                             for (int i = 1; i <= _moveSlotLimit; i++)
                             {
-                                RecieveMessage(new CarrionMovementMessage(CarrionMovementType.MoveLeft));
+                                ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.MoveLeft));
                             }
-                            RecieveMessage(new CarrionMovementMessage(CarrionMovementType.RiseRight));
-                            RecieveMessage(new CarrionMovementMessage(CarrionMovementType.Idle));
+                            ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.RiseRight));
+                            ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.Idle));
                         }
                     }
                     break;
@@ -1765,24 +1765,24 @@ namespace Trashman.Character
                         };
 
                         CarrionMovementMessage m1 = new CarrionMovementMessage(CarrionMovementType.RiseLeft, 0f, 1f);
-                        RecieveMessage(m1);
+                        ReceiveMessage(m1);
 
                         CarrionMovementMessage m2 = new CarrionMovementMessage(CarrionMovementType.SubMergeLeft, 0f, 1.5f);
 						m2.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_SubMerge;
-                        RecieveMessage(m2);
+                        ReceiveMessage(m2);
 
                         CarrionMovementMessage m3 = new CarrionMovementMessage(CarrionMovementType.CrossLeft, 0f, 1.5f);
 						m3.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_LongJump;
-                        RecieveMessage(m3);
+                        ReceiveMessage(m3);
 
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.MoveRight);
 						m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_QuickJump;
-                        RecieveMessage(m4);
+                        ReceiveMessage(m4);
 
                         CarrionMovementMessage m5 = new CarrionMovementMessage(CarrionMovementType.CrossRight, 1f, 1.5f);
 						m5.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_LongJump;
                         m5.onCompleteProcess = KamikazeLComboHandler;
-                        RecieveMessage(m5);
+                        ReceiveMessage(m5);
                     }
                     break;
                 case CarrionComboAction.Kamikaze_R:
@@ -1797,24 +1797,24 @@ namespace Trashman.Character
                         };
 
                         CarrionMovementMessage m1 = new CarrionMovementMessage(CarrionMovementType.RiseRight, 0f, 1f);
-                        RecieveMessage(m1);
+                        ReceiveMessage(m1);
 
                         CarrionMovementMessage m2 = new CarrionMovementMessage(CarrionMovementType.SubMergeRight, 0f, 1.5f);
 						m2.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_SubMerge;
-                        RecieveMessage(m2);
+                        ReceiveMessage(m2);
 
                         CarrionMovementMessage m3 = new CarrionMovementMessage(CarrionMovementType.CrossRight, 0f, 1.5f);
 						m3.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_LongJump;
-                        RecieveMessage(m3);
+                        ReceiveMessage(m3);
 
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.MoveLeft);
 						m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_QuickJump;
-                        RecieveMessage(m4);
+                        ReceiveMessage(m4);
 
                         CarrionMovementMessage m5 = new CarrionMovementMessage(CarrionMovementType.CrossLeft, 1f, 1.5f);
 						m5.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_LongJump;
                         m5.onCompleteProcess = KamikazeRComboHandler;
-                        RecieveMessage(m5);
+                        ReceiveMessage(m5);
                     }
                     break;
                 case CarrionComboAction.KamikazeMini_L:
@@ -1822,7 +1822,7 @@ namespace Trashman.Character
                         CarrionMovementMessage m1 = new CarrionMovementMessage(CarrionMovementType.MoveLeft, 1f, 1f);
 						m1.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_QuickJump;
                         m1.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m1);
+                        ReceiveMessage(m1);
                     }
                     break;
                 case CarrionComboAction.KamikazeMini_R:
@@ -1830,7 +1830,7 @@ namespace Trashman.Character
                         CarrionMovementMessage m1 = new CarrionMovementMessage(CarrionMovementType.MoveRight, 1f, 1f);
 						m1.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_QuickJump;
                         m1.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m1);
+                        ReceiveMessage(m1);
                     }
                     break;
                 #endregion
@@ -1838,26 +1838,26 @@ namespace Trashman.Character
                 #region laser
                 case CarrionComboAction.LaserAttack_R:
                     {                        
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.RiseRight));
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.Idle, 0.0f, 2f));
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.Laser_attack, 0f, 1.5f));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.RiseRight));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.Idle, 0.0f, 2f));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.Laser_attack, 0f, 1.5f));
 
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.SubMergeRight, 1f, 1f);
 						m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_SubMerge;
                         m4.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m4);
+                        ReceiveMessage(m4);
                     }
                     break;
                 case CarrionComboAction.LaserAttack_L:
                     {
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.RiseLeft));
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.Idle, 0.0f, 2f));
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.Laser_attack, 0f, 1.5f));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.RiseLeft));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.Idle, 0.0f, 2f));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.Laser_attack, 0f, 1.5f));
 
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.SubMergeLeft, 1f, 1f);
                         m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_SubMerge;
                         m4.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m4);
+                        ReceiveMessage(m4);
                     }
                     break;
                 #endregion
@@ -1865,22 +1865,22 @@ namespace Trashman.Character
                 #region spawn.enemy
                 case CarrionComboAction.SpawnEnemy_L:
                     {                        
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.SpawnEnemy));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.SpawnEnemy));
                         
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.SubMergeLeft, 1f, 1f);
 						m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_SubMerge;
                         m4.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m4);
+                        ReceiveMessage(m4);
                     }
                     break;
                 case CarrionComboAction.SpawnEnemy_R:
                     {
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.SpawnEnemy));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.SpawnEnemy));
                        
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.SubMergeRight, 1f, 1f);
 						m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_SubMerge;
                         m4.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m4);
+                        ReceiveMessage(m4);
                     }
                     break;
                 #endregion
@@ -1890,24 +1890,24 @@ namespace Trashman.Character
                     {                        
                         CarrionMovementMessage m5 = new CarrionMovementMessage(CarrionMovementType.SwellowLeft);
                         m5.onCompleteProcess = EndSwellowActionHandler;
-                        RecieveMessage(m5);
+                        ReceiveMessage(m5);
 
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.SubMergeLeft, 1f, 1f);
 						m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_SubMerge;
                         m4.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m4);
+                        ReceiveMessage(m4);
                     }
                     break;
                 case CarrionComboAction.Swellow_R:
                     {                        
                         CarrionMovementMessage m5 = new CarrionMovementMessage(CarrionMovementType.SwellowRight);
                         m5.onCompleteProcess = EndSwellowActionHandler;
-                        RecieveMessage(m5);
+                        ReceiveMessage(m5);
 
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.SubMergeRight, 1f, 1f);
 						m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_SubMerge;
                         m4.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m4);
+                        ReceiveMessage(m4);
                     }
                     break;
                 #endregion
@@ -1915,26 +1915,26 @@ namespace Trashman.Character
                 #region tail.Attack
                 case CarrionComboAction.TailAttack_L:
                     {                       
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.RiseLeft));
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.Tail_attack, 0f, 1.5f));
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.Tail_attack_fire));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.RiseLeft));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.Tail_attack, 0f, 1.5f));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.Tail_attack_fire));
                         
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.Tail_submergeLeft, 1f, 1f);
                         m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_TailSubMerge;
                         m4.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m4);                        
+                        ReceiveMessage(m4);                        
                     }
                     break;
                 case CarrionComboAction.TailAttack_R:
                     {                        
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.RiseRight));
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.Tail_attack, 0f, 1.5f));
-                        RecieveMessage(new CarrionMovementMessage(CarrionMovementType.Tail_attack_fire));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.RiseRight));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.Tail_attack, 0f, 1.5f));
+                        ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.Tail_attack_fire));
 
                         CarrionMovementMessage m4 = new CarrionMovementMessage(CarrionMovementType.Tail_submergeRight, 1f, 1f);
                         m4.onAnimationPlaying = EmitTrashWhenCarrionMoveDown_TailSubMerge;
                         m4.onCompleteProcess = EndComboHandler;
-                        RecieveMessage(m4);
+                        ReceiveMessage(m4);
                     }
                     break;
                 #endregion
@@ -1943,7 +1943,7 @@ namespace Trashman.Character
                     break;
             }
 
-            RecieveMessage(new CarrionMovementMessage(CarrionMovementType.EndCombo));
+            ReceiveMessage(new CarrionMovementMessage(CarrionMovementType.EndCombo));
             _currentMessage = FetchCurrentMessage();
         }
 
@@ -1969,13 +1969,13 @@ namespace Trashman.Character
             {
                 CarrionEffectMessage explodeItemMessage = new CarrionEffectMessage(TrashExplodeEffect, 2.0f, GetActualPositionFromMoveSlot(_moveSlot) + 16f *Vector3.Down);
                 explodeItemMessage.onCompleteProcess = EndingTrashExplodeEffect;
-                RecieveMessage(explodeItemMessage);
+                ReceiveMessage(explodeItemMessage);
             }
             else
             {
                 CarrionEffectMessage explodeItemMessage = new CarrionEffectMessage(TrashExplodeEffect, 2.0f, GetActualPositionFromMoveSlot(_moveSlot) + 16f * Vector3.Down);
                 explodeItemMessage.onCompleteProcess = EndingTrashExplodeEffect;
-                RecieveMessage(explodeItemMessage);
+                ReceiveMessage(explodeItemMessage);
             }
 
             ProcessComboAction(action);

@@ -40,7 +40,7 @@ namespace Trashman.Character
         /// key % 10000 to give back X and Y; for example (120, 64) becomes 1200064. Two points with
         /// the same whole-number position collide, and Add throws.
         /// </summary>
-        Dictionary<int, EnemySpawnDescription> _enemySpwanList;
+        Dictionary<int, EnemySpawnDescription> _enemySpawnList;
         Dictionary<int, EnemySpawnDescription> _playerTouchEnemySpawnList;
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace Trashman.Character
         private EnemyFactory()
         {
             _enemyDictionary = new Dictionary<string, Enemy>();
-            _enemySpwanList = new Dictionary<int, EnemySpawnDescription>();
+            _enemySpawnList = new Dictionary<int, EnemySpawnDescription>();
             _playerTouchEnemySpawnList = new Dictionary<int, EnemySpawnDescription>();
 
             _currentAreaType = EnemySpawnAreaType.Normal;
@@ -137,7 +137,7 @@ namespace Trashman.Character
         /// </summary>
         public void AddEnemySpawn(Vector2 spawnPosition, EnemySpawnDescription spawnDescription)
         {
-            _enemySpwanList.Add((int)spawnPosition.X * 10000 + (int)spawnPosition.Y, spawnDescription);
+            _enemySpawnList.Add((int)spawnPosition.X * 10000 + (int)spawnPosition.Y, spawnDescription);
             if(!_enemyDictionary.ContainsKey(spawnDescription.Type))
             {
                 LoadEnemy(spawnDescription.Type);
@@ -368,7 +368,7 @@ namespace Trashman.Character
             _unusedEnemyPool.Clear();
 
             _enemyDictionary.Clear();
-            _enemySpwanList.Clear();
+            _enemySpawnList.Clear();
             _playerTouchEnemySpawnList.Clear();
         }
 
@@ -419,13 +419,13 @@ namespace Trashman.Character
                             searchX = searchX + 56 - searchX % 8;
                             for (int i = searchX; i < (int)Math.Ceiling(SpriteManager.Camera.X + GameSetting.ActiveCamera.XViewVolume + 56f); i += 8)
                             {
-                                foreach (int key in _enemySpwanList.Keys)
+                                foreach (int key in _enemySpawnList.Keys)
                                 {
                                     if (key / 10000 == i && key % 10000 <= SpriteManager.Camera.Y + GameSetting.ActiveCamera.YViewVolume + 48f
                                         && key % 10000 >= SpriteManager.Camera.Y - GameSetting.ActiveCamera.YViewVolume - 48f
-                                        && !_enemySpwanList[key].IsAlive)
+                                        && !_enemySpawnList[key].IsAlive)
                                     {
-                                        CreateEnemy(_enemySpwanList[key], Direction.Left);
+                                        CreateEnemy(_enemySpawnList[key], Direction.Left);
                                     }
                                 }
                             }
@@ -445,13 +445,13 @@ namespace Trashman.Character
                             searchX = searchX - 48 - searchX % 8;
                             for (int i = searchX; i > (int)Math.Floor(SpriteManager.Camera.X - GameSetting.ActiveCamera.XViewVolume - 56f); i -= 8)
                             {
-                                foreach (int key in _enemySpwanList.Keys)
+                                foreach (int key in _enemySpawnList.Keys)
                                 {
                                     if (key / 10000 == i && key % 10000 <= SpriteManager.Camera.Y + GameSetting.ActiveCamera.YViewVolume + 48f
                                         && key % 10000 >= SpriteManager.Camera.Y - GameSetting.ActiveCamera.YViewVolume - 48f
-                                        && !_enemySpwanList[key].IsAlive)
+                                        && !_enemySpawnList[key].IsAlive)
                                     {
-                                        CreateEnemy(_enemySpwanList[key], Direction.Right);
+                                        CreateEnemy(_enemySpawnList[key], Direction.Right);
                                     }
                                 }
                             }
@@ -468,22 +468,22 @@ namespace Trashman.Character
                             searchY = searchY + 56 - searchY % 8;
                             for (int i = searchY; i < (int)Math.Ceiling(SpriteManager.Camera.Y + GameSetting.ActiveCamera.YViewVolume + 56f); i += 8)
                             {
-                                foreach (int key in _enemySpwanList.Keys)
+                                foreach (int key in _enemySpawnList.Keys)
                                 {
                                     // This row scan checks X against a band 48 units wider than
                                     // the view on each side. The downward scan below uses the
                                     // exact view width.
                                     if (key % 10000 == i && key / 10000 <= SpriteManager.Camera.X + GameSetting.ActiveCamera.XViewVolume + 48f
                                         && key / 10000 >= SpriteManager.Camera.X - GameSetting.ActiveCamera.XViewVolume - 48f
-                                        && !_enemySpwanList[key].IsAlive)
+                                        && !_enemySpawnList[key].IsAlive)
                                     {
                                         if (key / 10000 <= GameSetting.CurrentPlayer.RootSprite.Position.X)
                                         {
-                                            CreateEnemy(_enemySpwanList[key], Direction.Right);
+                                            CreateEnemy(_enemySpawnList[key], Direction.Right);
                                         }
                                         else
                                         {
-                                            CreateEnemy(_enemySpwanList[key], Direction.Left);
+                                            CreateEnemy(_enemySpawnList[key], Direction.Left);
                                         }
                                     }
                                 }
@@ -502,19 +502,19 @@ namespace Trashman.Character
                             searchY = searchY - 48 - searchY % 8;
                             for (int i = searchY; i > (int)Math.Floor(SpriteManager.Camera.Y - GameSetting.ActiveCamera.YViewVolume - 56f); i -= 8)
                             {
-                                foreach (int key in _enemySpwanList.Keys)
+                                foreach (int key in _enemySpawnList.Keys)
                                 {
                                     if (key % 10000 == i && key / 10000 <= SpriteManager.Camera.X + GameSetting.ActiveCamera.XViewVolume
                                         && key / 10000 >= SpriteManager.Camera.X - GameSetting.ActiveCamera.XViewVolume
-                                        && !_enemySpwanList[key].IsAlive)
+                                        && !_enemySpawnList[key].IsAlive)
                                     {
                                         if (key / 10000 <= GameSetting.CurrentPlayer.RootSprite.Position.X)
                                         {
-                                            CreateEnemy(_enemySpwanList[key], Direction.Right);
+                                            CreateEnemy(_enemySpawnList[key], Direction.Right);
                                         }
                                         else
                                         {
-                                            CreateEnemy(_enemySpwanList[key], Direction.Left);
+                                            CreateEnemy(_enemySpawnList[key], Direction.Left);
                                         }
                                     }
                                 }
