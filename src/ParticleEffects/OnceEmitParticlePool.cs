@@ -109,10 +109,7 @@ namespace Trashman.ParticleEffects
 
         public void Emit(ref Vector3 position, Direction direction, string emitterFile)
         {
-            // Eight facings in 45-degree steps: a direction whose value is 2 gives 2 * Pi/4 =
-            // Pi/2, a quarter turn. None turns nothing.
-            var angle = direction == Direction.None ? 0f : (int)direction * MathHelper.PiOver4;
-            Emit(ref position, angle, emitterFile);
+            Emit(ref position, direction, emitterFile, null);
         }
 
         public void Emit(ref Vector3 position, float angle, string emitterFile)
@@ -122,7 +119,8 @@ namespace Trashman.ParticleEffects
 
         public void Emit(ref Vector3 position, Direction direction, string emitterFile, FlatRedBall.Graphics.Layer layer)
         {
-            // Same mapping as the two-argument overload: direction value times Pi/4.
+            // Eight facings in 45-degree steps: a direction whose value is 2 gives 2 * Pi/4 =
+            // Pi/2, a quarter turn. None turns nothing.
             var angle = direction == Direction.None ? 0f : (int)direction * MathHelper.PiOver4;
             Emit(ref position, angle, emitterFile, layer);
         }
