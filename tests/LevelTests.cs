@@ -150,6 +150,46 @@ namespace Trashman.Tests
             });
         }
 
+        [Fact]
+        public void ASpawnerRemovedTakesItsPlatformsAndTheirLoadsAlong()
+        {
+            PlayStage(2, game =>
+            {
+                // A spawner like stage 2's shaft, sending a platform up past the player every
+                // tenth of a second while the player stays in its area.
+                Vector3 player = GameSetting.CurrentPlayer.RootSprite.Position;
+                Vector3 start = player + new Vector3(60, 40, 0), end = player + new Vector3(60, 400, 0);
+                AxisAlignedRectangle area = new AxisAlignedRectangle(100, 100);
+                area.Position = player;
+                ContinuousFloatingPlatform spawner = new ContinuousFloatingPlatform(ref start, ref end, 0.1f, area, "probe");
+                HoldPlayer(game, player.X, player.Y, 90);
+
+                List<AxisAlignedRectangle> spawned = new List<AxisAlignedRectangle>();
+                for (int i = 0; BulletCollisionProcesser.GetInstance().LevelObjectList.ContainsKey("probe" + i); i++)
+                {
+                    FloatingPlatform platform = Find<FloatingPlatform>("probe" + i);
+                    spawned.Add(platform);
+                    if (platform.LoadedObject != null)
+                        spawned.Add(platform.LoadedObject);
+                }
+                Assert.True(spawned.Count > 12);
+                Func<AxisAlignedRectangle, bool> collides = shape =>
+                {
+                    AxisAlignedRectangle probe = new AxisAlignedRectangle(1, 1);
+                    probe.Position = shape.Position;
+                    CollisionData.CollideAgainst(probe);
+                    bool hit = CollisionData.LastCollisionAxisAlignedRectangles.Contains(shape);
+                    CollisionData.LastCollisionAxisAlignedRectangles.Clear();
+                    return hit;
+                };
+                Assert.True(spawned.TrueForAll(shape => collides(shape)));
+
+                X10.FRB.ProcessManager.RemoveProcess(spawner);
+                HoldPlayer(game, player.X, player.Y, 1);
+                Assert.True(spawned.TrueForAll(shape => !collides(shape)));
+            });
+        }
+
         class HeldFire : GameInput
         {
             public bool Down;

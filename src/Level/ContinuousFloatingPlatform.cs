@@ -98,11 +98,11 @@ namespace Trashman.Level
         {
             _status = ProcessStatus.Unregistered;
 
-            // Only the platform models are removed here; loaded crates and barrels are not touched
-            // by this loop.
-            foreach( FloatingPlatform platform in _platform )
+            // Each platform leaves collision, processing and drawing with its load; a platform
+            // takes itself out of _platform as it goes, so the loop runs over a copy.
+            foreach( FloatingPlatform platform in _platform.ToArray() )
             {
-                ModelManager.RemoveModel( platform.Model );
+                platform.DestroyPolygonObject();
             }
         }
 
