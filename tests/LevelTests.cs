@@ -50,11 +50,16 @@ namespace Trashman.Tests
             }
         }
 
-        static bool Solid(float x, float y)
+        /// <summary>
+        /// Whether anything solid (or, when given, that shape) stands at x, y.
+        /// </summary>
+        static bool Solid(float x, float y, AxisAlignedRectangle shape = null)
         {
             AxisAlignedRectangle probe = new AxisAlignedRectangle(1, 1);
             probe.Position = new Vector3(x, y, 0);
             bool hit = CollisionData.CollideAgainst(probe);
+            if (shape != null)
+                hit = CollisionData.LastCollisionAxisAlignedRectangles.Contains(shape);
             CollisionData.LastCollisionAxisAlignedRectangles.Clear();
             return hit;
         }
@@ -173,20 +178,11 @@ namespace Trashman.Tests
                         spawned.Add(platform.LoadedObject);
                 }
                 Assert.True(spawned.Count > 12);
-                Func<AxisAlignedRectangle, bool> collides = shape =>
-                {
-                    AxisAlignedRectangle probe = new AxisAlignedRectangle(1, 1);
-                    probe.Position = shape.Position;
-                    CollisionData.CollideAgainst(probe);
-                    bool hit = CollisionData.LastCollisionAxisAlignedRectangles.Contains(shape);
-                    CollisionData.LastCollisionAxisAlignedRectangles.Clear();
-                    return hit;
-                };
-                Assert.True(spawned.TrueForAll(shape => collides(shape)));
+                Assert.True(spawned.TrueForAll(shape => Solid(shape.X, shape.Y, shape)));
 
                 X10.FRB.ProcessManager.RemoveProcess(spawner);
                 HoldPlayer(game, player.X, player.Y, 1);
-                Assert.True(spawned.TrueForAll(shape => !collides(shape)));
+                Assert.True(spawned.TrueForAll(shape => !Solid(shape.X, shape.Y, shape)));
             });
         }
 
